@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class PlayAudioClip : MonoBehaviour {
+	 
+	public AudioClip[] m_audioClips;
+	
+	public bool random;
+	
+	public void PlayClip (int numClip) {
+		
+        if (random)
+        {
+            // The numClip argument is ignored when random is set; an empty array makes this index
+            // throw.
+            int rand = Random.Range(0, m_audioClips.Length);
+            AudioClip curClip = m_audioClips[rand];
+            AudioManager.m_audioManager.PlaySFX(curClip);
+        }
+		
+        else if (numClip < m_audioClips.Length)
+        {
+            AudioManager.m_audioManager.PlaySFX(m_audioClips[numClip]);
+        }
+    }
+}
