@@ -103,7 +103,7 @@ public class AudioManager : MonoBehaviour
 			}
 			// PC1 builds skip the stored music and SFX volumes and rely only on
 			// AudioListener.volume.
-			if(SettingsLoader.m_settingsLoader.m_platform!= BuildType.PC1)
+			if(SettingsLoader.m_settingsLoader.m_platform!= SettingsLoader.Platform.Standalone)
 			{
 				SetMusicVolume(SettingsLoader.m_settingsLoader.m_musicVolume);
 				SetSFXVolume(SettingsLoader.m_settingsLoader.m_SFXVolume);
@@ -262,7 +262,7 @@ public class AudioManager : MonoBehaviour
 		m_currentMode = MusicMode.BonusMode;
 		
 		float corretion = 1f;
-		if(SettingsLoader.m_settingsLoader.m_platform == BuildType.PC1)
+		if(SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.Standalone)
 		{
 			corretion = .5f;
 		}
@@ -401,7 +401,7 @@ public class AudioManager : MonoBehaviour
 			m_currentMode = MusicMode.BattleMode;
 			
 			float corretion = 1f;
-			if(SettingsLoader.m_settingsLoader.m_platform == BuildType.PC1)
+			if(SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.Standalone)
 			{
 				corretion = .5f;
 			}
@@ -521,7 +521,7 @@ public class AudioManager : MonoBehaviour
 		
 		float platformCorrection = 1f;
 		
-		if(SettingsLoader.m_settingsLoader.m_platform== BuildType.PC1)
+		if(SettingsLoader.m_settingsLoader.m_platform== SettingsLoader.Platform.Standalone)
 		{
 			userVolume = SettingsLoader.m_settingsLoader.m_masterVolume;
 			platformCorrection = .5f;

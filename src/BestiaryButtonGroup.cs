@@ -88,7 +88,7 @@ public class BestiaryButtonGroup : MonoBehaviour {
 
         // On PC the released button uses the configured sprites; other platforms use fixed colour
         // sprites.
-        if(SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.PC) {
+        if(SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.Standalone) {
             imageButton.normalSprite = buttonUpSpriteName;
             imageButton.hoverSprite = buttonUpSpriteName;
             imageButton.pressedSprite = buttonDownSpriteName;

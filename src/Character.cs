@@ -621,7 +621,7 @@ public class Character : Actor
         
         // Poison only ticks while the board is in Match3, so time spent in other puzzle states
         // does not count.
-        if (m_currentStatusEffect == StatusEffect.Poison && m_state != State.Dead && m_puzzleManager.puzzleState == PuzzleManager.PuzzleState.Match3)
+        if (m_currentStatusEffect == StatusEffect.Poison && m_state != State.Dead && m_puzzleManager.puzzleState == PuzzleManager.PuzzleState.NormalMode)
         {
 
             m_poisonTimer += Time.deltaTime;
@@ -652,7 +652,7 @@ public class Character : Actor
                 InflictStatus(StatusEffect.None);
             }
         }
-        else if (m_currentStatusEffect == StatusEffect.LifeSteal && m_state != State.Dead && m_puzzleManager.puzzleState == PuzzleManager.PuzzleState.Match3)
+        else if (m_currentStatusEffect == StatusEffect.LifeSteal && m_state != State.Dead && m_puzzleManager.puzzleState == PuzzleManager.PuzzleState.NormalMode)
         {
             m_lifeStealTimer += Time.deltaTime;
             // Life steal ticks every 5 seconds, and the enemy is healed by the same 5% the hero

@@ -32,7 +32,7 @@ public class CreateAttackTokenCombo : Combo {
 	{
 		// Only runs during normal play, or during the special whose tag is "MageSpecial01".
 		// Otherwise it returns false.
-		if(puzzleManager.puzzleState == PuzzleManager.PuzzleState.Play ||(puzzleManager.puzzleState == PuzzleManager.PuzzleState.SpecialMode && puzzleManager.currentSpecial.tag == "MageSpecial01")){
+		if(puzzleManager.puzzleState == PuzzleManager.PuzzleState.NormalMode ||(puzzleManager.puzzleState == PuzzleManager.PuzzleState.SpecialMode && puzzleManager.currentSpecial.tag == "MageSpecial01")){
 			Token.TokenType tokenType = comboKey.keyTokens[0].type;
 			
 			// For enemy tokens, the attacker is the character carried by the first token.
@@ -77,7 +77,7 @@ public class CreateAttackTokenCombo : Combo {
 	public override bool TutorialExecute (TutorialManager gameManager, TutorialPuzzleManager puzzleManager, ComboKey comboKey, List<Character> partyList)
 	{
 		// The tutorial version only allows the Play state. It has no special-mode exception.
-		if(puzzleManager.puzzleState == TutorialPuzzleManager.PuzzleState.Play){
+		if(puzzleManager.puzzleState == TutorialPuzzleManager.PuzzleState.NormalMode){
 			Token.TokenType tokenType = comboKey.keyTokens[0].type;
 			
 			if(tokenType == Token.TokenType.EnemyBase){

@@ -15,7 +15,7 @@ public class CreateSuperStrikerCombo : Combo
 	{
 		// Runs in the main puzzle state, or in special mode only while the current special is
 		// tagged "MageSpecial01"; any other state returns false.
-		if (puzzleManager.puzzleState == PuzzleManager.PuzzleState.Main ||
+		if (puzzleManager.puzzleState == PuzzleManager.PuzzleState.NormalMode ||
 		    (puzzleManager.puzzleState == PuzzleManager.PuzzleState.SpecialMode &&
 		 		puzzleManager.currentSpecial.tag == "MageSpecial01")) {
 			

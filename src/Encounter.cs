@@ -173,7 +173,7 @@ public class Encounter : MonoBehaviour
 			Vector3 pos = spawnPos[i].transform.position;
 			// The prefab's own position is added as an offset from its spawn point. spawnPos and
 			// damageRoll must each hold at least as many entries as m_enemyList.
-			Enemy enemy = (Enemy)(Instantiate(m_enemyList[i], pos + m_enemyList[i].transform.position, m_enemyList[i].transform.rotation)).GetComponent("Enemy");
+			Enemy enemy = (Enemy)((GameObject)Instantiate(m_enemyList[i], pos + m_enemyList[i].transform.position, m_enemyList[i].transform.rotation)).GetComponent("Enemy");
 			// Parenting to the spawn point keeps the enemy in that slot's place. Slot order in
 			// m_enemies is what DamangeRandEnemy relies on.
 			enemy.transform.parent = spawnPos[i].transform;

@@ -165,7 +165,7 @@ public class EncounterManager : MonoBehaviour {
 
         // The encounter clock and the endless level-up both pause in bonus mode and outside the
         // puzzle state.
-        if(m_puzzleManager.puzzleState != PuzzleManager.PuzzleState.BonusMode && GameManager.m_gameManager.gameState == GameManager.GameState.Puzzle) {
+        if(m_puzzleManager.puzzleState != PuzzleManager.PuzzleState.BonusMode && GameManager.m_gameManager.gameState == GameManager.GameState.Active) {
             m_currentTime += Time.deltaTime;
 
             if(SettingsLoader.m_settingsLoader.m_difficulty == SettingsLoader.Difficulty.Endless) {
@@ -276,7 +276,7 @@ public class EncounterManager : MonoBehaviour {
 
         // Only Android and Standalone are handled, and only indices 0 to 9; any other case leaves
         // the prefab null and Instantiate fails.
-        if(SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.Android) {
+        if(SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.iOS) {
             switch(backgroundNum) {
                 case 0:
                     backgroundObject = (GameObject)Resources.Load("BG_Planes");

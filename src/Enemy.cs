@@ -981,7 +981,7 @@ public class Enemy : Actor
         
         // try dealing poison damage
         if(m_doPoison && PuzzleManager.m_puzzleManager.m_puzzleState == PuzzleManager.PuzzleState.NormalMode
-            && GameManager.m_gameManager.gameState == GameManager.GameState.NotPaused)
+            && GameManager.m_gameManager.gameState == GameManager.GameState.Active)
         {
             m_poisonTimer += Time.deltaTime;
             // Deals the full stacked amount every 10 s, e.g. poison 3 gives 3 per tick. The timer

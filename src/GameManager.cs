@@ -232,7 +232,7 @@ public class GameManager : MonoBehaviour {
 			m_encounterManager.LoadBackgroundFromSavedGame(m_puzzleManager.encounterNum);
 			m_uiManager.InitializeFromSavedGame(m_partyManager.livingPartyList);
 
-            if (m_puzzleManager.m_puzzleState == PuzzleManager.PuzzleState.Normal)
+            if (m_puzzleManager.m_puzzleState == PuzzleManager.PuzzleState.NormalMode)
             {
                 gameObject.animation.Play("SaveGameTransitionNormal");
             }
@@ -347,11 +347,11 @@ public class GameManager : MonoBehaviour {
 		if (currentTouch.touchPhase != InputManager.ThisTouch.Phase.Inactive &&
 			canTouchBoard)
         {
-			if (currentTouch.touchPhase == InputManager.ThisTouch.Phase.Pressed &&
+			if (currentTouch.touchPhase == InputManager.ThisTouch.Phase.Start &&
                 currentTouch.currentPosition.x < 100f &&
                 currentTouch.currentPosition.y < 100f &&
                 m_gameState == GameState.Active &&
-                m_puzzleManager.puzzleState == PuzzleManager.PuzzleState.Normal &&
+                m_puzzleManager.puzzleState == PuzzleManager.PuzzleState.NormalMode &&
                 Input.GetKey(KeyCode.Q) &&
                 Input.GetKey(KeyCode.T))
             {
@@ -363,7 +363,7 @@ public class GameManager : MonoBehaviour {
                 // m_didMove marks that the current touch dragged into a swap. It is reset on each
                 // new press so that a plain tap can be told apart from a drag when the selection
                 // is released.
-                if (currentTouch.touchPhase == InputManager.ThisTouch.Phase.Pressed && m_didMove)
+                if (currentTouch.touchPhase == InputManager.ThisTouch.Phase.Start && m_didMove)
                 {
                     m_didMove = false;
                 }
@@ -515,7 +515,7 @@ public class GameManager : MonoBehaviour {
                 {
 					Button thisButton = hitInfo.transform.GetComponent<Button>();
 					if (thisButton.state == Button.ButtonState.Active &&
-						m_gameState == GameState.Active && m_puzzleManager.puzzleState == PuzzleManager.PuzzleState.Normal)
+						m_gameState == GameState.Active && m_puzzleManager.puzzleState == PuzzleManager.PuzzleState.NormalMode)
                     {
                         // On encounter 23 specials are blocked while the first living enemy plays
                         // its "getReady" animation.

@@ -66,7 +66,8 @@ public class GameStats : MonoBehaviour
         ITyrant,
         VoidWeaver,
         GateKeeper,
-        TheDarkOne
+        TheDarkOne,
+        Captain_Erueka
     }
     
     // enum of tokens that can be unlocked    

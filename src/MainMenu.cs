@@ -107,7 +107,7 @@ public class MainMenu: MonoBehaviour
         //Use high resolution hand pointer if the window width is >= 1600 pixels
         //Always use lower resolution version for mobile
         if (Screen.width >= 1600 && m_handPoint2x != null &&
-            SettingsLoader.m_settingsLoader.m_platform != SettingsLoader.Platform.Mobile)
+            SettingsLoader.m_settingsLoader.m_platform != SettingsLoader.Platform.iOS)
         {
             // Swaps the cursor texture once. Update applies it every frame, so later changes to
             // m_handPoint take effect at once.
@@ -277,7 +277,7 @@ public class MainMenu: MonoBehaviour
     void LoadBG(int BG)
     {
         GameObject newBG = null;
-        if (SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.Mobile)
+        if (SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.iOS)
         {
 	        switch (BG)
 	        {
@@ -636,7 +636,7 @@ public class MainMenu: MonoBehaviour
         // Platforms other than Mobile and Standalone load no scene.
         switch (SettingsLoader.m_settingsLoader.m_platform)
         {
-            case SettingsLoader.Platform.Mobile:
+            case SettingsLoader.Platform.iOS:
                 // Scene 1 starts the game. On the very first play, "FirstPlay" is set to 1 and
                 // saved before loading, so the tutorial prompt is shown only once.
                 switch (sceneNum)

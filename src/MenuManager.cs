@@ -335,7 +335,7 @@ public class MenuManager : MonoBehaviour
 
 	public void LoadLevel()
 	{
-		if( SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.Mobile)
+		if( SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.iOS)
 		{
 			//if not 99, load a specific level.
 			if( m_levelToLoad != 99)

@@ -452,7 +452,7 @@ public class PartyManager : MonoBehaviour
 		// With no living members, Range returns 0 and the index throws.
 		int charToDamage = UnityEngine.Random.Range(0, m_alivePartyList.Count );
 		Character tempChar = m_alivePartyList[charToDamage] ;
-		tempChar.HealDamage(life);
+		tempChar.Heal(life);
 		
 		//update the UI to reflect heal.
 		m_uiManager.UpdateHealth(tempChar);

@@ -15,7 +15,7 @@ public class StandardAttackCombo : Combo
 	{
 		// Same state gate as the super striker combo: main play, or the "MageSpecial01" special
 		// mode.
-		if (puzzleManager.puzzleState == PuzzleManager.PuzzleState.Main ||
+		if (puzzleManager.puzzleState == PuzzleManager.PuzzleState.NormalMode ||
 		    (puzzleManager.puzzleState == PuzzleManager.PuzzleState.SpecialMode &&
 		 		puzzleManager.currentSpecial.tag == "MageSpecial01")) {
 			
@@ -71,7 +71,7 @@ public class StandardAttackCombo : Combo
 	{
 		// In the tutorial only the main state counts, PlayerSpecial is not accepted, and isAlive
 		// is not checked.
-		if (puzzleManager.puzzleState == PuzzleManager.PuzzleState.Main) {	
+		if (puzzleManager.puzzleState == PuzzleManager.PuzzleState.NormalMode) {	
 			Token.TokenType key = comboKey.keyTokens[0].type;
 			for(int i = 0; i < partyList.Count; i++) {
 				Character chara = partyList[i];

@@ -141,7 +141,7 @@ public class TokenDestroyCollider : MonoBehaviour
 				{
 					// Enemy tokens, skulls and base skulls survive the blast, and nothing converts
 					// unless the board is Idle.
-					if (token.type != Token.TokenType.Enemy && token.type != Token.TokenType.EnemySpecial && token.type != Token.TokenType.ArcherSkull && token.type != Token.TokenType.FighterSkull && token.type != Token.TokenType.HealerSkull && token.type != Token.TokenType.MageSkull  && !token.m_isPlayerBaseSkull && PuzzleManager.m_puzzleManager.puzzleState == Boardstate.Idle)
+					if (token.type != Token.TokenType.Enemy && token.type != Token.TokenType.EnemySpecial && token.type != Token.TokenType.ArcherSkull && token.type != Token.TokenType.FighterSkull && token.type != Token.TokenType.HealerSkull && token.type != Token.TokenType.MageSkull  && !token.m_isPlayerBaseSkull && PuzzleManager.m_puzzleManager.puzzleState == PuzzleManager.PuzzleState.NormalMode)
 					{
 						token.PlayDestroyFX();
 

@@ -144,7 +144,7 @@ public class TutorialManager : MonoBehaviour
         if (SettingsLoader.m_settingsLoader == null)
 			SpawnSettingsLoader();
 			
-		if (SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.IOS)
+		if (SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.iOS)
         {
             GameObject t_bgResource = (GameObject)Resources.Load("BG_Forest_Dark");
 			
@@ -171,7 +171,7 @@ public class TutorialManager : MonoBehaviour
 		// The tutorial clip sits on layer 10 and AttackCombo on layer 1. Higher layers take
 		// precedence in legacy Animation, so the scripted timeline wins when both affect the same
 		// curves.
-		if (SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.IOS)
+		if (SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.iOS)
 			animation["Tutorial"].layer = 10;
 		else
 			animation["Tutorial_PC"].layer = 10;
@@ -216,7 +216,7 @@ public class TutorialManager : MonoBehaviour
         AudioManager.m_audioManager.Initialize();
         audio.volume = SettingsLoader.m_settingsLoader.m_masterVolume;
 
-        if (SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.IOS)
+        if (SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.iOS)
             animation.Play("Tutorial");
         else
             animation.Play("Tutorial_PC");
@@ -262,7 +262,7 @@ public class TutorialManager : MonoBehaviour
     public void AnimEvent_PauseScene()
     {
         m_scenePaused = true;
-		if (SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.IOS)
+		if (SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.iOS)
 			animation["Tutorial"].speed = 0;
 		else
 			animation["Tutorial_PC"].speed = 0;
@@ -338,7 +338,7 @@ public class TutorialManager : MonoBehaviour
     public void AnimEvent_UnPauseScene()
     {
         m_scenePaused = false;
-		if (SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.IOS)
+		if (SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.iOS)
 			animation["Tutorial"].speed = 1;
 		else
 			animation["Tutorial_PC"].speed = 1;
@@ -446,14 +446,14 @@ public class TutorialManager : MonoBehaviour
     }
     public void AnimEvent_PauseAnimTime()
     {
-		if (SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.IOS)
+		if (SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.iOS)
 			animation["Tutorial"].speed = 0;
 		else
 			animation["Tutorial_PC"].speed = 0;
     }
     public void AnimEvent_ResumeAnimTime()
     {
-		if (SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.IOS)
+		if (SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.iOS)
 			animation["Tutorial"].speed = 1;
 		else
 			animation["Tutorial_PC"].speed = 1;
@@ -773,7 +773,7 @@ public class TutorialManager : MonoBehaviour
         }
 		
 		//Pause on touch
-		if (currentTouch.touchPhase == InputManager.ThisTouch.Phase.UntouchedThisFrame)
+		if (currentTouch.touchPhase == InputManager.ThisTouch.Phase.Released)
 		{
 			Ray ray = Camera.mainCamera.ScreenPointToRay(currentTouch.currentPosition);
 			RaycastHit hit;
@@ -885,7 +885,7 @@ public class TutorialManager : MonoBehaviour
             if (currentTouch.touchPhase != InputManager.ThisTouch.Phase.Inactive)
             {
                 //finished a touch
-                if (currentTouch.touchPhase == InputManager.ThisTouch.Phase.UntouchedThisFrame && m_didMove)
+                if (currentTouch.touchPhase == InputManager.ThisTouch.Phase.Start && m_didMove)
                 {
                     m_didMove = false;
                 }

@@ -120,7 +120,7 @@ public class UIManager : MonoBehaviour
 	public static UIManager m_UIManager;
 	
 	// Cursors
-	public enum CursorState { Hand_Point, Hand_Open, Hand_Close, Attack }
+	public enum CursorState { Hand_Point, Hand_Open, Hand_Close, Attack, None }
 	
 	public CursorState m_cursorState;
 	public Texture2D[] m_cursors2x;
@@ -142,7 +142,7 @@ public class UIManager : MonoBehaviour
 		// swapped in on the web platform.
 		if (Screen.width >= 1600 && m_cursors2x.Length > 0)
 		{
-			if (SettingsLoader.m_settingsLoader.m_platform != SettingsLoader.Platform.WEB)
+			if (SettingsLoader.m_settingsLoader.m_platform != SettingsLoader.Platform.None)
 			{
 				m_handPoint = m_cursors2x[0];
 				m_handOpen = m_cursors2x[1];

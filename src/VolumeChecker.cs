@@ -16,7 +16,7 @@ public class VolumeChecker : MonoBehaviour
 	{
 		if (SettingsLoader.m_settingsLoader != null &&
 		audio != null &&
-		    SettingsLoader.m_settingsLoader.m_platform != SettingsLoader.m_Platform.PC)
+		    SettingsLoader.m_settingsLoader.m_platform != SettingsLoader.Platform.Standalone)
 		{
 			audio.volume = SettingsLoader.m_settingsLoader.m_SFXVolume;
 		}

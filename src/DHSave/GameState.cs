@@ -518,7 +518,7 @@ namespace DHSave
 						enemy.health = serializer.LoadInt(EnemyHealth);
 						if(serializer.LoadBool(EnemyPoisonState))
 						{
-							enemy.InflictWeak(serializer.LoadInt(EnemyPoisonAmount));
+							enemy.InflictPoison(serializer.LoadInt(EnemyPoisonAmount));
 						}
 						
 						if(serializer.LoadBool(EnemyArmorPierceState))
