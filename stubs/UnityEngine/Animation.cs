@@ -1,0 +1,544 @@
+// Part of the stand-in for the Unity engine (headless): legacy Animation, clips with events, curves.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	/// <summary>How a clip ends.</summary>
+	public enum WrapMode
+	{
+		Default = 0,
+		Once = 1,
+		Clamp = 1,
+		Loop = 2,
+		PingPong = 4,
+		ClampForever = 8
+	}
+
+	/// <summary>When a queued clip starts.</summary>
+	public enum QueueMode
+	{
+		CompleteOthers = 0,
+		PlayNow = 2
+	}
+
+	/// <summary>Which clips Play stops.</summary>
+	public enum PlayMode
+	{
+		StopSameLayer = 0,
+		StopAll = 4
+	}
+
+	/// <summary>Calls a method by name when its clip's time passes it.</summary>
+	public sealed class AnimationEvent
+	{
+		public string functionName = "";
+		public float time;
+		public string stringParameter = "";
+		public int intParameter;
+		public float floatParameter;
+		public Object objectReferenceParameter;
+		public AnimationState animationState;
+	}
+
+	/// <summary>A clip: a length and its events (no curves are played).</summary>
+	public sealed class AnimationClip : Object
+	{
+		internal List<AnimationEvent> m_events = new List<AnimationEvent>();
+
+		public float length;
+		public float frameRate = 60f;
+		public WrapMode wrapMode = WrapMode.Default;
+
+		public AnimationClip()
+		{
+		}
+
+		public void AddEvent(AnimationEvent evt)
+		{
+			m_events.Add(evt);
+			m_events.Sort((a, b) => a.time.CompareTo(b.time));
+		}
+
+		public AnimationEvent[] events
+		{
+			get { return m_events.ToArray(); }
+			set
+			{
+				m_events = new List<AnimationEvent>(value);
+				m_events.Sort((a, b) => a.time.CompareTo(b.time));
+			}
+		}
+	}
+
+	/// <summary>The playing state of one clip on one Animation.</summary>
+	public sealed class AnimationState : TrackedReference
+	{
+		internal Animation m_animation;
+		internal bool m_enabled;
+		internal bool m_fresh;
+		internal int m_version;
+
+		public AnimationClip clip;
+		public string name;
+		public float time;
+		public float speed = 1f;
+		public int layer;
+		public float weight;
+		public WrapMode wrapMode = WrapMode.Default;
+		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
+		public float length { get { return clip != null ? clip.length : 0f; } }
+
+		public float normalizedTime
+		{
+			get { return length > 0 ? time / length : 0f; }
+			set { time = value * length; }
+		}
+	}
+
+	/// <summary>Legacy animation: named clip states, Play, queueing, events.</summary>
+	public sealed class Animation : Behaviour, IEnumerable
+	{
+		List<AnimationState> m_states = new List<AnimationState>();
+		List<KeyValuePair<string, QueueMode>> m_queue = new List<KeyValuePair<string, QueueMode>>();
+
+		public AnimationClip clip;
+		public bool playAutomatically = true;
+		public WrapMode wrapMode = WrapMode.Default;
+		public bool animatePhysics;
+
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			RemoveClip(newName);
+			AnimationState s = new AnimationState();
+			s.m_animation = this;
+			s.clip = clip;
+			s.name = newName;
+			m_states.Add(s);
+			if (this.clip == null)
+			{
+				this.clip = clip;
+			}
+		}
+
+		public void RemoveClip(string clipName)
+		{
+			m_states.RemoveAll(s => s.name == clipName);
+		}
+
+		public int GetClipCount()
+		{
+			return m_states.Count;
+		}
+
+		public AnimationClip GetClip(string name)
+		{
+			AnimationState s = this[name];
+			return s != null ? s.clip : null;
+		}
+
+		public AnimationState this[string name]
+		{
+			get
+			{
+				foreach (AnimationState s in m_states)
+				{
+					if (s.name == name)
+					{
+						return s;
+					}
+				}
+				return null;
+			}
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			return new List<AnimationState>(m_states).GetEnumerator();
+		}
+
+		public bool isPlaying
+		{
+			get
+			{
+				foreach (AnimationState s in m_states)
+				{
+					if (s.m_enabled)
+					{
+						return true;
+					}
+				}
+				return false;
+			}
+		}
+
+		public bool IsPlaying(string name)
+		{
+			AnimationState s = this[name];
+			return s != null && s.m_enabled;
+		}
+
+		/// <summary>Plays the default clip.</summary>
+		public bool Play()
+		{
+			string name = DefaultStateName();
+			return name != null && Play(name);
+		}
+
+		public bool Play(PlayMode mode)
+		{
+			return Play();
+		}
+
+		public bool Play(string animation)
+		{
+			return Play(animation, PlayMode.StopSameLayer);
+		}
+
+		/// <summary>Starts the clip from time 0 and stops the others on its layer (or all).</summary>
+		public bool Play(string animation, PlayMode mode)
+		{
+			AnimationState s = this[animation];
+			if (s == null)
+			{
+				Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!\n"
+					+ "Please attach an animation clip with the name '" + animation + "' or call this function only for existing animations.");
+				return false;
+			}
+			foreach (AnimationState other in m_states)
+			{
+				if (other != s && (mode == PlayMode.StopAll || other.layer == s.layer))
+				{
+					other.m_enabled = false;
+					other.time = 0;
+				}
+			}
+			m_queue.RemoveAll(q => this[q.Key] != null && this[q.Key].layer == s.layer);
+			Start(s);
+			return true;
+		}
+
+		void Start(AnimationState s)
+		{
+			s.time = 0;
+			s.m_enabled = true;
+			s.m_fresh = true;
+			s.weight = 1f;
+			s.m_version++;
+		}
+
+		public AnimationState PlayQueued(string animation)
+		{
+			return PlayQueued(animation, QueueMode.CompleteOthers);
+		}
+
+		/// <summary>CompleteOthers: starts when nothing else plays; PlayNow: at once.</summary>
+		public AnimationState PlayQueued(string animation, QueueMode queue)
+		{
+			AnimationState s = this[animation];
+			if (s == null)
+			{
+				Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!");
+				return null;
+			}
+			if (queue == QueueMode.PlayNow || !isPlaying)
+			{
+				Play(animation);
+			}
+			else
+			{
+				m_queue.Add(new KeyValuePair<string, QueueMode>(animation, queue));
+			}
+			return s;
+		}
+
+		public AnimationState CrossFade(string animation)
+		{
+			Play(animation);
+			return this[animation];
+		}
+
+		public AnimationState CrossFadeQueued(string animation)
+		{
+			return PlayQueued(animation);
+		}
+
+		public void Stop()
+		{
+			m_queue.Clear();
+			foreach (AnimationState s in m_states)
+			{
+				s.m_enabled = false;
+				s.time = 0;
+			}
+		}
+
+		public void Stop(string name)
+		{
+			AnimationState s = this[name];
+			if (s != null)
+			{
+				s.m_enabled = false;
+				s.time = 0;
+			}
+		}
+
+		public void Rewind()
+		{
+			foreach (AnimationState s in m_states)
+			{
+				s.time = 0;
+			}
+		}
+
+		public void Sample()
+		{
+		}
+
+		/// <summary>The state of the default clip (added under the clip's name if missing).</summary>
+		string DefaultStateName()
+		{
+			if (clip == null)
+			{
+				return null;
+			}
+			foreach (AnimationState s in m_states)
+			{
+				if (s.clip == clip)
+				{
+					return s.name;
+				}
+			}
+			AddClip(clip, clip.name);
+			return clip.name;
+		}
+
+		internal override void OnEngineEnable()
+		{
+			if (playAutomatically && clip != null && !isPlaying)
+			{
+				Play();
+			}
+		}
+
+		internal override void OnEngineCloned(Component source)
+		{
+			m_queue = new List<KeyValuePair<string, QueueMode>>();
+			m_states = new List<AnimationState>();
+			foreach (AnimationState s in ((Animation)source).m_states)
+			{
+				AddClip(s.clip, s.name);
+				AnimationState n = this[s.name];
+				n.speed = s.speed;
+				n.layer = s.layer;
+				n.wrapMode = s.wrapMode;
+			}
+			clip = ((Animation)source).clip;
+		}
+
+		/// <summary>Advances every playing state by deltaTime x speed and fires the events passed.</summary>
+		internal void Advance(float dt)
+		{
+			foreach (AnimationState s in new List<AnimationState>(m_states))
+			{
+				if (!s.m_enabled || m_destroyed || !m_enabled)
+				{
+					continue;
+				}
+				float from = s.time;
+				bool includeFrom = s.m_fresh;
+				s.m_fresh = false;
+				float to = from + dt * s.speed;
+				s.time = to;
+				float len = s.length;
+				WrapMode mode = s.wrapMode != WrapMode.Default ? s.wrapMode : (wrapMode != WrapMode.Default ? wrapMode : s.clip.wrapMode);
+				if (mode == WrapMode.Loop && len > 0 && to >= len)
+				{
+					int version = s.m_version;
+					FireEvents(s, from, len, includeFrom);
+					while (s.m_enabled && s.m_version == version && s.time >= len)
+					{
+						s.time -= len;
+						FireEvents(s, 0, s.time, true);
+					}
+					continue;
+				}
+				if (len <= 0 || to < len || mode == WrapMode.ClampForever || mode == WrapMode.PingPong)
+				{
+					FireEvents(s, from, Math.Min(to, len), includeFrom);
+					continue;
+				}
+				int v = s.m_version;
+				FireEvents(s, from, len, includeFrom);
+				if (s.m_enabled && s.m_version == v)
+				{
+					s.m_enabled = false;
+					s.time = 0;
+				}
+			}
+			StartQueued();
+		}
+
+		void StartQueued()
+		{
+			while (m_queue.Count > 0 && !isPlaying)
+			{
+				string next = m_queue[0].Key;
+				m_queue.RemoveAt(0);
+				Play(next);
+			}
+		}
+
+		/// <summary>Events with from &lt; time &lt;= to (from included on the first frame), in time order.</summary>
+		void FireEvents(AnimationState s, float from, float to, bool includeFrom)
+		{
+			if (s.clip == null)
+			{
+				return;
+			}
+			int version = s.m_version;
+			foreach (AnimationEvent e in s.clip.m_events.ToArray())
+			{
+				bool after = includeFrom ? e.time >= from : e.time > from;
+				if (!after || e.time > to)
+				{
+					continue;
+				}
+				if (m_destroyed || !s.m_enabled || s.m_version != version || !gameObject.activeInHierarchy)
+				{
+					return;
+				}
+				Fire(e, s);
+			}
+		}
+
+		void Fire(AnimationEvent e, AnimationState s)
+		{
+			e.animationState = s;
+			bool any = false;
+			foreach (Component c in new List<Component>(gameObject.m_components))
+			{
+				if (!(c is MonoBehaviour) || c.m_destroyed)
+				{
+					continue;
+				}
+				System.Reflection.MethodInfo m = Engine.FindMethod(c.GetType(), e.functionName);
+				if (m == null)
+				{
+					continue;
+				}
+				any = true;
+				System.Reflection.ParameterInfo[] ps = m.GetParameters();
+				object arg = null;
+				if (ps.Length == 1)
+				{
+					Type t = ps[0].ParameterType;
+					if (t == typeof(string))
+					{
+						arg = e.stringParameter;
+					}
+					else if (t == typeof(int) || t.IsEnum)
+					{
+						arg = e.intParameter;
+					}
+					else if (t == typeof(float))
+					{
+						arg = e.floatParameter;
+					}
+					else if (t == typeof(AnimationEvent))
+					{
+						arg = e;
+					}
+					else
+					{
+						arg = e.objectReferenceParameter;
+					}
+				}
+				Engine.Invoke(c, e.functionName, arg, true);
+			}
+			if (!any)
+			{
+				Debug.LogError("AnimationEvent '" + e.functionName + "' has no receiver! Are you missing a component?");
+			}
+		}
+	}
+
+	/// <summary>A key of an AnimationCurve.</summary>
+	[Serializable]
+	public struct Keyframe
+	{
+		public float time;
+		public float value;
+
+		public Keyframe(float time, float value)
+		{
+			this.time = time;
+			this.value = value;
+		}
+	}
+
+	/// <summary>A curve evaluated by linear interpolation between its keys.</summary>
+	[Serializable]
+	public class AnimationCurve
+	{
+		public Keyframe[] keys;
+		public WrapMode preWrapMode = WrapMode.Clamp;
+		public WrapMode postWrapMode = WrapMode.Clamp;
+
+		public AnimationCurve(params Keyframe[] keys)
+		{
+			this.keys = keys ?? new Keyframe[0];
+		}
+
+		public int length { get { return keys.Length; } }
+
+		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+		{
+			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
+		}
+
+		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
+		{
+			return Linear(timeStart, valueStart, timeEnd, valueEnd);
+		}
+
+		public float Evaluate(float time)
+		{
+			if (keys.Length == 0)
+			{
+				return 0;
+			}
+			float t0 = keys[0].time;
+			float t1 = keys[keys.Length - 1].time;
+			float span = t1 - t0;
+			if (span > 0 && (time > t1 || time < t0))
+			{
+				WrapMode mode = time > t1 ? postWrapMode : preWrapMode;
+				if (mode == WrapMode.Loop)
+				{
+					time = t0 + Mathf.Repeat(time - t0, span);
+				}
+				else if (mode == WrapMode.PingPong)
+				{
+					time = t0 + Mathf.PingPong(time - t0, span);
+				}
+			}
+			if (time <= t0)
+			{
+				return keys[0].value;
+			}
+			for (int i = 1; i < keys.Length; i++)
+			{
+				if (time <= keys[i].time)
+				{
+					Keyframe a = keys[i - 1];
+					Keyframe b = keys[i];
+					float d = b.time - a.time;
+					return d <= 0 ? b.value : a.value + (b.value - a.value) * (time - a.time) / d;
+				}
+			}
+			return keys[keys.Length - 1].value;
+		}
+	}
+}

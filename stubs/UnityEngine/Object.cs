@@ -1,0 +1,696 @@
+// Part of the stand-in for the Unity engine (headless): Object, GameObject, Component, Behaviour, MonoBehaviour.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	/// <summary>Base of everything the engine owns; a destroyed object compares equal to null.</summary>
+	public class Object
+	{
+		[NonSerialized] internal bool m_destroyed;
+		[NonSerialized] internal string m_name = "";
+
+		public virtual string name
+		{
+			get { return m_name; }
+			set { m_name = value; }
+		}
+
+		internal Object ShallowCopy()
+		{
+			Object copy = (Object)MemberwiseClone();
+			copy.m_destroyed = false;
+			return copy;
+		}
+
+		public int GetInstanceID()
+		{
+			return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
+		}
+
+		static bool IsNull(Object o)
+		{
+			return (object)o == null || o.m_destroyed;
+		}
+
+		public static implicit operator bool(Object o)
+		{
+			return !IsNull(o);
+		}
+
+		public static bool operator ==(Object a, Object b)
+		{
+			bool an = IsNull(a);
+			bool bn = IsNull(b);
+			if (an || bn)
+			{
+				return an && bn;
+			}
+			return ReferenceEquals(a, b);
+		}
+
+		public static bool operator !=(Object a, Object b)
+		{
+			return !(a == b);
+		}
+
+		public override bool Equals(object other)
+		{
+			if (other != null && !(other is Object))
+			{
+				return false;
+			}
+			return this == (Object)other;
+		}
+
+		public override int GetHashCode()
+		{
+			return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
+		}
+
+		public override string ToString()
+		{
+			return name + " (" + GetType().FullName + ")";
+		}
+
+		/// <summary>Destroys at the end of the frame (a GameObject with its children).</summary>
+		public static void Destroy(Object obj)
+		{
+			if ((object)obj != null && !obj.m_destroyed)
+			{
+				Engine.s_pendingDestroy.Add(obj);
+			}
+		}
+
+		public static void DestroyImmediate(Object obj)
+		{
+			Engine.DestroyNow(obj);
+		}
+
+		public static void DontDestroyOnLoad(Object target)
+		{
+			GameObject go = target as GameObject;
+			if ((object)go == null && target is Component)
+			{
+				go = ((Component)target).gameObject;
+			}
+			if ((object)go != null)
+			{
+				go.transform.root.gameObject.m_dontDestroy = true;
+			}
+		}
+
+		public static Object FindObjectOfType(Type type)
+		{
+			Object[] all = FindObjectsOfType(type);
+			return all.Length > 0 ? all[0] : null;
+		}
+
+		/// <summary>Objects of active scene GameObjects only; the array has the element type asked.</summary>
+		public static Object[] FindObjectsOfType(Type type)
+		{
+			List<Object> found = new List<Object>();
+			foreach (GameObject go in Engine.SceneObjects())
+			{
+				if (!go.activeInHierarchy)
+				{
+					continue;
+				}
+				if (type.IsInstanceOfType(go))
+				{
+					found.Add(go);
+				}
+				foreach (Component c in go.m_components)
+				{
+					if (type.IsInstanceOfType(c) && !c.m_destroyed)
+					{
+						found.Add(c);
+					}
+				}
+			}
+			Array arr = Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), found.Count);
+			for (int i = 0; i < found.Count; i++)
+			{
+				arr.SetValue(found[i], i);
+			}
+			return (Object[])arr;
+		}
+
+		public static Object Instantiate(Object original)
+		{
+			return Cloner.Instantiate(original, null, null);
+		}
+
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+		{
+			return Cloner.Instantiate(original, position, rotation);
+		}
+	}
+
+	/// <summary>An entity of the scene: a name, a tag, active state, components and a Transform.</summary>
+	public sealed class GameObject : Object
+	{
+		internal List<Component> m_components = new List<Component>();
+		internal bool m_activeSelf = true;
+		internal bool m_isAsset;
+		internal bool m_dontDestroy;
+		internal int m_order;
+		string m_tag = "Untagged";
+		Transform m_transform;
+
+		public int layer;
+
+		public GameObject() : this("New Game Object")
+		{
+		}
+
+		public GameObject(string name) : this(name, false)
+		{
+		}
+
+		public GameObject(string name, params Type[] components) : this(name, false)
+		{
+			foreach (Type t in components)
+			{
+				AddComponent(t);
+			}
+		}
+
+		internal GameObject(string name, bool isAsset)
+		{
+			m_name = name;
+			m_isAsset = isAsset;
+			Engine.Register(this);
+			m_transform = (Transform)AddComponent(typeof(Transform));
+		}
+
+		public GameObject gameObject { get { return this; } }
+		public Transform transform { get { return m_transform; } }
+
+		public string tag
+		{
+			get { return m_tag; }
+			set { m_tag = value; }
+		}
+
+		public bool CompareTag(string tag)
+		{
+			return m_tag == tag;
+		}
+
+		public bool activeSelf { get { return m_activeSelf; } }
+
+		public bool activeInHierarchy
+		{
+			get
+			{
+				for (Transform t = m_transform; (object)t != null; t = t.m_parent)
+				{
+					if (!t.m_gameObject.m_activeSelf)
+					{
+						return false;
+					}
+				}
+				return true;
+			}
+		}
+
+		/// <summary>Unity 3 style: reads activeInHierarchy, sets like SetActive.</summary>
+		public bool active
+		{
+			get { return activeInHierarchy; }
+			set { SetActive(value); }
+		}
+
+		public void SetActive(bool value)
+		{
+			if (m_activeSelf == value)
+			{
+				return;
+			}
+			bool before = activeInHierarchy;
+			m_activeSelf = value;
+			if (before != activeInHierarchy)
+			{
+				Engine.ActivationChanged(this, !before);
+			}
+		}
+
+		public void SetActiveRecursively(bool state)
+		{
+			bool before = activeInHierarchy;
+			List<GameObject> all = new List<GameObject>();
+			Engine.CollectHierarchy(this, all);
+			Dictionary<GameObject, bool> was = new Dictionary<GameObject, bool>();
+			foreach (GameObject go in all)
+			{
+				was[go] = go.activeInHierarchy;
+			}
+			foreach (GameObject go in all)
+			{
+				go.m_activeSelf = state;
+			}
+			foreach (GameObject go in all)
+			{
+				if (was[go] != go.activeInHierarchy)
+				{
+					Engine.ActivationChangedSingle(go, state);
+				}
+			}
+		}
+
+		public Component AddComponent(Type componentType)
+		{
+			return Engine.AddComponent(this, componentType);
+		}
+
+		public T AddComponent<T>() where T : Component
+		{
+			return (T)Engine.AddComponent(this, typeof(T));
+		}
+
+		public Component GetComponent(Type type)
+		{
+			foreach (Component c in m_components)
+			{
+				if (type.IsInstanceOfType(c) && !c.m_destroyed)
+				{
+					return c;
+				}
+			}
+			return null;
+		}
+
+		public T GetComponent<T>() where T : Component
+		{
+			return (T)GetComponent(typeof(T));
+		}
+
+		/// <summary>By the class name (or a base class name) of the component.</summary>
+		public Component GetComponent(string type)
+		{
+			foreach (Component c in m_components)
+			{
+				for (Type t = c.GetType(); t != null; t = t.BaseType)
+				{
+					if (t.Name == type && !c.m_destroyed)
+					{
+						return c;
+					}
+				}
+			}
+			return null;
+		}
+
+		public Component[] GetComponents(Type type)
+		{
+			List<Component> list = new List<Component>();
+			foreach (Component c in m_components)
+			{
+				if (type.IsInstanceOfType(c) && !c.m_destroyed)
+				{
+					list.Add(c);
+				}
+			}
+			return list.ToArray();
+		}
+
+		public T[] GetComponents<T>() where T : Component
+		{
+			return Array.ConvertAll(GetComponents(typeof(T)), c => (T)c);
+		}
+
+		public T GetComponentInChildren<T>() where T : Component
+		{
+			T[] all = GetComponentsInChildren<T>();
+			return all.Length > 0 ? all[0] : null;
+		}
+
+		public Component GetComponentInChildren(Type type)
+		{
+			Component[] all = GetComponentsInChildren(type, false);
+			return all.Length > 0 ? all[0] : null;
+		}
+
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
+		{
+			List<Component> list = new List<Component>();
+			List<GameObject> all = new List<GameObject>();
+			Engine.CollectHierarchy(this, all);
+			foreach (GameObject go in all)
+			{
+				if (includeInactive || go.activeInHierarchy)
+				{
+					list.AddRange(go.GetComponents(type));
+				}
+			}
+			return list.ToArray();
+		}
+
+		public T[] GetComponentsInChildren<T>() where T : Component
+		{
+			return GetComponentsInChildren<T>(false);
+		}
+
+		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
+		{
+			return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)c);
+		}
+
+		public Animation animation { get { return GetComponent<Animation>(); } }
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
+		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
+		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+
+		public void SendMessage(string methodName)
+		{
+			Engine.Send(this, methodName, null, false);
+		}
+
+		public void SendMessage(string methodName, object value)
+		{
+			Engine.Send(this, methodName, value, true);
+		}
+
+		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		{
+			Engine.Send(this, methodName, value, true);
+		}
+
+		public void SendMessage(string methodName, SendMessageOptions options)
+		{
+			Engine.Send(this, methodName, null, false);
+		}
+
+		public static GameObject Find(string name)
+		{
+			foreach (GameObject go in Engine.SceneObjects())
+			{
+				if (go.m_name == name && go.activeInHierarchy)
+				{
+					return go;
+				}
+			}
+			return null;
+		}
+
+		public static GameObject FindWithTag(string tag)
+		{
+			GameObject[] all = FindGameObjectsWithTag(tag);
+			return all.Length > 0 ? all[0] : null;
+		}
+
+		public static GameObject FindGameObjectWithTag(string tag)
+		{
+			return FindWithTag(tag);
+		}
+
+		public static GameObject[] FindGameObjectsWithTag(string tag)
+		{
+			List<GameObject> list = new List<GameObject>();
+			foreach (GameObject go in Engine.SceneObjects())
+			{
+				if (go.m_tag == tag && go.activeInHierarchy)
+				{
+					list.Add(go);
+				}
+			}
+			return list.ToArray();
+		}
+	}
+
+	/// <summary>Options of SendMessage (the stand-in never requires a receiver).</summary>
+	public enum SendMessageOptions
+	{
+		RequireReceiver,
+		DontRequireReceiver
+	}
+
+	/// <summary>A part attached to a GameObject.</summary>
+	public class Component : Object
+	{
+		[NonSerialized] internal GameObject m_gameObject;
+		[NonSerialized] internal bool m_awoken;
+		[NonSerialized] internal bool m_started;
+
+		public GameObject gameObject { get { return m_gameObject; } }
+		public Transform transform { get { return m_gameObject.transform; } }
+
+		public override string name
+		{
+			get { return m_gameObject != null ? m_gameObject.name : m_name; }
+			set { if ((object)m_gameObject != null) m_gameObject.name = value; }
+		}
+
+		public string tag
+		{
+			get { return m_gameObject.tag; }
+			set { m_gameObject.tag = value; }
+		}
+
+		public bool CompareTag(string tag)
+		{
+			return m_gameObject.tag == tag;
+		}
+
+		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
+		public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
+		public T GetComponent<T>() where T : Component { return m_gameObject.GetComponent<T>(); }
+		public Component[] GetComponents(Type type) { return m_gameObject.GetComponents(type); }
+		public T[] GetComponents<T>() where T : Component { return m_gameObject.GetComponents<T>(); }
+		public T GetComponentInChildren<T>() where T : Component { return m_gameObject.GetComponentInChildren<T>(); }
+		public Component GetComponentInChildren(Type type) { return m_gameObject.GetComponentInChildren(type); }
+		public T[] GetComponentsInChildren<T>() where T : Component { return m_gameObject.GetComponentsInChildren<T>(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return m_gameObject.GetComponentsInChildren(type, includeInactive); }
+
+		public Animation animation { get { return m_gameObject.animation; } }
+		public Renderer renderer { get { return m_gameObject.renderer; } }
+		public Collider collider { get { return m_gameObject.collider; } }
+		public Rigidbody rigidbody { get { return m_gameObject.rigidbody; } }
+		public AudioSource audio { get { return m_gameObject.audio; } }
+		public Camera camera { get { return m_gameObject.camera; } }
+		public ParticleSystem particleSystem { get { return m_gameObject.particleSystem; } }
+
+		public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
+		public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
+
+		/// <summary>Engine hooks of the stand-in's own components (not messages).</summary>
+		internal virtual void OnEngineEnable()
+		{
+		}
+
+		internal virtual void OnEngineDisable()
+		{
+		}
+
+		/// <summary>After Instantiate copied the fields: fix what must not be shared.</summary>
+		internal virtual void OnEngineCloned(Component source)
+		{
+		}
+	}
+
+	/// <summary>A component that can be enabled and disabled.</summary>
+	public class Behaviour : Component
+	{
+		internal bool m_enabled = true;
+
+		public bool enabled
+		{
+			get { return m_enabled; }
+			set
+			{
+				if (m_enabled == value)
+				{
+					return;
+				}
+				m_enabled = value;
+				Engine.EnabledChanged(this);
+			}
+		}
+	}
+
+	/// <summary>Base of game scripts: messages by reflection and coroutines.</summary>
+	public class MonoBehaviour : Behaviour
+	{
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			return Engine.StartCoroutine(this, routine, null);
+		}
+
+		public Coroutine StartCoroutine(string methodName)
+		{
+			return StartCoroutine(methodName, null);
+		}
+
+		public Coroutine StartCoroutine(string methodName, object value)
+		{
+			System.Reflection.MethodInfo m = Engine.FindMethod(GetType(), methodName);
+			if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
+			{
+				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+				return null;
+			}
+			object[] args = m.GetParameters().Length == 1 ? new object[] { value } : new object[0];
+			IEnumerator routine = (IEnumerator)m.Invoke(this, args);
+			return Engine.StartCoroutine(this, routine, methodName);
+		}
+
+		public void StopCoroutine(string methodName)
+		{
+			foreach (Coroutine c in Engine.s_coroutines)
+			{
+				if (c.m_owner == this && c.m_methodName == methodName)
+				{
+					c.m_done = true;
+				}
+			}
+		}
+
+		public void StopAllCoroutines()
+		{
+			foreach (Coroutine c in Engine.s_coroutines)
+			{
+				if (c.m_owner == this)
+				{
+					c.m_done = true;
+				}
+			}
+		}
+
+		public void Invoke(string methodName, float time)
+		{
+			StartCoroutine(Engine.InvokeLater(this, methodName, time));
+		}
+
+		public static void print(object message)
+		{
+			Debug.Log(message);
+		}
+	}
+
+	/// <summary>Base of what a coroutine can yield.</summary>
+	public class YieldInstruction
+	{
+	}
+
+	/// <summary>Suspends a coroutine for seconds of scaled time.</summary>
+	public sealed class WaitForSeconds : YieldInstruction
+	{
+		internal float m_seconds;
+
+		public WaitForSeconds(float seconds)
+		{
+			m_seconds = seconds;
+		}
+	}
+
+	/// <summary>Resumes the coroutine next frame (no rendering here).</summary>
+	public sealed class WaitForEndOfFrame : YieldInstruction
+	{
+	}
+
+	/// <summary>Resumes the coroutine next frame.</summary>
+	public sealed class WaitForFixedUpdate : YieldInstruction
+	{
+	}
+
+	/// <summary>A running coroutine: a stack of nested enumerators and what it waits for.</summary>
+	public sealed class Coroutine : YieldInstruction
+	{
+		internal List<IEnumerator> m_stack = new List<IEnumerator>();
+		internal MonoBehaviour m_owner;
+		internal string m_methodName;
+		internal object m_wait;
+		internal float m_waitUntil;
+		internal int m_frame;
+		internal bool m_done;
+	}
+
+	/// <summary>Attribute: serialize a private field (copied by Instantiate).</summary>
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class SerializeField : Attribute
+	{
+	}
+
+	/// <summary>Attribute: hide a field in the inspector (no effect here).</summary>
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class HideInInspector : Attribute
+	{
+	}
+
+	/// <summary>Attribute: place in the component menu (no effect here).</summary>
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class AddComponentMenu : Attribute
+	{
+		public AddComponentMenu(string menuName)
+		{
+		}
+	}
+
+	/// <summary>Attribute: required components (no effect here).</summary>
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute
+	{
+		public RequireComponent(Type type)
+		{
+		}
+	}
+
+	/// <summary>Attribute: run in edit mode (no effect here).</summary>
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class ExecuteInEditMode : Attribute
+	{
+	}
+
+	/// <summary>A reference to an engine-internal object (AnimationState); null-like when gone.</summary>
+	public class TrackedReference
+	{
+		public static implicit operator bool(TrackedReference r)
+		{
+			return (object)r != null;
+		}
+
+		public static bool operator ==(TrackedReference a, TrackedReference b)
+		{
+			return ReferenceEquals(a, b);
+		}
+
+		public static bool operator !=(TrackedReference a, TrackedReference b)
+		{
+			return !ReferenceEquals(a, b);
+		}
+
+		public override bool Equals(object o)
+		{
+			return ReferenceEquals(this, o);
+		}
+
+		public override int GetHashCode()
+		{
+			return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
+		}
+	}
+
+	/// <summary>A data asset made in code.</summary>
+	public class ScriptableObject : Object
+	{
+		public static T CreateInstance<T>() where T : ScriptableObject
+		{
+			return (T)CreateInstance(typeof(T));
+		}
+
+		public static ScriptableObject CreateInstance(Type type)
+		{
+			ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+			Engine.Invoke(so, "Awake", null, false);
+			Engine.Invoke(so, "OnEnable", null, false);
+			return so;
+		}
+	}
+}

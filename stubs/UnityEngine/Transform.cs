@@ -1,0 +1,259 @@
+// Part of the stand-in for the Unity engine (headless): Transform, the hierarchy and world placement.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	/// <summary>Coordinate space of Rotate and Translate.</summary>
+	public enum Space
+	{
+		World,
+		Self
+	}
+
+	/// <summary>Position, rotation and scale relative to the parent; the parent/children hierarchy.</summary>
+	public class Transform : Component, IEnumerable
+	{
+		[System.NonSerialized] internal Transform m_parent;
+		[System.NonSerialized] internal List<Transform> m_children = new List<Transform>();
+		Vector3 m_localPosition = Vector3.zero;
+		Quaternion m_localRotation = Quaternion.identity;
+		Vector3 m_localScale = Vector3.one;
+
+		public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; } }
+		public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value; } }
+		public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; } }
+
+		public Vector3 position
+		{
+			get { return (object)m_parent != null ? m_parent.TransformPoint(m_localPosition) : m_localPosition; }
+			set { m_localPosition = (object)m_parent != null ? m_parent.InverseTransformPoint(value) : value; }
+		}
+
+		public Quaternion rotation
+		{
+			get { return (object)m_parent != null ? m_parent.rotation * m_localRotation : m_localRotation; }
+			set { m_localRotation = (object)m_parent != null ? Quaternion.Inverse(m_parent.rotation) * value : value; }
+		}
+
+		public Vector3 lossyScale
+		{
+			get { return (object)m_parent != null ? Vector3.Scale(m_parent.lossyScale, m_localScale) : m_localScale; }
+		}
+
+		public Vector3 eulerAngles
+		{
+			get { return rotation.eulerAngles; }
+			set { rotation = Quaternion.Euler(value); }
+		}
+
+		public Vector3 localEulerAngles
+		{
+			get { return m_localRotation.eulerAngles; }
+			set { m_localRotation = Quaternion.Euler(value); }
+		}
+
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
+		public Vector3 up { get { return rotation * Vector3.up; } }
+		public Vector3 right { get { return rotation * Vector3.right; } }
+
+		/// <summary>Setting keeps the world placement, as Unity does.</summary>
+		public Transform parent
+		{
+			get { return m_parent; }
+			set { SetParent(value); }
+		}
+
+		public void SetParent(Transform newParent)
+		{
+			if ((object)newParent == m_parent)
+			{
+				return;
+			}
+			Vector3 pos = position;
+			Quaternion rot = rotation;
+			Vector3 scale = lossyScale;
+			bool wasActive = gameObject.activeInHierarchy;
+			if ((object)m_parent != null)
+			{
+				m_parent.m_children.Remove(this);
+			}
+			m_parent = newParent;
+			if ((object)newParent != null)
+			{
+				newParent.m_children.Add(this);
+				if (newParent.gameObject.m_isAsset && !gameObject.m_isAsset)
+				{
+					Engine.MakeAsset(gameObject);
+				}
+			}
+			position = pos;
+			rotation = rot;
+			Vector3 ps = (object)m_parent != null ? m_parent.lossyScale : Vector3.one;
+			m_localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+			if (wasActive != gameObject.activeInHierarchy)
+			{
+				Engine.ActivationChanged(gameObject, !wasActive);
+			}
+		}
+
+		static float Div(float a, float b)
+		{
+			return b == 0 ? a : a / b;
+		}
+
+		public Transform root
+		{
+			get
+			{
+				Transform t = this;
+				while ((object)t.m_parent != null)
+				{
+					t = t.m_parent;
+				}
+				return t;
+			}
+		}
+
+		public int childCount { get { return m_children.Count; } }
+
+		public Transform GetChild(int index)
+		{
+			return m_children[index];
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			return new List<Transform>(m_children).GetEnumerator();
+		}
+
+		/// <summary>A child by name, or a path "a/b" of names.</summary>
+		public Transform Find(string name)
+		{
+			Transform t = this;
+			foreach (string part in name.Split('/'))
+			{
+				Transform next = null;
+				foreach (Transform c in t.m_children)
+				{
+					if (c.gameObject.name == part && !c.m_destroyed)
+					{
+						next = c;
+						break;
+					}
+				}
+				if ((object)next == null)
+				{
+					return null;
+				}
+				t = next;
+			}
+			return t;
+		}
+
+		public Transform FindChild(string name)
+		{
+			return Find(name);
+		}
+
+		public bool IsChildOf(Transform parent)
+		{
+			for (Transform t = this; (object)t != null; t = t.m_parent)
+			{
+				if ((object)t == parent)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		public Vector3 TransformPoint(Vector3 p)
+		{
+			Vector3 local = m_localPosition + m_localRotation * Vector3.Scale(m_localScale, p);
+			return (object)m_parent != null ? m_parent.TransformPoint(local) : local;
+		}
+
+		public Vector3 InverseTransformPoint(Vector3 p)
+		{
+			Vector3 inParent = (object)m_parent != null ? m_parent.InverseTransformPoint(p) : p;
+			Vector3 v = Quaternion.Inverse(m_localRotation) * (inParent - m_localPosition);
+			return new Vector3(Div(v.x, m_localScale.x), Div(v.y, m_localScale.y), Div(v.z, m_localScale.z));
+		}
+
+		public Vector3 TransformDirection(Vector3 d)
+		{
+			return rotation * d;
+		}
+
+		public Vector3 InverseTransformDirection(Vector3 d)
+		{
+			return Quaternion.Inverse(rotation) * d;
+		}
+
+		public void Translate(Vector3 translation)
+		{
+			Translate(translation, Space.Self);
+		}
+
+		public void Translate(Vector3 translation, Space relativeTo)
+		{
+			position += relativeTo == Space.World ? translation : TransformDirection(translation);
+		}
+
+		public void Translate(float x, float y, float z)
+		{
+			Translate(new Vector3(x, y, z));
+		}
+
+		public void Rotate(Vector3 eulerAngles)
+		{
+			Rotate(eulerAngles, Space.Self);
+		}
+
+		public void Rotate(Vector3 eulerAngles, Space relativeTo)
+		{
+			Quaternion q = Quaternion.Euler(eulerAngles);
+			if (relativeTo == Space.Self)
+			{
+				m_localRotation = m_localRotation * q;
+			}
+			else
+			{
+				rotation = q * rotation;
+			}
+		}
+
+		public void Rotate(float x, float y, float z)
+		{
+			Rotate(new Vector3(x, y, z));
+		}
+
+		public void LookAt(Vector3 worldPosition)
+		{
+			LookAt(worldPosition, Vector3.up);
+		}
+
+		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+		{
+			Vector3 d = worldPosition - position;
+			if (d.sqrMagnitude > 1e-12f)
+			{
+				rotation = Quaternion.LookRotation(d, worldUp);
+			}
+		}
+
+		public void LookAt(Transform target)
+		{
+			LookAt(target.position);
+		}
+
+		internal override void OnEngineCloned(Component source)
+		{
+			Transform s = (Transform)source;
+			m_localPosition = s.m_localPosition;
+			m_localRotation = s.m_localRotation;
+			m_localScale = s.m_localScale;
+		}
+	}
+}
