@@ -1,0 +1,271 @@
+// Stands in for NGUI (Tasharen Entertainment's UI plug-in): the widgets, buttons, slider, grid,
+// scroll panel and localization the game's scripts call, each doing its part headless. NGUI's
+// camera (its press, hover and click events) is played by the engine's driver: `click NAME` sends
+// OnPress(true), OnPress(false) and OnClick to the object.
+
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// Base of NGUI's drawn elements: a tint colour, whose alpha can be set alone.
+/// </summary>
+public abstract class UIWidget : MonoBehaviour
+{
+	private Color m_color = Color.white;
+
+	public Color color
+	{
+		get
+		{
+			return m_color;
+		}
+		set
+		{
+			m_color = value;
+		}
+	}
+
+	public float alpha
+	{
+		get
+		{
+			return m_color.a;
+		}
+		set
+		{
+			m_color = new Color(m_color.r, m_color.g, m_color.b, value);
+		}
+	}
+}
+
+/// <summary>
+/// A text widget: the text it shows.
+/// </summary>
+public class UILabel : UIWidget
+{
+	private string m_text = "";
+
+	public string text
+	{
+		get
+		{
+			return m_text;
+		}
+		set
+		{
+			m_text = value ?? "";
+		}
+	}
+}
+
+/// <summary>
+/// An image widget: the name of the atlas sprite it shows.
+/// </summary>
+public class UISprite : UIWidget
+{
+	private string m_spriteName = "";
+
+	public string spriteName
+	{
+		get
+		{
+			return m_spriteName;
+		}
+		set
+		{
+			m_spriteName = value ?? "";
+		}
+	}
+}
+
+/// <summary>
+/// A button that shows its normal, hover and pressed sprites on its target sprite as NGUI's
+/// camera sends it OnHover and OnPress.
+/// </summary>
+public class UIImageButton : MonoBehaviour
+{
+	public UISprite target;
+	public string normalSprite;
+	public string hoverSprite;
+	public string pressedSprite;
+
+	void Awake()
+	{
+		if(target == null)
+		{
+			target = gameObject.GetComponentInChildren<UISprite>();
+		}
+	}
+
+	void OnEnable()
+	{
+		Show(normalSprite);
+	}
+
+	void OnHover(bool isOver)
+	{
+		Show(isOver ? hoverSprite : normalSprite);
+	}
+
+	void OnPress(bool pressed)
+	{
+		Show(pressed ? pressedSprite : normalSprite);
+	}
+
+	private void Show(string sprite)
+	{
+		if(target != null && !string.IsNullOrEmpty(sprite))
+		{
+			target.spriteName = sprite;
+		}
+	}
+}
+
+/// <summary>
+/// A slider from 0 to 1; a change of value is sent to its object's scripts as
+/// OnSliderChange(float), as NGUI's slider does with its event receiver.
+/// </summary>
+public class UISlider : MonoBehaviour
+{
+	private float m_value = 1f;
+
+	public float sliderValue
+	{
+		get
+		{
+			return m_value;
+		}
+		set
+		{
+			float newValue = Mathf.Clamp(value, 0f, 1f);
+			if(newValue != m_value)
+			{
+				m_value = newValue;
+				gameObject.SendMessage("OnSliderChange", newValue, SendMessageOptions.DontRequireReceiver);
+			}
+		}
+	}
+}
+
+/// <summary>
+/// Lays its active children out in a grid of cells, sorted by name, one row of NGUI's default
+/// 200 x 200 cells (NGUI's maxPerLine 0), keeping each child's depth.
+/// </summary>
+public class UIGrid : MonoBehaviour
+{
+	private float m_cellWidth = 200f;
+	private float m_cellHeight = 200f;
+	private int m_maxPerLine = 0;
+
+	void Start()
+	{
+		Reposition();
+	}
+
+	public void Reposition()
+	{
+		List<Transform> children = new List<Transform>();
+		foreach(Transform child in transform)
+		{
+			if(child.gameObject.activeSelf)
+			{
+				children.Add(child);
+			}
+		}
+
+		int x = 0;
+		int y = 0;
+		foreach(Transform child in children.OrderBy(c => c.name, StringComparer.Ordinal))
+		{
+			child.localPosition = new Vector3(m_cellWidth * x, -m_cellHeight * y, child.localPosition.z);
+			if(++x >= m_maxPerLine && m_maxPerLine > 0)
+			{
+				x = 0;
+				++y;
+			}
+		}
+	}
+}
+
+/// <summary>
+/// A scrolling panel; ResetPosition scrolls it back to where it started.
+/// </summary>
+public class UIDraggablePanel : MonoBehaviour
+{
+	private Vector3 m_startPosition;
+
+	void Awake()
+	{
+		m_startPosition = transform.localPosition;
+	}
+
+	public void ResetPosition()
+	{
+		transform.localPosition = m_startPosition;
+	}
+}
+
+/// <summary>
+/// The drag area of a scrolling panel: the panel it scrolls (by default the first one above it).
+/// </summary>
+public class UIDragPanelContents : MonoBehaviour
+{
+	public UIDraggablePanel draggablePanel;
+
+	void Awake()
+	{
+		for(Transform parent = transform; draggablePanel == null && parent != null; parent = parent.parent)
+		{
+			draggablePanel = parent.GetComponent<UIDraggablePanel>();
+		}
+	}
+}
+
+/// <summary>
+/// Puts the text of its key on its object's label. Texts come from the TextAsset registered as
+/// the resource "English" (NGUI's "KEY = text" lines); where no text is known the key itself is shown.
+/// </summary>
+public class UILocalize : MonoBehaviour
+{
+	public string key;
+
+	void Start()
+	{
+		Localize();
+	}
+
+	public void Localize()
+	{
+		UILabel label = GetComponent<UILabel>();
+		if(label == null)
+		{
+			return;
+		}
+		if(string.IsNullOrEmpty(key))
+		{
+			key = label.text;
+		}
+		label.text = Lookup(key);
+	}
+
+	private static string Lookup(string key)
+	{
+		TextAsset texts = Resources.Load("English") as TextAsset;
+		if(string.IsNullOrEmpty(key) || texts == null || texts.bytes == null)
+		{
+			return key;
+		}
+		foreach(string line in Encoding.UTF8.GetString(texts.bytes).Split('\n'))
+		{
+			int equals = line.IndexOf('=');
+			if(equals > 0 && line.Substring(0, equals).Trim() == key)
+			{
+				return line.Substring(equals + 1).Trim().Replace("\\n", "\n");
+			}
+		}
+		return key;
+	}
+}
