@@ -351,8 +351,8 @@ namespace UnityEngine
 				s.m_fresh = false;
 				float to = from + dt * s.speed;
 				s.time = to;
-				float len = s.length;
-				WrapMode mode = s.wrapMode != WrapMode.Default ? s.wrapMode : (wrapMode != WrapMode.Default ? wrapMode : s.clip.wrapMode);
+				float len = EffectiveLength(s);
+				WrapMode mode = s.wrapMode != WrapMode.Default ? s.wrapMode : (wrapMode != WrapMode.Default || s.clip == null ? wrapMode : s.clip.wrapMode);
 				if (mode == WrapMode.Loop && len > 0 && to >= len)
 				{
 					int version = s.m_version;
@@ -364,7 +364,7 @@ namespace UnityEngine
 					}
 					continue;
 				}
-				if (len <= 0 || to < len || mode == WrapMode.ClampForever || mode == WrapMode.PingPong)
+				if (to < len || mode == WrapMode.ClampForever || mode == WrapMode.PingPong)
 				{
 					FireEvents(s, from, Math.Min(to, len), includeFrom);
 					continue;
@@ -378,6 +378,16 @@ namespace UnityEngine
 				}
 			}
 			StartQueued();
+		}
+
+		/// <summary>The clip's length; a clip left at length 0 lasts until its last event.</summary>
+		static float EffectiveLength(AnimationState s)
+		{
+			if (s.length > 0 || s.clip == null || s.clip.m_events.Count == 0)
+			{
+				return s.length;
+			}
+			return s.clip.m_events[s.clip.m_events.Count - 1].time;
 		}
 
 		void StartQueued()

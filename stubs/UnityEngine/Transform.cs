@@ -247,13 +247,5 @@ namespace UnityEngine
 		{
 			LookAt(target.position);
 		}
-
-		internal override void OnEngineCloned(Component source)
-		{
-			Transform s = (Transform)source;
-			m_localPosition = s.m_localPosition;
-			m_localRotation = s.m_localRotation;
-			m_localScale = s.m_localScale;
-		}
 	}
 }
