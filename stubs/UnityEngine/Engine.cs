@@ -429,7 +429,7 @@ namespace UnityEngine
 				foreach (Component c in new List<Component>(go.m_components))
 				{
 					MonoBehaviour mb = c as MonoBehaviour;
-					if ((object)mb != null && mb.m_started && mb.m_enabled && !mb.m_destroyed && !go.m_destroyed
+					if ((object)mb != null && mb.m_startDone && mb.m_enabled && !mb.m_destroyed && !go.m_destroyed
 						&& go.activeInHierarchy && FindMethod(mb.GetType(), name) != null)
 					{
 						Invoke(mb, name, null, false);
@@ -446,10 +446,10 @@ namespace UnityEngine
 				foreach (Component c in new List<Component>(go.m_components))
 				{
 					MonoBehaviour mb = c as MonoBehaviour;
-					if ((object)mb != null && !mb.m_started && mb.m_awoken && mb.m_enabled && !mb.m_destroyed
+					if ((object)mb != null && !mb.m_startDone && mb.m_awoken && mb.m_enabled && !mb.m_destroyed
 						&& !go.m_destroyed && go.activeInHierarchy)
 					{
-						mb.m_started = true;
+						mb.m_startDone = true;
 						Invoke(mb, "Start", null, false);
 					}
 				}

@@ -435,7 +435,7 @@ namespace UnityEngine
 	{
 		[NonSerialized] internal GameObject m_gameObject;
 		[NonSerialized] internal bool m_awoken;
-		[NonSerialized] internal bool m_started;
+		[NonSerialized] internal bool m_startDone;
 
 		public GameObject gameObject { get { return m_gameObject; } }
 		public Transform transform { get { return m_gameObject.transform; } }
