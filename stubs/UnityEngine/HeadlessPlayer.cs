@@ -494,6 +494,10 @@ namespace UnityEngine
 			foreach (Component c in new List<Component>(go.m_components))
 			{
 				sb.Append('\n').Append(c.GetType().Name).Append(':');
+				if (c is Behaviour)
+				{
+					sb.Append("\n  enabled = ").Append(((Behaviour)c).enabled);
+				}
 				for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 				{
 					foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public))
