@@ -390,7 +390,8 @@ namespace UnityEngine
 					case "key":
 						{
 							KeyCode key;
-							if (args.Length != 1 || !Enum.TryParse(args[0], true, out key) || !Enum.IsDefined(typeof(KeyCode), key))
+							string keyName = args.Length == 1 && args[0].Length == 1 && char.IsDigit(args[0][0]) ? "Alpha" + args[0] : rest;
+							if (args.Length != 1 || !Enum.TryParse(keyName, true, out key) || !Enum.IsDefined(typeof(KeyCode), key))
 							{
 								return "unknown key: " + rest;
 							}
