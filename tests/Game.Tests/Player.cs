@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is static state: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game as the start does, on a PlayerPrefs file of the test's own, and drives it with
+/// the player's typed commands.
+/// </summary>
+public static class Player
+{
+	/// <summary>
+	/// A fresh PlayerPrefs file (and Steam stand-in state beside it) for a test that starts anew.
+	/// </summary>
+	public static string NewPrefsFile()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		string file = Path.Combine(dir, "playerprefs.txt");
+		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", file);
+		return file;
+	}
+
+	/// <summary>
+	/// Starts the program on the current PlayerPrefs file (a new one unless keepPrefs) at build index 0.
+	/// </summary>
+	public static void Start(bool keepPrefs = false)
+	{
+		if (!keepPrefs || Environment.GetEnvironmentVariable("PLAYERPREFS_FILE") == null)
+		{
+			NewPrefsFile();
+		}
+		HeadlessPlayer.Reset();
+		Program.Register();
+		HeadlessPlayer.Boot();
+	}
+
+	/// <summary>
+	/// Runs typed commands, one a line, and returns their answers.
+	/// </summary>
+	public static string Type(params string[] commands)
+	{
+		string answers = "";
+		foreach (string command in commands)
+		{
+			answers += HeadlessPlayer.Execute(command) + "\n";
+		}
+		return answers;
+	}
+}
