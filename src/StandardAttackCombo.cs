@@ -71,7 +71,7 @@ public class StandardAttackCombo : Combo
 	{
 		// In the tutorial only the main state counts, PlayerSpecial is not accepted, and isAlive
 		// is not checked.
-		if (puzzleManager.puzzleState == PuzzleManager.PuzzleState.NormalMode) {	
+		if (puzzleManager.puzzleState == TutorialPuzzleManager.PuzzleState.NormalMode) {	
 			Token.TokenType key = comboKey.keyTokens[0].type;
 			for(int i = 0; i < partyList.Count; i++) {
 				Character chara = partyList[i];
