@@ -6,16 +6,144 @@ using UnityEngine;
 /// </summary>
 public static class MenuScenes
 {
+	static readonly string[] s_backgrounds = { "Planes", "Mountains", "Forest_Dark", "Cave_Mouth", "Cave_Jagged", "Lava_Tubes", "Dungeon", "Crystal", "Yggdra", "Chaos" };
+
+	static readonly string[] s_soundtrackClips =
+	{
+		"SE_Scarlet In Pitch Black", "SE_Varmint Hunters Var1", "SE_Varmint Hunters Var2", "SE_Varmint Hunters Var3", "SE_Varmint Hunters LVL UP",
+		"SE_Troublesome Foe", "SE_Beast Bruisers Var1", "SE_Beast Bruisers Var2", "SE_Beast Bruisers Var3", "SE_Beast Bruisers LVL UP",
+		"SE_Demon Slayers Var1", "SE_Demon Slayers Var2", "SE_Demon Slayers Var3", "SE_Demon Slayers LVL UP", "SE_Progress",
+		"SE_Defying The Dark One_Intro", "SE_Defying The Dark One_Loop", "SE_Collapse", "SE_Overcome",
+		"PP_Battle1_interlude", "PP_Battle1_main", "PP_Boss", "PP_Battle2", "PP_Battle2_interlude", "PP_Battle3", "PP_Battle3_interlude",
+		"PP_Boss_Win", "PP_Game_Over", "PP_Final_Boss_Win",
+		"CN_YOUNG HORIZON LOOP", "CN_YOUNG HORIZON INTERLUDE", "CN_On Wings of Aggression LOOP", "CN_Fortune Favours the Brave LOOP",
+		"CN_Fortune Favours the Brave INTERLUDE", "CN_SuperNOVA LOOP", "CN_SuperNOVA Interlude LOOP", "CN_Boss_Win", "CN_Game_Over", "CN_Final_Boss_Win",
+		"BK_It's Chip to be Square_loop", "BK_Plodding(loop)", "BK_Plodding_Interlude", "BK_Skull Caver", "BK_Jumpkick Competition(loop)",
+		"BK_Jumpkick Competition_Interlude", "BK_Acro Circus Loop", "BK_Acro Circus Loop_Interlude", "BK_Boss_Win", "BK_Game_Over", "BK_Final_Boss_Win",
+		"EP_Battle March", "EP_Under a Gray Sky", "EP_Under a Gray Sky Interlude", "EP_Face of the Enemy", "EP_Skirmish", "EP_Skirmish Interlude",
+		"EP_Clash of Iron", "EP_Clash of Iron Interlude", "EP_Boss_Win", "EP_Game_Over", "EP_Final_Boss_Win"
+	};
+
+	/// <summary>
+	/// The splash: the settings loader and DalreDor that later scenes use, the input manager, the
+	/// two wizards and logos, and an intro clip that summons the logos; a tap fades them out.
+	/// </summary>
 	public static void BuildSplash()
 	{
+		Build.Add<SettingsLoader>("SettingsLoader", null);
+		Build.Add<DalreDor>("DalreDor", null);
+		Build.Add<InputManager>("InputManager", null);
+		SplashScreen splash = Build.Add<SplashScreen>("SplashScreen", null);
+		splash.gameObject.AddComponent<AudioSource>();
+		splash.m_isStandalone = true;
+		splash.m_audioSummon = Build.Sound("Summon", 1f);
+		splash.m_poofParticle = Build.Prefab<ParticleSystem>("Poof").gameObject;
+		splash.m_torvovikLogo = Build.Add<UISprite>("TorvovikLogo", null).gameObject;
+		splash.m_alleRixLogo = Build.Add<UISprite>("AlleRixLogo", null).gameObject;
+		splash.m_transition = Build.Object("Transition", null);
+		splash.m_torvovikLogo.SetActive(false);
+		splash.m_alleRixLogo.SetActive(false);
+		splash.m_transition.SetActive(false);
+		splash.m_wizard01 = Wizard("Wizard01");
+		splash.m_wizard02 = Wizard("Wizard02");
+		Build.Clip(splash.gameObject, "SplashIntro", 3f, Build.Event(0.5f, "SummonAnim"), Build.Event(1f, "ShowLogo", 0),
+			Build.Event(2f, "HexAnim"), Build.Event(2.5f, "ShowLogo", 1)).playAutomatically = true;
 	}
 
+	static Animation Wizard(string name)
+	{
+		GameObject wizard = Build.Object(name, null);
+		Build.Clip(wizard, "idle", 1f);
+		Build.Clip(wizard, "attack", 1f);
+		return Build.Clip(wizard, "hex", 1f);
+	}
+
+	/// <summary>
+	/// The loading scene: its loader, the looping loading icon and the help text label.
+	/// </summary>
 	public static void BuildLoading()
 	{
+		SceneLoader loader = Build.Add<SceneLoader>("SceneLoader", null);
+		loader.m_isStandalone = true;
+		loader.m_text = Build.Label("HelpText", null, "");
+		loader.m_loadingIcon = Build.Clip(Build.Object("LoadingIcon", null), "SceneLoading", 1f);
+		loader.m_loadingIcon.wrapMode = WrapMode.Loop;
 	}
 
+	/// <summary>
+	/// The main menu: MainMenu with its intro, leave and tutorial-leave clips, the menu music, the
+	/// menu characters, and the main panel whose buttons the intro shows one by one.
+	/// </summary>
 	public static void BuildMainMenu()
 	{
+		MainMenu menu = Build.Add<MainMenu>("MainMenu", null);
+		menu.gameObject.AddComponent<AudioSource>();
+		menu.m_audioTransition = Build.Sound("Transition", 1f);
+		menu.m_settingsLoaderOBJ = Build.Prefab<SettingsLoader>("SettingsLoader").gameObject;
+		menu.m_menuMusic = Build.Add<AudioSource>("MenuMusic", null);
+		menu.m_menuMusic.gameObject.tag = "music";
+		menu.m_menuMusic.loop = true;
+		menu.m_menuCharSpawn = Build.Object("MenuCharSpawn", null).transform;
+		menu.m_menuChars = new GameObject[]
+		{
+			HeadlessPlayer.CreatePrefab("MenuFighter"), HeadlessPlayer.CreatePrefab("MenuHealer"),
+			HeadlessPlayer.CreatePrefab("MenuMage"), HeadlessPlayer.CreatePrefab("MenuArcher")
+		};
+
+		Transform panel = Build.Object("MainPanel", null).transform;
+		GameObject background = Build.Add<UISprite>("BackgroundPanel", null).gameObject;
+		background.SetActive(false);
+		UILabel label;
+		PlayButton play = Button<PlayButton>("PlayButton", panel, "Play", out label);
+		play.m_buttonText = label;
+		play.m_mainMenuObject = menu.gameObject;
+		DifficultyButton difficulty = Button<DifficultyButton>("DifficultyButton", panel, "Normal", out label);
+		difficulty.m_buttonText = label;
+		EndlessButton endless = Button<EndlessButton>("EndlessButton", panel, "Endless", out label);
+		endless.m_buttonText = label;
+		endless.m_mainMenuObject = menu.gameObject;
+		MainMenuLeaderboardsButton leaderboards = Button<MainMenuLeaderboardsButton>("MainMenuLeaderboardsButton", panel, "Leaderboards", out label);
+		leaderboards.m_buttonText = label;
+		MainMenuAchievementsButton achievements = Button<MainMenuAchievementsButton>("MainMenuAchievementsButton", panel, "Achievements", out label);
+		achievements.m_buttonText = label;
+		Button<MainMenuQuitButton>("MainMenuQuitButton", panel, "Quit", out label);
+
+		menu.m_menuButtons = new GameObject[panel.childCount];
+		AnimationEvent[] bounces = new AnimationEvent[panel.childCount];
+		for (int i = 0; i < panel.childCount; i++)
+		{
+			menu.m_menuButtons[i] = panel.GetChild(i).gameObject;
+			menu.m_menuButtons[i].SetActive(false);
+			Build.Clip(menu.m_menuButtons[i], "ButtonIntroBounce", 0.3f);
+			bounces[i] = Build.Event(0.2f + 0.1f * i, "AnimEvent_ButtonBounce", i);
+		}
+		Build.Clip(menu.gameObject, "MenuIntro", 0.3f + 0.1f * panel.childCount, bounces);
+		Leave(menu.gameObject, "LeaveMenu", 1);
+		// The intro, the first clip added, is the default clip: it plays as the menu starts.
+		Leave(menu.gameObject, "LeaveMenu_Tutorial", 3).playAutomatically = true;
+	}
+
+	/// <summary>
+	/// A leave clip of the main menu: the transition sound, the music fade-out (1 s), then the level load.
+	/// </summary>
+	static Animation Leave(GameObject menu, string clip, int sceneNum)
+	{
+		return Build.Clip(menu, clip, 1.3f, Build.Event(0f, "AnimEvent_PlayTransitionEffect"), Build.Event(0.1f, "AnimEvent_FadeOut"),
+			Build.Event(1.3f, "AnimEventLoadLevel", sceneNum));
+	}
+
+	/// <summary>
+	/// A clickable NGUI button named after its script: a sprite, an image button, an Animation for
+	/// its bounce clips, and a child label with the text.
+	/// </summary>
+	static T Button<T>(string name, Transform parent, string text, out UILabel label) where T : Component
+	{
+		GameObject go = Build.Object(name, parent);
+		go.AddComponent<UISprite>();
+		go.AddComponent<UIImageButton>();
+		go.AddComponent<Animation>();
+		label = Build.Label("Label", go.transform, text);
+		return go.AddComponent<T>();
 	}
 
 	public static void BuildTutorialPrompt()
@@ -26,7 +154,24 @@ public static class MenuScenes
 	{
 	}
 
+	/// <summary>
+	/// The Standalone backgrounds (blank, with the Background the menu and game scroll) and the
+	/// soundtrack clips, loaded by name.
+	/// </summary>
 	public static void RegisterResources()
 	{
+		for (int i = 0; i < s_backgrounds.Length; i++)
+		{
+			string name = "Standalone/BG_" + s_backgrounds[i] + "_PC";
+			Background bg = Build.Prefab<Background>(name);
+			bg.m_BGNum = i;
+			bg.m_layers = new Transform[0];
+			bg.m_particles = new ParticleSystem[0];
+			HeadlessPlayer.RegisterResource(name, bg.gameObject);
+		}
+		foreach (string clip in s_soundtrackClips)
+		{
+			HeadlessPlayer.RegisterResource(clip, Build.Sound(clip, 60f));
+		}
 	}
 }
