@@ -115,13 +115,11 @@ public class DalreDor : MonoBehaviour
                 if(m_steamInitialized)
                 {
                     Debug.Log("Current steam stats requested");
-                    // The delegate is passed to native code; the managed side holds no reference
-                    // to it, so it only has to last until RunCallbacks fires it.
-                    RequestCurrentStats(() =>
+                    RequestCurrentStats(KeepAlive<RequestStatsCallback>(() =>
                     {
                         Debug.Log("Steam stats are updated!");
                         m_singletonInstance.m_steamUserStatsAvailable = true;
-                    });
+                    }));
                 }
             }
             catch(DllNotFoundException e)
@@ -201,10 +199,10 @@ public class DalreDor : MonoBehaviour
             {
                 SetAchievement(id);
 
-                StoreStats((success) =>
+                StoreStats(KeepAlive<StoreStatsCallback>((success) =>
                 {
                     callback(success);
-                });
+                }));
             }
         }
         catch(DllNotFoundException e)
@@ -221,17 +219,17 @@ public class DalreDor : MonoBehaviour
             {
                 // Two-step chain: find the board, then upload to it with keep-best, so a lower
                 // score does not replace a higher one.
-                FindLeaderboard(board, (success, leaderboardId) =>
+                FindLeaderboard(board, KeepAlive<LeaderboardFindResultCallback>((success, leaderboardId) =>
                 {
                     if(success)
                     {
-                        UploadLeaderboardScore(leaderboardId, k_LeaderboardUploadScoreMethodKeepBest, score, (uploadSuccess) =>
+                        UploadLeaderboardScore(leaderboardId, k_LeaderboardUploadScoreMethodKeepBest, score, KeepAlive<UploadLeaderboardScoreCallback>((uploadSuccess) =>
                         {
                             if(callback != null)
                             {
                                 callback(uploadSuccess);
                             }
-                        });
+                        }));
                     }
                     else
                     {
@@ -240,7 +238,7 @@ public class DalreDor : MonoBehaviour
                             callback(false);
                         }
                     }
-                });
+                }));
             }
         }
         catch(DllNotFoundException e)
@@ -327,13 +325,13 @@ public class DalreDor : MonoBehaviour
                 ClearAchievement(achievementName);
             }
 
-            StoreStats((success) =>
+            StoreStats(KeepAlive<StoreStatsCallback>((success) =>
             {
                 if(callback != null)
                 {
                     callback(success);
                 }
-            });
+            }));
         }
         catch(DllNotFoundException e)
         {
@@ -342,6 +340,16 @@ public class DalreDor : MonoBehaviour
     }
 
     #region Private Helper Methods
+
+    // Native code holds only a function pointer, so a delegate the managed side dropped could be
+    // collected before RunCallbacks calls it; each one is kept here for the life of the game.
+    private static List<Delegate> m_nativeCallbacks = new List<Delegate>();
+
+    private static T KeepAlive<T>(T callback) where T : Delegate
+    {
+        m_nativeCallbacks.Add(callback);
+        return callback;
+    }
 
     private IAchievement[] CreateUnityAchievements()
     {
