@@ -18,6 +18,7 @@ public class StoreBackButton : MonoBehaviour
 		
 		if(!nope)
 		{
+			MainMenu.m_mainMenu.menuMode = MainMenu.MenuMode.MainMenu;
 			m_mainMenu.SetActiveRecursively(true);
 			
 			m_optionsMenu.SetActiveRecursively(false);	

@@ -92,7 +92,10 @@ public static class MenuScenes
 
 		Transform panel = Build.Object("MainPanel", null).transform;
 		GameObject background = Build.Add<UISprite>("BackgroundPanel", null).gameObject;
-		background.SetActive(false);
+		GameObject options = Build.Add<OptionsMenu>("OptionsPanel", null).gameObject;
+		GameObject credits = Build.Object("CreditsPanel", null);
+		GameObject bestiary = Build.Object("BestiaryPanel", null);
+		GameObject store = Build.Object("StorePanel", null);
 		UILabel label;
 		PlayButton play = Button<PlayButton>("PlayButton", panel, "Play", out label);
 		play.m_buttonText = label;
@@ -106,6 +109,18 @@ public static class MenuScenes
 		leaderboards.m_buttonText = label;
 		MainMenuAchievementsButton achievements = Button<MainMenuAchievementsButton>("MainMenuAchievementsButton", panel, "Achievements", out label);
 		achievements.m_buttonText = label;
+		MainMenuOptionsButton toOptions = Button<MainMenuOptionsButton>("MainMenuOptionsButton", panel, "Options", out label);
+		toOptions.m_mainMenu = panel.gameObject;
+		toOptions.m_optionsMenu = options;
+		toOptions.m_backgroundPanel = background;
+		MainMenuBestiaryButton toBestiary = Button<MainMenuBestiaryButton>("MainMenuBestiaryButton", panel, "Bestiary", out label);
+		toBestiary.m_mainMenu = panel.gameObject;
+		toBestiary.m_bestiaryMenu = bestiary;
+		toBestiary.m_backgroundPanel = background;
+		MainMenuStoreButton toStore = Button<MainMenuStoreButton>("MainMenuStoreButton", panel, "Store", out label);
+		toStore.m_mainMenu = panel.gameObject;
+		toStore.m_storeMenu = store;
+		toStore.m_backgroundPanel = background;
 		Button<MainMenuQuitButton>("MainMenuQuitButton", panel, "Quit", out label);
 
 		menu.m_menuButtons = new GameObject[panel.childCount];
@@ -119,8 +134,168 @@ public static class MenuScenes
 		}
 		Build.Clip(menu.gameObject, "MenuIntro", 0.3f + 0.1f * panel.childCount, bounces);
 		Leave(menu.gameObject, "LeaveMenu", 1);
+		BuildOptions(menu, panel.gameObject, options, credits, background);
+		BuildBestiary(panel.gameObject, bestiary, background);
+		BuildStore(panel.gameObject, store, background);
+		foreach (GameObject screen in new GameObject[] { background, options, credits, bestiary, store })
+		{
+			screen.SetActive(false);
+		}
+
 		// The intro, the first clip added, is the default clip: it plays as the menu starts.
 		Leave(menu.gameObject, "LeaveMenu_Tutorial", 3).playAutomatically = true;
+	}
+
+	/// <summary>
+	/// The options panel: the three volume sliders (master, music, SFX), colour-blind, fullscreen,
+	/// credits and tutorial buttons, the five soundtrack buttons and back; and the credits panel.
+	/// </summary>
+	static void BuildOptions(MainMenu menu, GameObject mainPanel, GameObject options, GameObject credits, GameObject background)
+	{
+		Transform panel = options.transform;
+		string[] volumes = { "MasterVolume", "MusicVolume", "SFXVolume" };
+		for (int i = 0; i < volumes.Length; i++)
+		{
+			VolumeSlider slider = Build.Add<VolumeSlider>(volumes[i], panel);
+			slider.gameObject.AddComponent<UISlider>();
+			slider.m_volumeType = i;
+		}
+		UILabel label;
+		Button<OptionsColorBlindButton>("OptionsColorBlindButton", panel, "", out label).m_buttonText = label;
+		Button<OptionsFullscreenButton>("OptionsFullscreenButton", panel, "", out label).m_buttonText = label;
+		OptionsCreditsButton toCredits = Button<OptionsCreditsButton>("OptionsCreditsButton", panel, "Credits", out label);
+		toCredits.m_optionsMenu = options;
+		toCredits.m_creditsMenu = credits;
+		Button<OptionsTutorialButton>("OptionsTutorialButton", panel, "Tutorial", out label);
+		Transform group = Build.Object("Soundtracks", panel).transform;
+		foreach (AudioManager.SoundtrackType type in System.Enum.GetValues(typeof(AudioManager.SoundtrackType)))
+		{
+			SoundtrackButton track = Button<SoundtrackButton>("SoundtrackButton" + ((int)type + 1), group, type.ToString(), out label);
+			track.m_soundtrackType = type;
+			track.m_soundtrackButtonGroup = group.gameObject;
+			track.m_mainMenu = menu;
+			track.m_selectedSprite = "Soundtrack_Selected";
+			track.m_unselectedSprite = "Soundtrack_Unselected";
+		}
+		OptionsBackButton back = Button<OptionsBackButton>("OptionsBackButton", panel, "Back", out label);
+		back.m_mainMenu = mainPanel;
+		back.m_optionsMenu = options;
+		back.m_backgroundPanel = background;
+
+		Build.Label("CreditsText", credits.transform, "Credits");
+		CreditsBackButton creditsBack = Button<CreditsBackButton>("CreditsBackButton", credits.transform, "Back", out label);
+		creditsBack.m_mainMenu = options;
+		creditsBack.m_optionsMenu = credits;
+	}
+
+	/// <summary>
+	/// The bestiary panel: the enemy entries (made first, as the tab group refreshes them when the
+	/// panel opens), the tab group with its three tabs and scroll panes, the rune entries, and back.
+	/// </summary>
+	static void BuildBestiary(GameObject mainPanel, GameObject bestiary, GameObject background)
+	{
+		BestiaryEnemies enemies = bestiary.AddComponent<BestiaryEnemies>();
+		BestiaryButtonGroup group = bestiary.AddComponent<BestiaryButtonGroup>();
+		Transform panel = bestiary.transform;
+		UILabel label;
+		GameObject[] tabs = new GameObject[3];
+		for (int i = 0; i < tabs.Length; i++)
+		{
+			BestiaryModeButton tab = Button<BestiaryModeButton>("BestiaryModeButton" + (i + 1), panel, new string[] { "Enemies", "Heroes", "Runes" }[i], out label);
+			tab.m_bestiaryMenu = bestiary;
+			tabs[i] = tab.gameObject;
+		}
+		group.m_enemiesButton = tabs[0];
+		group.m_heroesButton = tabs[1];
+		group.m_runesButton = tabs[2];
+		group.buttonUpSpriteName = "Tab_Up";
+		group.buttonDownSpriteName = "Tab_Down";
+		group.m_dragListenerObject = Build.Add<UIDragPanelContents>("DragListener", panel).gameObject;
+		group.m_enemiesScrollPane = Build.Add<UIDraggablePanel>("EnemiesPane", panel).gameObject;
+		group.m_heroesScrollPane = Build.Add<UIDraggablePanel>("HeroesPane", panel).gameObject;
+		group.m_runesScrollPane = Build.Add<UIDraggablePanel>("RunesPane", panel).gameObject;
+		group.m_enemiesScreen = enemies;
+
+		enemies.m_gridLayoutRoot = Build.Add<UIGrid>("EnemiesGrid", group.m_enemiesScrollPane.transform).gameObject;
+		enemies.m_hexObjectCount = 2;
+		enemies.m_bestiaryEntryPrefab = Entry("BestiaryEntry", "Portrait Frame");
+		Build.Add<UISprite>("Portrait Sprite", enemies.m_bestiaryEntryPrefab.transform);
+		Build.Object("Hexes Header", enemies.m_bestiaryEntryPrefab.transform);
+		for (int j = 1; j <= enemies.m_hexObjectCount; j++)
+		{
+			Transform hex = Build.Object("Hex " + j, enemies.m_bestiaryEntryPrefab.transform).transform;
+			Build.Add<UISprite>("Sprite", hex);
+			Build.Label("Label", hex, "");
+		}
+		enemies.m_bestiaryEntryPrefab2 = enemies.m_bestiaryEntryPrefab;
+		enemies.m_enemyPrefabs = new GameObject[]
+		{
+			BestiaryEnemy<Lagomorph>(GameStats.EnemyStats.Lagomorph), BestiaryEnemy<GiantRat>(GameStats.EnemyStats.Skritch),
+			BestiaryEnemy<Wolf>(GameStats.EnemyStats.NightEyes)
+		};
+
+		BestiaryRunes runes = group.m_runesScrollPane.AddComponent<BestiaryRunes>();
+		runes.m_gridLayoutRoot = Build.Add<UIGrid>("RunesGrid", group.m_runesScrollPane.transform).gameObject;
+		runes.m_bestiaryRunePrefab = Entry("BestiaryRune", "Rune Icon");
+
+		BestiaryBackButton back = Button<BestiaryBackButton>("BestiaryBackButton", panel, "Back", out label);
+		back.m_mainMenu = mainPanel;
+		back.m_bestiaryMenu = bestiary;
+		back.m_backgroundPanel = background;
+	}
+
+	/// <summary>
+	/// A bestiary entry prefab: its title label, localized description and an icon sprite.
+	/// </summary>
+	static GameObject Entry(string name, string icon)
+	{
+		GameObject entry = HeadlessPlayer.CreatePrefab(name);
+		Build.Label("Label", Build.Object("Title Header", entry.transform).transform, "");
+		Build.Label("Description Label", entry.transform, "").gameObject.AddComponent<UILocalize>();
+		Build.Add<UISprite>(icon, entry.transform);
+		return entry;
+	}
+
+	/// <summary>
+	/// A plain enemy prefab of that kind, with no hexes, as the bestiary reads it.
+	/// </summary>
+	static GameObject BestiaryEnemy<T>(GameStats.EnemyStats type) where T : Enemy
+	{
+		T enemy = Build.Prefab<T>(typeof(T).Name);
+		enemy.m_enemyType = type;
+		enemy.m_specialTokenList = new Token[0];
+		return enemy.gameObject;
+	}
+
+	/// <summary>
+	/// The store panel: the XP label, the upgrades (whose scroll panel saves the progress as it
+	/// closes), the buy and restore buttons, and back.
+	/// </summary>
+	static void BuildStore(GameObject mainPanel, GameObject store, GameObject background)
+	{
+		Transform panel = store.transform;
+		Build.Label("XPGUI", panel, "").gameObject.AddComponent<XPGUI>();
+		ScrollPanel upgrades = Build.Add<ScrollPanel>("Upgrades", panel);
+		upgrades.gameObject.AddComponent<UIDraggablePanel>();
+		upgrades.m_scrollPane = upgrades.gameObject;
+		upgrades.m_dragListenerObject = Build.Add<UIDragPanelContents>("StoreDragListener", panel).gameObject;
+		// price, progress slot (1 FighterStamina, 4 MageMeditation, 7 HealerBlessing), bonus
+		int[,] offers = { { 10, 1, 1 }, { 20, 4, 1 }, { 50, 7, 1 } };
+		UILabel label;
+		for (int i = 0; i < offers.GetLength(0); i++)
+		{
+			StoreUpgradeButton upgrade = Button<StoreUpgradeButton>("StoreUpgradeButton" + (i + 1), upgrades.transform, "", out label);
+			upgrade.m_buttonText = label;
+			upgrade.m_upgradePrice = offers[i, 0];
+			upgrade.m_arrayPlace = offers[i, 1];
+			upgrade.m_bonus = offers[i, 2];
+		}
+		Button<StoreBuyButton>("StoreBuyButton", panel, "Buy", out label).m_buttonText = label;
+		Button<StoreRestoreButton>("StoreRestoreButton", panel, "Restore", out label);
+		StoreBackButton back = Button<StoreBackButton>("StoreBackButton", panel, "Back", out label);
+		back.m_mainMenu = mainPanel;
+		back.m_optionsMenu = store;
+		back.m_backgroundPanel = background;
 	}
 
 	/// <summary>
@@ -146,12 +321,27 @@ public static class MenuScenes
 		return go.AddComponent<T>();
 	}
 
+	/// <summary>
+	/// The tutorial prompt: the prompt with its outro clip, whose end loads the chosen level, and
+	/// its play and tutorial buttons.
+	/// </summary>
 	public static void BuildTutorialPrompt()
 	{
+		TutorialPromptMenu prompt = Build.Add<TutorialPromptMenu>("TutorialPromptMenu", null);
+		Build.Clip(prompt.gameObject, "TutorialPrompt_Outro", 0.5f, Build.Event(0.5f, "AnimEvent_LoadLevel"));
+		UILabel label;
+		Button<TutorialPromptPlayButton>("TutorialPromptPlayButton", prompt.transform, "Play", out label);
+		Button<TutorialPromptTutorialButton>("TutorialPromptTutorialButton", prompt.transform, "Tutorial", out label);
 	}
 
+	/// <summary>
+	/// The intro video: a blank movie of 5 seconds and the source of its sound.
+	/// </summary>
 	public static void BuildIntroVideo()
 	{
+		IntroVideo intro = Build.Add<IntroVideo>("IntroVideo", null);
+		intro.m_introVideo = new MovieTexture(5f);
+		intro.gameObject.AddComponent<AudioSource>().clip = Build.Sound("IntroSound", 5f);
 	}
 
 	/// <summary>

@@ -14,11 +14,28 @@ public class MenuTests
 	{
 		Player.Start(keepPrefs);
 		Player.Type("tap 10 10");
-		for (int i = 0; i < 600 && HeadlessPlayer.LoadedLevelName != "MainMenu01_PC"; i++)
+		RunUntil("MainMenu01_PC");
+	}
+
+	/// <summary>
+	/// Runs frame by frame (at most 10 s) until that scene has loaded.
+	/// </summary>
+	static void RunUntil(string scene)
+	{
+		for (int i = 0; i < 600 && HeadlessPlayer.LoadedLevelName != scene; i++)
 		{
 			HeadlessPlayer.Step(1);
 		}
-		Assert.Equal("MainMenu01_PC", HeadlessPlayer.LoadedLevelName);
+		Assert.Equal(scene, HeadlessPlayer.LoadedLevelName);
+	}
+
+	/// <summary>
+	/// Runs until the loading scene has loaded and returns the level it is handed (before it starts and takes it).
+	/// </summary>
+	static string LoadingTarget()
+	{
+		RunUntil("LoadingScene01_PC");
+		return SettingsLoader.m_settingsLoader.m_levelToLoad;
 	}
 
 	[Fact]
@@ -98,5 +115,168 @@ public class MenuTests
 		ToMenu(true);
 		Player.Type("wait 1.5", "key Escape");
 		Assert.True(HeadlessPlayer.HasQuit);
+	}
+
+	[Fact]
+	public void CreditsAndOptionsComeBackByTheirButtonsAndEscape()
+	{
+		ToMenu();
+		Player.Type("wait 1.5", "click MainMenuOptionsButton", "click OptionsCreditsButton");
+		Assert.Equal("CreditsText: Credits\nLabel: Back\n", Player.Type("labels"));
+		Player.Type("click CreditsBackButton");
+		Assert.Single(HeadlessPlayer.Find("OptionsBackButton"));
+		Player.Type("click OptionsCreditsButton", "key Escape");
+		Assert.Single(HeadlessPlayer.Find("OptionsBackButton"));
+		Player.Type("click OptionsBackButton");
+		Assert.Single(HeadlessPlayer.Find("PlayButton"));
+		Player.Type("click MainMenuOptionsButton", "key Escape");
+		Assert.Single(HeadlessPlayer.Find("PlayButton"));
+		Assert.False(HeadlessPlayer.HasQuit);
+		Player.Type("key Escape");
+		Assert.True(HeadlessPlayer.HasQuit);
+	}
+
+	[Fact]
+	public void VolumeSlidersSetListenerMusicAndEffectsAndAreSavedWhenTheOptionsClose()
+	{
+		ToMenu();
+		Player.Type("wait 1.5", "click MainMenuOptionsButton", "slide MasterVolume 0.4", "slide MusicVolume 0.3", "slide SFXVolume 0.2");
+		Assert.Equal(0.4f, AudioListener.volume);
+		Assert.Contains("volume = 0.3\n", Player.Type("show MenuMusic"));
+		Assert.Contains("volume = 0.2\n", Player.Type("show MainMenu"));
+		Assert.Equal(0.5f, PlayerPrefs.GetFloat("MusicVolume"));
+		Player.Type("click OptionsBackButton");
+		Assert.Equal(new[] { 0.4f, 0.3f, 0.2f }, new[] { PlayerPrefs.GetFloat("Volume"), PlayerPrefs.GetFloat("MusicVolume"), PlayerPrefs.GetFloat("SFXVolume") });
+
+		ToMenu(true);
+		Assert.Equal(0.3f, SettingsLoader.m_settingsLoader.m_musicVolume);
+		Assert.Equal(0.2f, SettingsLoader.m_settingsLoader.m_SFXVolume);
+		Assert.Equal(1f, PlayerPrefs.GetFloat("Volume"));
+		Assert.Contains("volume = 0.3\n", Player.Type("frames 1", "show MenuMusic"));
+	}
+
+	[Fact]
+	public void ColorBlindButtonTogglesItsLabelAndSavesColorBlind()
+	{
+		ToMenu();
+		Player.Type("wait 1.5", "click MainMenuOptionsButton");
+		Assert.Contains("Label: ColorBlind: Off\n", Player.Type("labels"));
+		Assert.Contains("Label: ColorBlind: On\n", Player.Type("click OptionsColorBlindButton", "labels"));
+		Assert.Equal(1, PlayerPrefs.GetInt("ColorBlind"));
+		Assert.Contains("Label: ColorBlind: Off\n", Player.Type("click OptionsColorBlindButton", "labels"));
+		Assert.Equal(0, PlayerPrefs.GetInt("ColorBlind"));
+	}
+
+	[Fact]
+	public void FullscreenButtonTogglesSavesSetsTheScreenAndReloadsTheMenu()
+	{
+		ToMenu();
+		Player.Type("wait 1.5", "click MainMenuOptionsButton");
+		Assert.Contains("Label: Fullscreen: On\n", Player.Type("labels"));
+		Player.Type("click OptionsFullscreenButton");
+		Assert.Equal(1, PlayerPrefs.GetInt("Fullscreen"));
+		Assert.False(Screen.fullScreen);
+		RunUntil("MainMenu01_PC");
+		Assert.Contains("Label: Fullscreen: Off\n", Player.Type("wait 1.5", "click MainMenuOptionsButton", "labels"));
+	}
+
+	[Fact]
+	public void OnlyAnUnlockedSoundtrackBecomesTheMenuMusicAndIsSaved()
+	{
+		ToMenu();
+		Player.Type("wait 1.5", "click MainMenuOptionsButton", "click SoundtrackButton2");
+		Assert.Equal(0, PlayerPrefs.GetInt("ActiveST"));
+		Assert.Contains("clip = \"SE_Scarlet In Pitch Black\"", Player.Type("show MenuMusic"));
+
+		ArrayPrefs2.SetBoolArray("UnlockedST", new[] { true, false, false, false });
+		ToMenu(true);
+		Player.Type("wait 1.5", "click MainMenuOptionsButton", "click SoundtrackButton2");
+		Assert.Equal(1, PlayerPrefs.GetInt("ActiveST"));
+		Assert.Contains("clip = \"PP_Battle1_interlude\"", Player.Type("show MenuMusic"));
+	}
+
+	[Fact]
+	public void BestiaryListsEnemiesByUnlockSwitchesTabsAndComesBack()
+	{
+		Player.Start();
+		GameStats.UnlockEnemy(GameStats.EnemyStats.NightEyes);
+		GameStats.SaveStats();
+		ToMenu(true);
+		Player.Type("wait 1.5", "click MainMenuBestiaryButton");
+		string enemies = Player.Type("labels");
+		Assert.Contains("Label: Night Eyes\nDescription Label: NIGHTEYES_DESC\n", enemies);
+		Assert.Equal(2, enemies.Split("Label: Locked\n").Length - 1);
+		Assert.Contains("Label: Nether Breath\n", Player.Type("click BestiaryModeButton3", "labels"));
+		Assert.DoesNotContain("Description Label", Player.Type("click BestiaryModeButton2", "labels"));
+		Player.Type("click BestiaryBackButton");
+		Assert.Single(HeadlessPlayer.Find("PlayButton"));
+		Player.Type("click MainMenuBestiaryButton", "key Escape");
+		Assert.Single(HeadlessPlayer.Find("PlayButton"));
+	}
+
+	[Fact]
+	public void StoreBuysWhatTheXPAffordsAndSavesItAsTheStoreCloses()
+	{
+		Player.Start();
+		SettingsLoader.m_settingsLoader.progress[0] = 25;
+		new DHSave.ProgressState().saveState();
+		ToMenu(true);
+		Player.Type("wait 1.5", "click MainMenuStoreButton", "click StoreUpgradeButton1", "click StoreUpgradeButton3");
+		string store = Player.Type("labels");
+		Assert.Contains("XPGUI: 15\nLabel: Owned\nLabel: 20 XP\nLabel: 50 XP\n", store);
+		Assert.Contains("Label: Buy\nLabel: Restore\n", store);
+		Player.Type("key Escape");
+		Assert.Single(HeadlessPlayer.Find("PlayButton"));
+
+		ToMenu(true);
+		Assert.Contains("XPGUI: 15\nLabel: Owned\n", Player.Type("wait 1.5", "click MainMenuStoreButton", "labels"));
+		Player.Type("click StoreBackButton", "key Escape");
+		Assert.True(HeadlessPlayer.HasQuit);
+	}
+
+	[Fact]
+	public void FirstPlayGoesThroughTheTutorialPromptToTheIntroVideo()
+	{
+		ToMenu();
+		Player.Type("wait 1.5", "click PlayButton");
+		Assert.Equal("TutorialPrompt_PC", LoadingTarget());
+		Assert.Equal(1, PlayerPrefs.GetInt("FirstPlay"));
+		RunUntil("TutorialPrompt_PC");
+		Player.Type("click TutorialPromptPlayButton");
+		Assert.Equal("IntroVideo_PC", LoadingTarget());
+		RunUntil("IntroVideo_PC");
+		Assert.Equal(1, PlayerPrefs.GetInt("IntroPlayed"));
+	}
+
+	[Fact]
+	public void TutorialPromptLeadsToTheGameOnceTheIntroIsSeenAndToTheTutorial()
+	{
+		Player.Start();
+		PlayerPrefs.SetInt("IntroPlayed", 1);
+		Player.Type("load TutorialPrompt_PC", "click TutorialPromptPlayButton");
+		Assert.Equal("GameScene01_PC", LoadingTarget());
+		Player.Type("load TutorialPrompt_PC", "click TutorialPromptTutorialButton");
+		Assert.Equal("TutorialScene01_PC", LoadingTarget());
+	}
+
+	[Fact]
+	public void IntroVideoGoesOnToTheGameWhenItEndsOrOnAClick()
+	{
+		Player.Start();
+		Player.Type("load IntroVideo_PC", "wait 4.5");
+		Assert.Equal("IntroVideo_PC", HeadlessPlayer.LoadedLevelName);
+		Assert.Equal("GameScene01_PC", LoadingTarget());
+		Player.Type("load IntroVideo_PC", "tap 5 5");
+		Assert.Equal("GameScene01_PC", LoadingTarget());
+	}
+
+	[Fact]
+	public void PlayAfterTheFirstGoesStraightToTheGameScene()
+	{
+		Player.Start();
+		PlayerPrefs.SetInt("FirstPlay", 1);
+		ToMenu(true);
+		Player.Type("wait 1.5", "click PlayButton");
+		Assert.Equal("GameScene01_PC", LoadingTarget());
 	}
 }
