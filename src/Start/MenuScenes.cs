@@ -50,6 +50,9 @@ public static class MenuScenes
 			Build.Event(2f, "HexAnim"), Build.Event(2.5f, "ShowLogo", 1)).playAutomatically = true;
 	}
 
+	/// <summary>
+	/// A splash wizard: its idle, attack and hex clips.
+	/// </summary>
 	static Animation Wizard(string name)
 	{
 		GameObject wizard = Build.Object(name, null);
@@ -100,15 +103,12 @@ public static class MenuScenes
 		PlayButton play = Button<PlayButton>("PlayButton", panel, "Play", out label);
 		play.m_buttonText = label;
 		play.m_mainMenuObject = menu.gameObject;
-		DifficultyButton difficulty = Button<DifficultyButton>("DifficultyButton", panel, "Normal", out label);
-		difficulty.m_buttonText = label;
+		Button<DifficultyButton>("DifficultyButton", panel, "Normal", out label).m_buttonText = label;
 		EndlessButton endless = Button<EndlessButton>("EndlessButton", panel, "Endless", out label);
 		endless.m_buttonText = label;
 		endless.m_mainMenuObject = menu.gameObject;
-		MainMenuLeaderboardsButton leaderboards = Button<MainMenuLeaderboardsButton>("MainMenuLeaderboardsButton", panel, "Leaderboards", out label);
-		leaderboards.m_buttonText = label;
-		MainMenuAchievementsButton achievements = Button<MainMenuAchievementsButton>("MainMenuAchievementsButton", panel, "Achievements", out label);
-		achievements.m_buttonText = label;
+		Button<MainMenuLeaderboardsButton>("MainMenuLeaderboardsButton", panel, "Leaderboards", out label).m_buttonText = label;
+		Button<MainMenuAchievementsButton>("MainMenuAchievementsButton", panel, "Achievements", out label).m_buttonText = label;
 		MainMenuOptionsButton toOptions = Button<MainMenuOptionsButton>("MainMenuOptionsButton", panel, "Options", out label);
 		toOptions.m_mainMenu = panel.gameObject;
 		toOptions.m_optionsMenu = options;
@@ -134,6 +134,9 @@ public static class MenuScenes
 		}
 		Build.Clip(menu.gameObject, "MenuIntro", 0.3f + 0.1f * panel.childCount, bounces);
 		Leave(menu.gameObject, "LeaveMenu", 1);
+		// The intro, the first clip added, is the default clip: it plays as the menu starts.
+		Leave(menu.gameObject, "LeaveMenu_Tutorial", 3).playAutomatically = true;
+
 		BuildOptions(menu, panel.gameObject, options, credits, background);
 		BuildBestiary(panel.gameObject, bestiary, background);
 		BuildStore(panel.gameObject, store, background);
@@ -141,9 +144,6 @@ public static class MenuScenes
 		{
 			screen.SetActive(false);
 		}
-
-		// The intro, the first clip added, is the default clip: it plays as the menu starts.
-		Leave(menu.gameObject, "LeaveMenu_Tutorial", 3).playAutomatically = true;
 	}
 
 	/// <summary>
