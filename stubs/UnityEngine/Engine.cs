@@ -25,6 +25,15 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
+			// What is forgotten compares equal to null, so singletons of an earlier run read as gone.
+			foreach (GameObject go in s_objects)
+			{
+				go.m_destroyed = true;
+				foreach (Component c in go.m_components)
+				{
+					c.m_destroyed = true;
+				}
+			}
 			s_objects.Clear();
 			s_pendingDestroy.Clear();
 			s_coroutines.Clear();
