@@ -1583,9 +1583,9 @@ public class TutorialPuzzleManager:MonoBehaviour
 
 		Token token = GetTokenFromPool();
 		
-		token.Initialize (typeOfToken, position, id, row, col, activeChar);
-
 		token.tutorial = true;
+
+		token.Initialize (typeOfToken, position, id, row, col, activeChar);
 		
 		m_puzzleTokenBoard.AddToken (token);
 		
