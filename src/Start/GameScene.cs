@@ -1,15 +1,734 @@
+using System.Collections.Generic;
 using UnityEngine;
+using Make = Build;
 
 /// <summary>
-/// GameScene01_PC built in code, and the resources the game loads by name.
+/// GameScene01_PC built in code: the manager object (GameManager, PuzzleManager, EncounterManager,
+/// PartyManager and UIManager with the clips the code plays on it), the board the tokens scroll on,
+/// the party and enemy places, the HUD, and the encounter plan; and the resources the game loads by
+/// name (GenericToken, GenericToken_ColorBlind, the hard-mode EnemyTokens/...).
+/// The public pieces from HeroPrefabs() down are shared with the tutorial scene (TutorialScene.cs).
 /// </summary>
 public static class GameScene
 {
+	static readonly string[] s_classes = { "Fighter", "Mage", "Healer", "Archer" };
+	static readonly GameStats.CharacterStats[] s_heroTypes = { GameStats.CharacterStats.Fighter, GameStats.CharacterStats.Mage, GameStats.CharacterStats.Healer, GameStats.CharacterStats.Archer };
+	static readonly Token.TokenType[] s_strikers = { Token.TokenType.Fighter, Token.TokenType.Mage, Token.TokenType.Healer, Token.TokenType.Archer };
+	static readonly Token.TokenType[] s_skulls = { Token.TokenType.FighterSkull, Token.TokenType.MageSkull, Token.TokenType.HealerSkull, Token.TokenType.ArcherSkull };
+	static readonly Token.TokenType[] s_xpTokens = { Token.TokenType.FighterXP, Token.TokenType.MageXP, Token.TokenType.HealerXP, Token.TokenType.ArcherXP };
+
+	/// <summary>
+	/// The hard-mode enemy tokens Enemy.Awake loads: path, special type, hit points.
+	/// </summary>
+	static readonly string[] s_hardTokens =
+	{
+		"ArmorPierce", "Blind", "Bomb", "Critical", "Freeze", "Haste", "LifeSteal", "Poison", "Restore", "Silence", "Wall", "Weak"
+	};
+
+	static readonly Token.SpecialType[] s_hardTypes =
+	{
+		Token.SpecialType.ArmorPierce, Token.SpecialType.Blind, Token.SpecialType.Bomb, Token.SpecialType.CriticalStrike,
+		Token.SpecialType.Freeze, Token.SpecialType.Haste, Token.SpecialType.LifeSteal, Token.SpecialType.Poison,
+		Token.SpecialType.Restore, Token.SpecialType.Silence, Token.SpecialType.Wall, Token.SpecialType.Weaken
+	};
+
+	// ---- pieces shared with the tutorial scene ----
+
+	/// <summary>
+	/// The four hero prefabs in party order (Fighter, Mage, Healer, Archer): the class script, its
+	/// clips (attack deals the damage), face and body, and its token prefabs (charger, static
+	/// charger, cursed striker, cursed charger, XP token, striker).
+	/// </summary>
+	public static GameObject[] HeroPrefabs()
+	{
+		GameObject[] heroes = new GameObject[4];
+		for (int i = 0; i < 4; i++)
+		{
+			string name = s_classes[i];
+			Character hero = null;
+			if (i == 0)
+			{
+				Fighter fighter = Make.Prefab<Fighter>(name);
+				fighter.m_jumpParticle = Particle("JumpParticle");
+				hero = fighter;
+				Special(hero, "special02Start", "special02End");
+			}
+			else if (i == 1)
+			{
+				Mage mage = Make.Prefab<Mage>(name);
+				mage.m_skill1CastParticle = mage.m_skill2CastParticle = mage.m_skill3CastParticle = Particle("CastParticle");
+				mage.m_skill1Shockwave = Particle("Shockwave");
+				mage.m_bodyCenter = Make.Object("BodyCenter", mage.transform).transform;
+				mage.gameObject.AddComponent<CameraShake>();
+				hero = mage;
+				Special(hero, "special01Start", "special02Start", "special03Start");
+			}
+			else if (i == 2)
+			{
+				Healer healer = Make.Prefab<Healer>(name);
+				healer.m_skill1CastParticle = healer.m_skill2CastParticle = healer.m_skill3CastParticle = Particle("CastParticle");
+				hero = healer;
+				Special(hero, "special01Start", "special02Start", "special03Start");
+			}
+			else
+			{
+				Archer archer = Make.Prefab<Archer>(name);
+				archer.m_arrow = Particle("Arrow");
+				archer.m_audioFireSpecialArrow = new AudioClip[] { Make.Sound("FireSpecialArrow", 0.5f) };
+				hero = archer;
+				Special(hero, "specialStart", "specialEnd", "fireSpecial");
+			}
+			hero.m_heroType = s_heroTypes[i];
+			hero.m_baseHealth = 100;
+			hero.m_baseDamage = 10;
+			hero.m_maxShieldAmnt = 50;
+			hero.m_audioAttack = new AudioClip[] { Make.Sound(name + "Attack", 0.5f) };
+			hero.m_FX = new Renderer[0];
+			hero.subMeshes = new Renderer[0];
+			hero.instantiateFX = new GameObject[0];
+			hero.dissolveRenderer = Make.Add<MeshRenderer>("Body", hero.transform);
+			hero.m_faceFilter = Make.Add<MeshFilter>("Face", hero.transform);
+			hero.m_faceFilter.gameObject.AddComponent<MeshRenderer>();
+			hero.m_faceMeshes = Meshes(name + "Face", 7);
+			hero.gameObject.AddComponent<AudioSource>();
+			hero.gameObject.AddComponent<ParticleToggle>().m_emitters = new ParticleEmitter[0];
+
+			Token.TokenType striker = s_strikers[i];
+			hero.m_baseToken = Template(name + "Charger", striker + 1, GameStats.TokenStats.HeroCharger);
+			hero.m_staticBaseToken = Template(name + "StaticCharger", striker + 1, GameStats.TokenStats.StaticCharger);
+			hero.m_staticBaseToken.m_canMove = false;
+			hero.m_playerSkull = Template(name + "CursedStriker", s_skulls[i], GameStats.TokenStats.CursedStriker);
+			hero.m_skullBaseToken = Template(name + "CursedCharger", striker + 1, GameStats.TokenStats.CursedCharger);
+			hero.m_skullBaseToken.m_isPlayerBaseSkull = true;
+			hero.m_XPToken = Template(name + "XPToken", s_xpTokens[i], GameStats.TokenStats.Booster);
+			hero.m_attackToken = Template(name + "Striker", striker, GameStats.TokenStats.HeroStriker);
+
+			GameObject go = hero.gameObject;
+			foreach (string clip in new string[] { "idle", "run", "getHit", "getReady", "victory", "reviveNormal", "standToWeak", "death" })
+			{
+				Make.Clip(go, clip, 1f);
+			}
+			go.animation["run"].wrapMode = WrapMode.Loop;
+			if (i == 3)
+			{
+				Make.Clip(go, "attack", 0.6f, Make.Event(0.2f, "SpawnArrow"), Make.Event(0.3f, "DoDamage"));
+			}
+			else
+			{
+				Make.Clip(go, "attack", 0.6f, Make.Event(0.3f, "DoDamage"));
+			}
+			heroes[i] = go;
+		}
+		return heroes;
+	}
+
+	/// <summary>
+	/// A hero's special clips (filled in with their events by the specials).
+	/// </summary>
+	static void Special(Character hero, params string[] clips)
+	{
+		foreach (string clip in clips)
+		{
+			Make.Clip(hero.gameObject, clip, 1f);
+		}
+	}
+
+	/// <summary>
+	/// A token prefab the board dresses its pooled tokens with: its type, stat type and mesh.
+	/// </summary>
+	public static Token Template(string name, Token.TokenType type, GameStats.TokenStats stat)
+	{
+		Token token = Make.Prefab<Token>(name);
+		token.m_type = type;
+		token.m_tokenStatType = stat;
+		token.m_mesh = new Mesh();
+		token.m_mesh.name = name;
+		return token;
+	}
+
+	/// <summary>
+	/// The pooled token (GenericToken): the Token with its collider (tag Token), select clip, sounds,
+	/// and the renderer child it moves.
+	/// </summary>
+	public static GameObject GenericToken(string name)
+	{
+		Token token = Make.Prefab<Token>(name);
+		token.gameObject.tag = "Token";
+		token.gameObject.AddComponent<SphereCollider>();
+		token.gameObject.AddComponent<AudioSource>();
+		Make.Clip(token.gameObject, "TokenSelect", 0.3f);
+		token.m_audioGlassShatter = new AudioClip[] { Make.Sound("GlassShatter", 0.5f) };
+		token.m_audioStoneShatter = new AudioClip[] { Make.Sound("StoneShatter", 0.5f) };
+		token.m_renderer = Make.Add<MeshFilter>("TokenRenderer", token.transform);
+		token.m_renderer.gameObject.AddComponent<MeshRenderer>().sharedMaterial = Material(name);
+		token.m_renderer.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+		return token.gameObject;
+	}
+
+	/// <summary>
+	/// An enemy prefab of class T: its stats, clips (death ends the encounter), skull tokens and hexes.
+	/// </summary>
+	public static T Enemy<T>(string name, GameStats.EnemyStats type, int health, int damage, params Token[] hexes) where T : Enemy
+	{
+		T enemy = Make.Prefab<T>(name);
+		enemy.m_enemyType = type;
+		enemy.m_baseHealth = health;
+		enemy.m_baseDamage = damage;
+		enemy.m_attackToken = Template(name + "Skull", Token.TokenType.Enemy, GameStats.TokenStats.EnemyStriker);
+		enemy.m_staticAttackToken = Template(name + "StaticSkull", Token.TokenType.Enemy, GameStats.TokenStats.EnemyStriker);
+		enemy.m_staticAttackToken.m_canMove = false;
+		enemy.m_specialTokenList = hexes;
+		enemy.dissolveRenderer = Make.Add<MeshRenderer>("Body", enemy.transform);
+		enemy.subMeshes = new Renderer[0];
+		enemy.m_hexParticles = new GameObject[0];
+		enemy.m_getHit = new AudioClip[] { Make.Sound(name + "Hit", 0.5f) };
+		enemy.m_audioHex = Make.Sound(name + "Hex", 0.5f);
+		enemy.m_art = new MeshRenderer[0];
+		enemy.m_endlessCharacters = new Animation[0];
+		enemy.gameObject.AddComponent<AudioSource>();
+		foreach (string clip in new string[] { "idle", "getReady", "getHit", "attack", "hex" })
+		{
+			Make.Clip(enemy.gameObject, clip, 1f);
+		}
+		Make.Clip(enemy.gameObject, "death", 2f, Make.Event(2f, "EndEncounter"));
+		return enemy;
+	}
+
+	/// <summary>
+	/// An enemy hex token: its special type, stat type and hit points.
+	/// </summary>
+	public static Token Hex(string name, Token.SpecialType special, GameStats.TokenStats stat, int hp)
+	{
+		Token hex = Template(name, Token.TokenType.EnemySpecial, stat);
+		hex.m_specialType = special;
+		hex.m_maxHP = hp;
+		return hex;
+	}
+
+	/// <summary>
+	/// The sphere that destroys, shatters or bombs the tokens it touches; its clip ends it.
+	/// </summary>
+	public static GameObject DestroyCollider()
+	{
+		TokenDestroyCollider destroyer = Make.Prefab<TokenDestroyCollider>("TokenDestroyCollider");
+		SphereCollider sphere = destroyer.gameObject.AddComponent<SphereCollider>();
+		sphere.isTrigger = true;
+		sphere.radius = 20f;
+		sphere.enabled = false;
+		destroyer.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+		Make.Clip(destroyer.gameObject, "TokenDestroy", 0.5f, Make.Event(0.5f, "DestroyComplete"));
+		return destroyer.gameObject;
+	}
+
+	/// <summary>
+	/// The damage and heal number: digit meshes ("0".."9", "+") in five slots; its clip ends it.
+	/// </summary>
+	public static GameObject DamageRoll()
+	{
+		DamageGUI roll = Make.Prefab<DamageGUI>("DamageRoll");
+		roll.m_meshList = Meshes("", 10, "+");
+		roll.m_numSlots = Slots("Digit", roll.transform, 5);
+		Make.Clip(roll.gameObject, "DamageRoll", 1f, Make.Event(1f, "AnimDone"));
+		return roll.gameObject;
+	}
+
+	/// <summary>
+	/// The status text over a hero.
+	/// </summary>
+	public static GameObject StatusRoll()
+	{
+		StatusRoll roll = Make.Prefab<StatusRoll>("StatusRoll");
+		roll.m_textMesh = roll.gameObject.AddComponent<TextMesh>();
+		return roll.gameObject;
+	}
+
+	/// <summary>
+	/// The combo multiplier popup ("x", digits, point).
+	/// </summary>
+	public static AttackModText ModText()
+	{
+		AttackModText text = Make.Add<AttackModText>("ModText", null);
+		text.m_meshList = Meshes("", 10, "x", ".");
+		text.m_numSlots = Slots("ModDigit", text.transform, 4);
+		Make.Clip(text.gameObject, "ModRoll", 1f, Make.Event(1f, "AnimDone"));
+		return text;
+	}
+
+	/// <summary>
+	/// A blank particle prefab.
+	/// </summary>
+	public static GameObject Particle(string name)
+	{
+		return HeadlessPlayer.CreatePrefab(name);
+	}
+
+	/// <summary>
+	/// count blank particle prefabs.
+	/// </summary>
+	public static GameObject[] Particles(string name, int count)
+	{
+		GameObject[] particles = new GameObject[count];
+		for (int i = 0; i < count; i++)
+		{
+			particles[i] = Particle(name + i);
+		}
+		return particles;
+	}
+
+	// ---- the scene ----
+
 	public static void Build()
 	{
+		Camera camera = Make.Add<Camera>("Main Camera", null);
+		camera.gameObject.tag = "MainCamera";
+		camera.transform.position = new Vector3(2.35f, 20f, 4.85f);
+		camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+
+		GameObject manager = Make.Object("GameManager", null);
+		GameManager game = manager.AddComponent<GameManager>();
+		PuzzleManager puzzle = manager.AddComponent<PuzzleManager>();
+		EncounterManager encounters = manager.AddComponent<EncounterManager>();
+		PartyManager party = manager.AddComponent<PartyManager>();
+		UIManager ui = manager.AddComponent<UIManager>();
+		manager.AddComponent<AudioSource>();
+		Clips(manager);
+
+		game.m_partyManager = puzzle.m_partyManager = party;
+		game.m_puzzleManager = party.m_puzzleManager = puzzle;
+		game.m_encounterManager = puzzle.m_encounterManager = encounters;
+		game.m_uiManager = ui;
+		puzzle.m_gameManager = party.m_gameManager = game;
+		game.m_inputManager = Make.Add<InputManager>("InputManager", null);
+		game.m_settingsLoaderOBJ = Make.Prefab<SettingsLoader>("SettingsLoader").gameObject;
+
+		AudioManager audio = Make.Add<AudioManager>("AudioManager", null);
+		audio.m_BattleMusic = Make.Add<AudioSource>("BattleMusic", audio.transform);
+		audio.m_BonusModeMusic = Make.Add<AudioSource>("BonusModeMusic", audio.transform);
+		audio.m_BattleMusic.gameObject.tag = audio.m_BonusModeMusic.gameObject.tag = "music";
+		audio.m_audioSources = Make.Object("SFX", audio.transform);
+		audio.m_audioSources.AddComponent<AudioSource>();
+
+		TokenManager tokens = Make.Add<TokenManager>("TokenManager", null);
+		tokens.m_tokenDestroyParticle = Particle("TokenDestroyParticle");
+		tokens.m_tokenCreateParticle = Particle("TokenCreateParticle");
+		tokens.m_tokenStarburstParticle = Particle("TokenStarburstParticle");
+		tokens.m_tokenSkullDestroyParticle = Particle("TokenSkullDestroyParticle");
+		tokens.m_tokenArmorHitParticle = Particle("TokenArmorHitParticle");
+
+		Board(puzzle);
+		Input(game);
+		Party(party, ui);
+		Plan(encounters);
+		Hud(game, ui, camera);
+		GameSceneMenus.Build();
+	}
+
+	/// <summary>
+	/// The clips played on the manager object, with the events the code continues in: the intro and
+	/// the transitions (the party runs, the enemy comes, the banner, the encounter starts) and the
+	/// attack combos (lines, multiplier, the attack, back to play).
+	/// </summary>
+	static void Clips(GameObject manager)
+	{
+		List<AnimationEvent> run = new List<AnimationEvent>();
+		run.Add(Make.Event(0f, "AnimEvent_PlayTransitionEffect"));
+		run.Add(Make.Event(0.05f, "StartRunning"));
+		run.Add(Make.Event(0.1f, "StartTransition"));
+		Make.Clip(manager, "IntroTransition", 3.5f, Arrive(run, 0.15f, 2f, "StartEncounter", 0));
+		Make.Clip(manager, "EncounterTransition", 11.5f, Arrive(run, -1f, 10f, "ChangePuzzleState", (int)PuzzleManager.PuzzleState.NormalMode));
+		run.Add(Make.Event(5f, "NextBG"));
+		Make.Clip(manager, "BGTransition", 11.5f, Arrive(run, -1f, 10f, "ChangePuzzleState", (int)PuzzleManager.PuzzleState.NormalMode));
+		Make.Clip(manager, "SaveGameTransitionNormal", 3.5f, Arrive(new List<AnimationEvent>(run.GetRange(0, 3)), 0.15f, -1f, "StartEncounter", 0));
+		Make.Clip(manager, "AttackCombo", 1f, Combo("AnimEventExecuteAttack"));
+		Make.Clip(manager, "EnemyAttackCombo", 1f, Combo("AnimEventExecuteEnemyAttack"));
+	}
+
+	/// <summary>
+	/// The arrival after the run: hold from holdAt (below 0: no hold), the enemy spawns at spawnAt
+	/// (below 0: already there) and is checked for new tokens, the party stops, the banner, then the
+	/// encounter starts and play goes on.
+	/// </summary>
+	static AnimationEvent[] Arrive(List<AnimationEvent> run, float holdAt, float spawnAt, string start, int state)
+	{
+		List<AnimationEvent> events = new List<AnimationEvent>(run);
+		float t = spawnAt < 0 ? 1.5f : spawnAt;
+		if (holdAt >= 0)
+		{
+			events.Add(Make.Event(holdAt, "AnimEventHold", 0f));
+		}
+		if (spawnAt >= 0)
+		{
+			events.Add(Make.Event(t, "SpawnEnemies"));
+			events.Add(Make.Event(t + 0.05f, "AnimEvent_CheckForNewTokens"));
+		}
+		events.Add(Make.Event(t + 0.5f, "StopRunning"));
+		events.Add(Make.Event(t + 0.55f, "EndTransition"));
+		events.Add(Make.Event(t + 1f, "BattleStartBanner"));
+		events.Add(Make.Event(t + 1.45f, "AnimEventHold", 1f));
+		events.Add(Make.Event(t + 1.5f, start, state));
+		return events.ToArray();
+	}
+
+	static AnimationEvent[] Combo(string execute)
+	{
+		return new AnimationEvent[]
+		{
+			Make.Event(0.05f, "AnimEventDrawAttackComboLines"),
+			Make.Event(0.1f, "AnimEventToggleModText", 0f),
+			Make.Event(0.6f, execute),
+			Make.Event(0.65f, "AnimEventRemoveAttackComboLines"),
+			Make.Event(0.7f, "AnimEventHold", 1f)
+		};
+	}
+
+	/// <summary>
+	/// The board: four spawn points on the right (row 0 on top, the party's order), the spacer, the
+	/// end on the left with each row's end animation, the token templates and the combo art.
+	/// </summary>
+	static void Board(PuzzleManager puzzle)
+	{
+		puzzle.m_tokenSpawns = new Transform[4];
+		puzzle.m_tokenEndAnims = new Transform[4];
+		for (int row = 0; row < 4; row++)
+		{
+			puzzle.m_tokenSpawns[row] = Place("TokenSpawn0" + row, new Vector3(10.7f, 0f, 6.35f - row));
+			puzzle.m_tokenEndAnims[row] = Place("TokenEnd0" + row, new Vector3(-6f, 0f, 6.35f - row));
+			puzzle.m_tokenEndAnims[row].gameObject.AddComponent<MeshFilter>();
+			puzzle.m_tokenEndAnims[row].gameObject.AddComponent<MeshRenderer>();
+			Make.Clip(puzzle.m_tokenEndAnims[row].gameObject, "TokenEnd", 0.5f);
+			Make.Clip(puzzle.m_tokenEndAnims[row].gameObject, "TokenEnd_Enemy", 0.5f);
+		}
+		puzzle.m_tokenSpacer = Place("TokenSpacer", puzzle.m_tokenSpawns[0].position);
+		puzzle.m_boardEnd = Place("BoardEnd", new Vector3(-6f, 0f, 4.85f));
+		puzzle.m_enemySpawns = new Transform[] { Place("EnemySpawn", new Vector3(7f, 0f, 8.5f)) };
+		puzzle.m_tokenMoveBarrier = Particle("TokenMoveBarrier");
+		puzzle.m_tokenDestroyCollider = DestroyCollider();
+		puzzle.m_blankToken = Template("BlankToken", Token.TokenType.Blank, GameStats.TokenStats.NotTracked);
+		puzzle.m_garbageToken = Template("GarbageToken", Token.TokenType.EnemyBase, GameStats.TokenStats.EnemyCharger);
+		puzzle.m_garbageStaticToken = Template("GarbageStaticToken", Token.TokenType.EnemyBase, GameStats.TokenStats.StaticCharger);
+		puzzle.m_garbageStaticToken.m_canMove = false;
+		puzzle.m_superStriker = Template("SuperStriker", Token.TokenType.PlayerSpecial, GameStats.TokenStats.SuperStriker).gameObject;
+		puzzle.m_frozenMesh = new Mesh();
+		puzzle.m_modText = ModText();
+		puzzle.m_tokenEndMaterial = Material("TokenEnd");
+		puzzle.m_glowLines_Dark = Material("GlowLinesDark");
+		puzzle.m_tokenRing_Dark = Material("TokenRingDark");
+		puzzle.m_tokenRing_Diamond_Dark = Material("TokenRingDiamondDark");
+		puzzle.m_tokenRing_Square_Dark = Material("TokenRingSquareDark");
+		puzzle.m_attackComboBar = Make.Prefab<MeshRenderer>("AttackComboBar").gameObject;
+		puzzle.m_tokenRing = Make.Prefab<MeshRenderer>("TokenRing").gameObject;
+		puzzle.m_tokenRingDiamond = Make.Prefab<MeshRenderer>("TokenRingDiamond").gameObject;
+		puzzle.m_tokenRingSquare = Make.Prefab<MeshRenderer>("TokenRingSquare").gameObject;
+		puzzle.m_strikerParticles = Particles("StrikerParticle", 5);
+		puzzle.m_shatterParticles = Particles("ShatterParticle", 5);
+		puzzle.m_specialsUI = new GameObject[13];
+		Transform specials = Make.Object("SpecialsUI", null).transform;
+		for (int i = 0; i < 13; i++)
+		{
+			puzzle.m_specialsUI[i] = Make.Object("SpecialUI" + i, specials);
+			puzzle.m_specialsUI[i].SetActive(false);
+		}
+		puzzle.m_audioAttackCombo = Make.Sound("AttackCombo", 1f);
+		puzzle.m_audioAttackComboLarge = Make.Sound("AttackComboLarge", 1f);
+		puzzle.m_audioStatusEffect = Make.Sound("StatusEffect", 1f);
+		puzzle.m_audioArmorHit = Make.Sound("ArmorHit", 0.5f);
+		puzzle.m_superStrikerCreate = Make.Sound("SuperStrikerCreate", 1f);
+		puzzle.m_audioSwapToken = new AudioClip[] { Make.Sound("SwapToken", 0.3f) };
+		puzzle.m_audioCombo = new AudioClip[] { Make.Sound("Combo", 0.5f) };
+		puzzle.m_audioEnemyStrike = new AudioClip[] { Make.Sound("EnemyStrike", 0.5f) };
+		puzzle.m_audioElectric = new AudioClip[] { Make.Sound("Electric", 0.5f) };
+	}
+
+	/// <summary>
+	/// What the GameManager draws the selection and hover with, its effect prefabs and sounds.
+	/// </summary>
+	static void Input(GameManager game)
+	{
+		game.m_tokenDestroyCollider = DestroyCollider();
+		game.m_damageRoll = DamageRoll();
+		game.m_statusRoll = StatusRoll();
+		game.m_fingerForce = Place("FingerForce", Vector3.one * 20);
+		game.m_mouseHighlight = Place("MouseHighlight", Vector3.one * 100);
+		game.m_mouseHighlight.gameObject.AddComponent<MeshRenderer>();
+		game.m_mouseSelectCircle = Material("SelectCircle");
+		game.m_mouseSelectDiamond = Material("SelectDiamond");
+		game.m_mouseSelectSquare = Material("SelectSquare");
+		game.m_mouseSelectHex = Material("SelectHex");
+		game.m_comboMat = Material("Combo");
+		game.m_swapMat = Material("Swap");
+		game.m_lineRenderer01 = Make.Add<LineRenderer>("Line01", null);
+		game.m_lineRenderer02 = Make.Add<LineRenderer>("Line02", null);
+		game.m_lineCaps = new Transform[3];
+		for (int i = 0; i < 3; i++)
+		{
+			game.m_lineCaps[i] = Place("LineCap0" + i, Vector3.one * 20);
+			game.m_lineCaps[i].gameObject.AddComponent<MeshRenderer>();
+		}
+		game.m_audioTokenSelect = Make.Sound("TokenSelect", 0.2f);
+		game.m_audioBattleStart = Make.Sound("BattleStart", 2f);
+		game.m_audioBattleStartBoss = Make.Sound("BattleStartBoss", 2f);
+		game.m_audioTransition = Make.Sound("Transition", 1f);
+		game.m_audioDissolve = Make.Sound("Dissolve", 1f);
+		game.m_audioDissolveBoss = Make.Sound("DissolveBoss", 1f);
+		game.m_audioLevelUp = new AudioClip[] { Make.Sound("LevelUp", 1f) };
+		game.m_audioSelect = new AudioClip[] { Make.Sound("Select", 0.2f) };
+	}
+
+	/// <summary>
+	/// The party: the hero prefabs at their places (left, over the board), the effects the party
+	/// manager spawns, and the level-up animations.
+	/// </summary>
+	static void Party(PartyManager party, UIManager ui)
+	{
+		party.m_partyGO = HeroPrefabs();
+		party.m_charSpawn = new Transform[4];
+		ui.m_charDamageRoll = new Transform[4];
+		for (int i = 0; i < 4; i++)
+		{
+			party.m_charSpawn[i] = Place(s_classes[i] + "Spawn", new Vector3(-4.5f + 1.5f * i, 0f, 8.5f));
+			ui.m_charDamageRoll[i] = Place(s_classes[i] + "DamageRoll", new Vector3(-4.5f + 1.5f * i, 1f, 9.5f));
+		}
+		ParticleToggle runParticles = Make.Add<ParticleToggle>("RunParticles", null);
+		runParticles.m_emitters = new ParticleEmitter[] { runParticles.gameObject.AddComponent<ParticleEmitter>() };
+		runParticles.m_emitters[0].emit = false;
+		party.m_runParticles = new ParticleToggle[] { runParticles };
+		party.m_shield = Particle("Shield");
+		party.m_wall = Particle("Wall");
+		party.m_wall.AddComponent<Wall>();
+		party.m_hitParticle = Particle("HitParticle");
+		party.m_validWindowParticle = Particle("ValidWindowParticle");
+		party.m_criticalHitParticle = Particle("CriticalHitParticle");
+		party.m_reviveParticle = Particle("ReviveParticle");
+		party.m_healParticle = Particle("HealParticle");
+		party.m_shieldCreateParticle = Particle("ShieldCreateParticle");
+		party.m_shieldChargeParticle = Particle("ShieldChargeParticle");
+		party.m_shieldShatterParticle = Particle("ShieldShatterParticle");
+		party.m_poisonDOTParticle = Particle("PoisonParticle");
+		party.m_lifeStealDOTParticle = Particle("LifeStealParticle");
+		party.m_audioRevive = Make.Sound("Revive", 1f);
+		party.m_audioHeal = Make.Sound("Heal", 1f);
+		party.m_audioShieldCreate = Make.Sound("ShieldCreate", 1f);
+		party.m_audioShieldCharge = Make.Sound("ShieldCharge", 1f);
+		party.m_audioRunning = Make.Sound("Running", 1f);
+		party.m_audioKO = Make.Sound("KO", 1f);
+		party.m_audioPoisonHit = Make.Sound("PoisonHit", 0.5f);
+		party.m_audioLifeStealHit = Make.Sound("LifeStealHit", 0.5f);
+		party.m_LVLUP_Fighter = Make.Clip(Make.Object("LVLUP_Fighter", null), "LevelUp", 1f);
+		party.m_LVLUP_Mage = Make.Clip(Make.Object("LVLUP_Mage", null), "LevelUp", 1f);
+		party.m_LVLUP_Healer = Make.Clip(Make.Object("LVLUP_Healer", null), "LevelUp", 1f);
+		party.m_LVLUP_Archer = Make.Clip(Make.Object("LVLUP_Archer", null), "LevelUp", 1f);
+	}
+
+	/// <summary>
+	/// The encounter plan: the rat from the first bank, the wolf from the second (with a new
+	/// background), then the boss. Endless draws from the last bank.
+	/// </summary>
+	static void Plan(EncounterManager encounters)
+	{
+		GameObject rat = Encounter("RatEncounter", Enemy<GiantRat>("GiantRat", GameStats.EnemyStats.Skweek, 40, 10), null);
+		GameObject wolf = Encounter("WolfEncounter", Enemy<Wolf>("Wolf", GameStats.EnemyStats.NightEyes, 60, 12,
+			Hex("PoisonHex", Token.SpecialType.Poison, GameStats.TokenStats.PoisonHex, 1)), null);
+		GameObject boss = Encounter("LagomorphEncounter", Enemy<Lagomorph>("Lagomorph", GameStats.EnemyStats.Lagomorph, 100, 15,
+			Hex("BlindHex", Token.SpecialType.Blind, GameStats.TokenStats.BlindHex, 1),
+			Hex("FreezeHex", Token.SpecialType.Freeze, GameStats.TokenStats.FreezeHex, 1)), "Boss");
+		encounters.m_encounterList = new EncounterManager.NewEncounter[3];
+		for (int i = 0; i < 3; i++)
+		{
+			encounters.m_encounterList[i] = new EncounterManager.NewEncounter();
+			encounters.m_encounterList[i].encounterLevel = 1;
+			encounters.m_encounterList[i].bossLevel = 1;
+		}
+		encounters.m_encounterList[1].encounterLevel = 2;
+		encounters.m_encounterList[1].changeBackground = true;
+		encounters.m_encounterList[2].isBossFight = true;
+		encounters.m_encounterBank = new EncounterManager.EncounterBank[] { new EncounterManager.EncounterBank(), new EncounterManager.EncounterBank() };
+		encounters.m_encounterBank[0].encounters = new GameObject[] { rat };
+		encounters.m_encounterBank[1].encounters = new GameObject[] { wolf };
+		encounters.m_bossEncounterBank = new EncounterManager.EncounterBank[] { new EncounterManager.EncounterBank() };
+		encounters.m_bossEncounterBank[0].encounters = new GameObject[] { boss };
+	}
+
+	/// <summary>
+	/// An encounter prefab with one enemy, scrolling at the speed its curves hold; a boss fight if
+	/// bossLevel is given.
+	/// </summary>
+	static GameObject Encounter(string name, Enemy enemy, string bossLevel)
+	{
+		Encounter encounter = Make.Prefab<Encounter>(name);
+		encounter.m_enemyList = new GameObject[] { enemy.gameObject };
+		encounter.m_patternList = new Pattern[0];
+		encounter.m_tokenSpeed = 1.4f;
+		encounter.m_bossFightLevel = bossLevel;
+		return encounter.gameObject;
+	}
+
+	/// <summary>
+	/// The HUD: each hero's panel (health and energy bars, level digits, status icon, its three
+	/// special buttons), the enemy's damage place and status icons, the battle banner and the combo
+	/// portraits.
+	/// </summary>
+	static void Hud(GameManager game, UIManager ui, Camera camera)
+	{
+		ui.m_healthBars = new Transform[4];
+		ui.m_energyBars = new Transform[4];
+		ui.m_levelBounce = new Animation[4];
+		ui.m_statusEffectRenderers = new Renderer[4];
+		ui.m_numberList = Meshes("", 10);
+		ui.m_cursors2x = new Texture2D[0];
+		MeshFilter[][] levels = new MeshFilter[4][];
+		Button[][] buttons = new Button[4][];
+		for (int i = 0; i < 4; i++)
+		{
+			string name = s_classes[i];
+			Transform panel = Place(name + "Panel", new Vector3(-4.5f + 1.5f * i, 0f, 9.5f));
+			ui.m_healthBars[i] = Make.Object(name + "Health", panel).transform;
+			ui.m_energyBars[i] = Make.Object(name + "Energy", panel).transform;
+			ui.m_levelBounce[i] = Make.Clip(Make.Object(name + "Level", panel), "LevelBounce", 0.5f);
+			levels[i] = Slots(name + "LevelDigit", ui.m_levelBounce[i].transform, 2);
+			ui.m_statusEffectRenderers[i] = Icon(name + "Status", panel);
+			buttons[i] = new Button[3];
+			for (int level = 0; level < 3; level++)
+			{
+				Button button = Make.Add<Button>(name + "Special" + (level + 1), null);
+				button.transform.position = new Vector3(-5f + 1.4f * (3 * i + level), 0f, 1.5f);
+				button.gameObject.tag = "Button";
+				button.gameObject.AddComponent<BoxCollider>();
+				button.gameObject.AddComponent<MeshFilter>();
+				button.gameObject.AddComponent<MeshRenderer>();
+				Make.Clip(button.gameObject, "TokenStarBurst", 0.5f);
+				button.m_class = (Character.Class)i;
+				button.m_skillLevel = level + 1;
+				button.m_minLevel = 1 + 4 * level;
+				buttons[i][level] = button;
+			}
+		}
+		ui.m_numSlotsFighter = levels[0];
+		ui.m_numSlotsMage = levels[1];
+		ui.m_numSlotsHealer = levels[2];
+		ui.m_numSlotsArcher = levels[3];
+		ui.m_FighterSpecials = buttons[0];
+		ui.m_MageSpecials = buttons[1];
+		ui.m_HealerSpecials = buttons[2];
+		ui.m_ArcherSpecials = buttons[3];
+		ui.m_statusEffectMats = new Material[7];
+		for (int i = 0; i < 7; i++)
+		{
+			ui.m_statusEffectMats[i] = Material(((Actor.StatusEffect)(i + 1)).ToString());
+		}
+		ui.m_enemyDamageRoll = new Transform[] { Place("EnemyDamageRoll", new Vector3(7f, 1f, 9.5f)) };
+		ui.m_skillActiveParticle = Particle("SkillActiveParticle");
+		ui.m_skillActivateParticle = Particle("SkillActivateParticle");
+		ui.m_audioSpecialUnlocked = Make.Sound("SpecialUnlocked", 1f);
+		ui.m_audioSpecialActive = Make.Sound("SpecialActive", 1f);
+
+		Transform enemyPanel = Place("EnemyPanel", new Vector3(7f, 0f, 9.5f));
+		game.m_poisonIcon_Enemy = Icon("EnemyPoison", enemyPanel);
+		game.m_weakIcon_Enemy = Icon("EnemyWeak", enemyPanel);
+		game.m_armorPierceIcon_Enemy = Icon("EnemyArmorPierce", enemyPanel);
+
+		BattleStartBanner banner = Make.Add<BattleStartBanner>("BattleStartBanner", null);
+		banner.gameObject.AddComponent<AudioSource>();
+		banner.m_meshList = Meshes("", 10, "Boss");
+		banner.m_numSlots = Slots("BannerDigit", banner.transform, 3);
+		banner.m_miscMeshList = Slots("BannerText", banner.transform, 1);
+		Make.Clip(banner.gameObject, "BattleStartBanner", 2f, Make.Event(2f, "AnimDone"));
+		game.m_battleBanner = banner;
+
+		AttackComboPortraits portraits = Make.Add<AttackComboPortraits>("AttackComboPortraits", null);
+		Make.Clip(portraits.gameObject, "AttackComboPortraits", 1f);
+		Make.Clip(portraits.gameObject, "AttackComboSlash", 0.5f);
+		portraits.gameObject.AddComponent<CameraShake>().m_camera = camera.gameObject;
+		portraits.m_BG = Make.Object("PortraitsBG", portraits.transform);
+		portraits.m_BGWhite = Make.Object("PortraitsBGWhite", portraits.transform);
+		portraits.m_portraits = new UISprite[4];
+		for (int i = 0; i < 4; i++)
+		{
+			portraits.m_portraits[i] = Make.Add<UISprite>("Portrait" + i, portraits.transform);
+			portraits.m_portraits[i].gameObject.SetActive(false);
+		}
+		portraits.m_BG.SetActive(false);
+		portraits.m_BGWhite.SetActive(false);
+		portraits.m_slash = Make.Prefab<MeshRenderer>("Slash").gameObject;
+		portraits.m_slashMaterials = new Material[] { Material("SlashFighter"), Material("SlashMage"), Material("SlashHealer"), Material("SlashArcher") };
+		portraits.m_audio = new AudioClip[] { Make.Sound("ComboPortraits", 1f) };
+		portraits.m_slashAudio = new AudioClip[] { Make.Sound("Slash", 0.5f) };
+	}
+
+	/// <summary>
+	/// A status icon: hidden until a status shows it, bouncing when it does.
+	/// </summary>
+	static MeshRenderer Icon(string name, Transform parent)
+	{
+		MeshRenderer icon = Make.Add<MeshRenderer>(name, parent);
+		icon.enabled = false;
+		Make.Clip(icon.gameObject, "IconBounce", 0.5f);
+		return icon;
+	}
+
+	static Transform Place(string name, Vector3 position)
+	{
+		Transform place = Make.Object(name, null).transform;
+		place.position = position;
+		return place;
+	}
+
+	static Material Material(string name)
+	{
+		Material material = new Material((Shader)null);
+		material.name = name;
+		return material;
+	}
+
+	/// <summary>
+	/// count blank meshes named prefix + index, then one named each extra.
+	/// </summary>
+	static Mesh[] Meshes(string prefix, int count, params string[] extra)
+	{
+		Mesh[] meshes = new Mesh[count + extra.Length];
+		for (int i = 0; i < meshes.Length; i++)
+		{
+			meshes[i] = new Mesh();
+			meshes[i].name = i < count ? prefix + i : extra[i - count];
+		}
+		return meshes;
+	}
+
+	/// <summary>
+	/// count mesh slots (filter and renderer) under the parent.
+	/// </summary>
+	static MeshFilter[] Slots(string name, Transform parent, int count)
+	{
+		MeshFilter[] slots = new MeshFilter[count];
+		for (int i = 0; i < count; i++)
+		{
+			slots[i] = Make.Add<MeshFilter>(name + i, parent);
+			slots[i].gameObject.AddComponent<MeshRenderer>();
+		}
+		return slots;
 	}
 
 	public static void RegisterResources()
 	{
+		HeadlessPlayer.RegisterResource("GenericToken", GenericToken("GenericToken"));
+		HeadlessPlayer.RegisterResource("GenericToken_ColorBlind", GenericToken("GenericToken_ColorBlind"));
+		for (int hp = 1; hp <= 3; hp++)
+		{
+			HeadlessPlayer.RegisterResource("EnemyTokens/SkullToken_" + hp + "HP", Skull("SkullToken_" + hp + "HP", hp, true));
+			HeadlessPlayer.RegisterResource("EnemyTokens/SkullTokenStatic_" + hp + "HP", Skull("SkullTokenStatic_" + hp + "HP", hp, false));
+			for (int i = 0; i < s_hardTokens.Length; i++)
+			{
+				string name = s_hardTokens[i] + "Token_" + hp + "HP";
+				GameStats.TokenStats stat = GameStats.TokenStats.ArmorPierceHex + i;
+				HeadlessPlayer.RegisterResource("EnemyTokens/Specials/" + name, Hex(name, s_hardTypes[i], stat, hp).gameObject);
+			}
+		}
+	}
+
+	static GameObject Skull(string name, int hp, bool canMove)
+	{
+		Token skull = Template(name, Token.TokenType.Enemy, hp > 1 ? GameStats.TokenStats.ArmoredStriker : GameStats.TokenStats.EnemyStriker);
+		skull.m_maxHP = hp;
+		skull.m_canMove = canMove;
+		return skull.gameObject;
 	}
 }
