@@ -41,96 +41,70 @@ public static class GameScene
 	/// </summary>
 	public static GameObject[] HeroPrefabs()
 	{
-		GameObject[] heroes = new GameObject[4];
-		for (int i = 0; i < 4; i++)
+		Fighter fighter = Hero<Fighter>(HeadlessPlayer.CreatePrefab("Fighter"), 0, "special02Start", "special02End");
+		fighter.m_jumpParticle = Particle("JumpParticle");
+		Mage mage = Hero<Mage>(HeadlessPlayer.CreatePrefab("Mage"), 1, "special01Start", "special02Start", "special03Start");
+		mage.m_skill1CastParticle = mage.m_skill2CastParticle = mage.m_skill3CastParticle = Particle("CastParticle");
+		mage.m_skill1Shockwave = Particle("Shockwave");
+		mage.m_bodyCenter = Make.Object("BodyCenter", mage.transform).transform;
+		mage.gameObject.AddComponent<CameraShake>();
+		Healer healer = Hero<Healer>(HeadlessPlayer.CreatePrefab("Healer"), 2, "special01Start", "special02Start", "special03Start");
+		healer.m_skill1CastParticle = healer.m_skill2CastParticle = healer.m_skill3CastParticle = Particle("CastParticle");
+		Archer archer = Hero<Archer>(HeadlessPlayer.CreatePrefab("Archer"), 3, "specialStart", "specialEnd", "fireSpecial");
+		archer.m_arrow = Particle("Arrow");
+		archer.m_audioFireSpecialArrow = new AudioClip[] { Make.Sound("FireSpecialArrow", 0.5f) };
+		GameObject[] heroes = { fighter.gameObject, mage.gameObject, healer.gameObject, archer.gameObject };
+		for (int i = 0; i < 3; i++)
 		{
-			string name = s_classes[i];
-			Character hero = null;
-			if (i == 0)
-			{
-				Fighter fighter = Make.Prefab<Fighter>(name);
-				fighter.m_jumpParticle = Particle("JumpParticle");
-				hero = fighter;
-				Special(hero, "special02Start", "special02End");
-			}
-			else if (i == 1)
-			{
-				Mage mage = Make.Prefab<Mage>(name);
-				mage.m_skill1CastParticle = mage.m_skill2CastParticle = mage.m_skill3CastParticle = Particle("CastParticle");
-				mage.m_skill1Shockwave = Particle("Shockwave");
-				mage.m_bodyCenter = Make.Object("BodyCenter", mage.transform).transform;
-				mage.gameObject.AddComponent<CameraShake>();
-				hero = mage;
-				Special(hero, "special01Start", "special02Start", "special03Start");
-			}
-			else if (i == 2)
-			{
-				Healer healer = Make.Prefab<Healer>(name);
-				healer.m_skill1CastParticle = healer.m_skill2CastParticle = healer.m_skill3CastParticle = Particle("CastParticle");
-				hero = healer;
-				Special(hero, "special01Start", "special02Start", "special03Start");
-			}
-			else
-			{
-				Archer archer = Make.Prefab<Archer>(name);
-				archer.m_arrow = Particle("Arrow");
-				archer.m_audioFireSpecialArrow = new AudioClip[] { Make.Sound("FireSpecialArrow", 0.5f) };
-				hero = archer;
-				Special(hero, "specialStart", "specialEnd", "fireSpecial");
-			}
-			hero.m_heroType = s_heroTypes[i];
-			hero.m_baseHealth = 100;
-			hero.m_baseDamage = 10;
-			hero.m_maxShieldAmnt = 50;
-			hero.m_audioAttack = new AudioClip[] { Make.Sound(name + "Attack", 0.5f) };
-			hero.m_FX = new Renderer[0];
-			hero.subMeshes = new Renderer[0];
-			hero.instantiateFX = new GameObject[0];
-			hero.dissolveRenderer = Make.Add<MeshRenderer>("Body", hero.transform);
-			hero.m_faceFilter = Make.Add<MeshFilter>("Face", hero.transform);
-			hero.m_faceFilter.gameObject.AddComponent<MeshRenderer>();
-			hero.m_faceMeshes = Meshes(name + "Face", 7);
-			hero.gameObject.AddComponent<AudioSource>();
-			hero.gameObject.AddComponent<ParticleToggle>().m_emitters = new ParticleEmitter[0];
-
-			Token.TokenType striker = s_strikers[i];
-			hero.m_baseToken = Template(name + "Charger", striker + 1, GameStats.TokenStats.HeroCharger);
-			hero.m_staticBaseToken = Template(name + "StaticCharger", striker + 1, GameStats.TokenStats.StaticCharger);
-			hero.m_staticBaseToken.m_canMove = false;
-			hero.m_playerSkull = Template(name + "CursedStriker", s_skulls[i], GameStats.TokenStats.CursedStriker);
-			hero.m_skullBaseToken = Template(name + "CursedCharger", striker + 1, GameStats.TokenStats.CursedCharger);
-			hero.m_skullBaseToken.m_isPlayerBaseSkull = true;
-			hero.m_XPToken = Template(name + "XPToken", s_xpTokens[i], GameStats.TokenStats.Booster);
-			hero.m_attackToken = Template(name + "Striker", striker, GameStats.TokenStats.HeroStriker);
-
-			GameObject go = hero.gameObject;
-			foreach (string clip in new string[] { "idle", "run", "getHit", "getReady", "victory", "reviveNormal", "standToWeak", "death" })
-			{
-				Make.Clip(go, clip, 1f);
-			}
-			go.animation["run"].wrapMode = WrapMode.Loop;
-			if (i == 3)
-			{
-				Make.Clip(go, "attack", 0.6f, Make.Event(0.2f, "SpawnArrow"), Make.Event(0.3f, "DoDamage"));
-			}
-			else
-			{
-				Make.Clip(go, "attack", 0.6f, Make.Event(0.3f, "DoDamage"));
-			}
-			heroes[i] = go;
+			Make.Clip(heroes[i], "attack", 0.6f, Make.Event(0.3f, "DoDamage"));
 		}
+		Make.Clip(archer.gameObject, "attack", 0.6f, Make.Event(0.2f, "SpawnArrow"), Make.Event(0.3f, "DoDamage"));
 		return heroes;
 	}
 
 	/// <summary>
-	/// A hero's special clips (filled in with their events by the specials).
+	/// Hero script T of party place i on the object: stats, face and body, tokens, and its clips
+	/// but attack.
 	/// </summary>
-	static void Special(Character hero, params string[] clips)
+	static T Hero<T>(GameObject go, int i, params string[] specialClips) where T : Character
 	{
-		foreach (string clip in clips)
+		string name = s_classes[i];
+		T hero = go.AddComponent<T>();
+		hero.m_heroType = s_heroTypes[i];
+		hero.m_baseHealth = 100;
+		hero.m_baseDamage = 10;
+		hero.m_maxShieldAmnt = 50;
+		hero.m_audioAttack = new AudioClip[] { Make.Sound(name + "Attack", 0.5f) };
+		hero.m_FX = new Renderer[0];
+		hero.subMeshes = new Renderer[0];
+		hero.instantiateFX = new GameObject[0];
+		hero.dissolveRenderer = Make.Add<MeshRenderer>("Body", hero.transform);
+		hero.m_faceFilter = Make.Add<MeshFilter>("Face", hero.transform);
+		hero.m_faceFilter.gameObject.AddComponent<MeshRenderer>();
+		hero.m_faceMeshes = Meshes(name + "Face", 7);
+		go.AddComponent<AudioSource>();
+		go.AddComponent<ParticleToggle>().m_emitters = new ParticleEmitter[0];
+
+		Token.TokenType striker = s_strikers[i];
+		hero.m_baseToken = Template(name + "Charger", striker + 1, GameStats.TokenStats.HeroCharger);
+		hero.m_staticBaseToken = Template(name + "StaticCharger", striker + 1, GameStats.TokenStats.StaticCharger);
+		hero.m_staticBaseToken.m_canMove = false;
+		hero.m_playerSkull = Template(name + "CursedStriker", s_skulls[i], GameStats.TokenStats.CursedStriker);
+		hero.m_skullBaseToken = Template(name + "CursedCharger", striker + 1, GameStats.TokenStats.CursedCharger);
+		hero.m_skullBaseToken.m_isPlayerBaseSkull = true;
+		hero.m_XPToken = Template(name + "XPToken", s_xpTokens[i], GameStats.TokenStats.Booster);
+		hero.m_attackToken = Template(name + "Striker", striker, GameStats.TokenStats.HeroStriker);
+
+		foreach (string clip in specialClips)
 		{
-			Make.Clip(hero.gameObject, clip, 1f);
+			Make.Clip(go, clip, 1f);
 		}
+		foreach (string clip in new string[] { "idle", "run", "getHit", "getReady", "victory", "reviveNormal", "standToWeak", "death" })
+		{
+			Make.Clip(go, clip, 1f);
+		}
+		go.animation["run"].wrapMode = WrapMode.Loop;
+		return hero;
 	}
 
 	/// <summary>
@@ -521,31 +495,57 @@ public static class GameScene
 
 	/// <summary>
 	/// The encounter plan: the rat from the first bank, the wolf from the second (with a new
-	/// background), then the boss. Endless draws from the last bank.
+	/// background), then the boss. Endless draws from the last bank: the Betrayed, four dark heroes
+	/// that come back stronger instead of dying.
 	/// </summary>
 	static void Plan(EncounterManager encounters)
 	{
 		GameObject rat = Encounter("RatEncounter", Enemy<GiantRat>("GiantRat", GameStats.EnemyStats.Skweek, 40, 10), null);
 		GameObject wolf = Encounter("WolfEncounter", Enemy<Wolf>("Wolf", GameStats.EnemyStats.NightEyes, 60, 12,
 			Hex("PoisonHex", Token.SpecialType.Poison, GameStats.TokenStats.PoisonHex, 1)), null);
-		GameObject boss = Encounter("LagomorphEncounter", Enemy<Lagomorph>("Lagomorph", GameStats.EnemyStats.Lagomorph, 100, 15,
+		Lagomorph lagomorph = Enemy<Lagomorph>("Lagomorph", GameStats.EnemyStats.Lagomorph, 100, 15,
 			Hex("BlindHex", Token.SpecialType.Blind, GameStats.TokenStats.BlindHex, 1),
-			Hex("FreezeHex", Token.SpecialType.Freeze, GameStats.TokenStats.FreezeHex, 1)), "Boss");
+			Hex("FreezeHex", Token.SpecialType.Freeze, GameStats.TokenStats.FreezeHex, 1));
+		lagomorph.m_HardModeAttackHPMod = 1;
+		lagomorph.m_HardModeHexHPMod = 1;
+		GameObject boss = Encounter("LagomorphEncounter", lagomorph, "Boss");
+		Enemy betrayed = Enemy<Enemy>("Betrayed", GameStats.EnemyStats.Betrayed, 100, 10,
+			Hex("RestoreHex", Token.SpecialType.Restore, GameStats.TokenStats.RestoreHex, 1));
+		betrayed.m_endless = true;
+		betrayed.m_endlessCharacters = new Animation[4];
+		for (int i = 0; i < 4; i++)
+		{
+			GameObject dark = Make.Object("Dark" + s_classes[i], betrayed.transform);
+			Hero<Character>(dark, i);
+			betrayed.m_endlessCharacters[i] = Make.Clip(dark, "attack", 0.6f);
+		}
+		GameObject endless = Encounter("BetrayedEncounter", betrayed, "Boss");
+
 		encounters.m_encounterList = new EncounterManager.NewEncounter[3];
 		for (int i = 0; i < 3; i++)
 		{
 			encounters.m_encounterList[i] = new EncounterManager.NewEncounter();
-			encounters.m_encounterList[i].encounterLevel = 1;
+			encounters.m_encounterList[i].encounterLevel = i + 1;
 			encounters.m_encounterList[i].bossLevel = 1;
 		}
-		encounters.m_encounterList[1].encounterLevel = 2;
 		encounters.m_encounterList[1].changeBackground = true;
 		encounters.m_encounterList[2].isBossFight = true;
-		encounters.m_encounterBank = new EncounterManager.EncounterBank[] { new EncounterManager.EncounterBank(), new EncounterManager.EncounterBank() };
-		encounters.m_encounterBank[0].encounters = new GameObject[] { rat };
-		encounters.m_encounterBank[1].encounters = new GameObject[] { wolf };
-		encounters.m_bossEncounterBank = new EncounterManager.EncounterBank[] { new EncounterManager.EncounterBank() };
-		encounters.m_bossEncounterBank[0].encounters = new GameObject[] { boss };
+		encounters.m_encounterBank = new EncounterManager.EncounterBank[3];
+		encounters.m_bossEncounterBank = new EncounterManager.EncounterBank[1];
+		GameObject[] banks = { rat, wolf, endless, boss };
+		for (int i = 0; i < 4; i++)
+		{
+			EncounterManager.EncounterBank bank = new EncounterManager.EncounterBank();
+			bank.encounters = new GameObject[] { banks[i] };
+			if (i < 3)
+			{
+				encounters.m_encounterBank[i] = bank;
+			}
+			else
+			{
+				encounters.m_bossEncounterBank[0] = bank;
+			}
+		}
 	}
 
 	/// <summary>
