@@ -1,4 +1,4 @@
-using System.IO;
+using System.Runtime.InteropServices;
 using UnityEngine;
 using Xunit;
 
@@ -8,29 +8,33 @@ using Xunit;
 /// </summary>
 public class EndOfRunTests
 {
+	[DllImport("libc")]
+	static extern int setenv(string name, string value, int overwrite);
+
 	/// <summary>
-	/// Starts on a new PlayerPrefs file (kept if keepPrefs), taps the splash and runs until the main menu is shown.
+	/// Starts on a new PlayerPrefs file (the current one if keepPrefs), taps the splash and runs
+	/// until the main menu is shown. The new file's name also goes to the process environment,
+	/// where the Steam stand-in (native code, blind to .NET's copy) looks for its state file.
 	/// </summary>
 	internal static void ToMenu(bool keepPrefs = false)
 	{
-		Player.Start(keepPrefs);
+		if (!keepPrefs)
+		{
+			setenv("PLAYERPREFS_FILE", Player.NewPrefsFile(), 1);
+		}
+		Player.Start(true);
 		Player.Type("tap 10 10");
 		RunUntil(() => HeadlessPlayer.LoadedLevelName == "MainMenu01_PC");
 		Player.Type("wait 1.5");
 	}
 
 	/// <summary>
-	/// From a new start (its tutorial prompt already seen), Play in the main menu and run until the
-	/// first battle has begun.
+	/// From the main menu (tutorial prompt already seen), Play, and run until the first battle has begun.
 	/// </summary>
 	internal static void ToGame(bool keepPrefs = false)
 	{
-		if (!keepPrefs)
-		{
-			Player.Start();
-			PlayerPrefs.SetInt("FirstPlay", 1);
-		}
-		ToMenu(true);
+		ToMenu(keepPrefs);
+		PlayerPrefs.SetInt("FirstPlay", 1);
 		Player.Type("click PlayButton");
 		RunUntil(() => HeadlessPlayer.LoadedLevelName == "GameScene01_PC");
 		Player.Type("wait 4");
