@@ -65,17 +65,17 @@ public static class TutorialScene
 			// 1 skulls
 			new Vector4[] { new Vector4(1, 0, 0, 0), o, o, o, new Vector4(0, 0, 0, 1), o, o, o },
 			// 2 cross alignment
-			Board(marker, new Vector4(0, 2, 0, 0), o, o, o, new Vector4(0, 3, 0, 4), o, o, o, new Vector4(0, 0, 0, 5)),
+			Marked(marker, new Vector4(0, 2, 0, 0), o, o, o, new Vector4(0, 3, 0, 4), o, o, o, new Vector4(0, 0, 0, 5)),
 			// 3 chargers: a row of three chargers for each hero
-			Board(marker, new Vector4(22, 33, 44, 55), new Vector4(22, 33, 44, 55), new Vector4(22, 33, 44, 55)),
+			Marked(marker, new Vector4(22, 33, 44, 55), new Vector4(22, 33, 44, 55), new Vector4(22, 33, 44, 55)),
 			// 4 a striker with chargers of its hero in line (cross02)
-			Board(marker, new Vector4(0, 22, 0, 0), o, new Vector4(22, 2, 0, 22), o, new Vector4(0, 22, 0, 0)),
+			Marked(marker, new Vector4(0, 22, 0, 0), o, new Vector4(22, 2, 0, 22), o, new Vector4(0, 22, 0, 0)),
 			// 5 the battle: strikers, chargers and skulls
 			new Vector4[] { new Vector4(2, 0, 33, 0), new Vector4(22, 0, 0, 1), new Vector4(22, 4, 0, 0), new Vector4(22, 0, 0, 5), new Vector4(0, 3, 44, 0), new Vector4(0, 0, 44, 1), o, new Vector4(0, 0, 44, 0) },
 			// 6 XP tokens
-			Board(marker, new Vector4(222, 333, 444, 555), new Vector4(222, 333, 444, 555), new Vector4(222, 333, 444, 555), new Vector4(222, 333, 444, 555), new Vector4(222, 333, 444, 555), new Vector4(222, 333, 444, 555), new Vector4(222, 333, 444, 555), new Vector4(222, 333, 444, 555), new Vector4(222, 333, 444, 555), new Vector4(222, 333, 444, 555), new Vector4(222, 333, 444, 555), new Vector4(222, 333, 444, 555)),
+			Marked(marker, new Vector4(222, 333, 444, 555), new Vector4(222, 333, 444, 555), new Vector4(222, 333, 444, 555), new Vector4(222, 333, 444, 555), new Vector4(222, 333, 444, 555), new Vector4(222, 333, 444, 555), new Vector4(222, 333, 444, 555), new Vector4(222, 333, 444, 555), new Vector4(222, 333, 444, 555), new Vector4(222, 333, 444, 555), new Vector4(222, 333, 444, 555), new Vector4(222, 333, 444, 555)),
 			// 7 advanced tokens
-			Board(marker, new Vector4(0, 10, 0, 0), o, new Vector4(0, 0, 2221, 0), o, new Vector4(2222, 0, 0, 0), o, new Vector4(0, 0, 0, 11)),
+			Marked(marker, new Vector4(0, 10, 0, 0), o, new Vector4(0, 0, 2221, 0), o, new Vector4(2222, 0, 0, 0), o, new Vector4(0, 0, 0, 11)),
 		};
 	}
 
@@ -83,7 +83,7 @@ public static class TutorialScene
 	/// A marker pattern: the marker, two blank columns, then the given columns from the fourth on,
 	/// padded with blanks to 20 so the marker does not come round again before it stops the stream.
 	/// </summary>
-	static Vector4[] Board(Vector4 marker, params Vector4[] columns)
+	static Vector4[] Marked(Vector4 marker, params Vector4[] columns)
 	{
 		Vector4[] pattern = new Vector4[20];
 		pattern[0] = marker;
@@ -201,42 +201,32 @@ public static class TutorialScene
 		tutorial.m_audioPopUp = new AudioClip[] { Make.Sound("PopUp", 0.3f) };
 		tutorial.m_runParticles = new GameObject[0];
 
-		// the party, the monster and their tokens
-		tutorial.m_partyGO = new GameObject[] { Hero<Fighter>("Fighter", Token.TokenType.Fighter, Token.TokenType.FighterBase, Token.TokenType.FighterXP, Token.TokenType.FighterSkull, "special02Start"),
-			Hero<Mage>("Mage", Token.TokenType.Mage, Token.TokenType.MageBase, Token.TokenType.MageXP, Token.TokenType.MageSkull, "special01Start"),
-			Hero<Healer>("Healer", Token.TokenType.Healer, Token.TokenType.HealerBase, Token.TokenType.HealerXP, Token.TokenType.HealerSkull, "special01Start", "special03Start"),
-			Hero<Archer>("Archer", Token.TokenType.Archer, Token.TokenType.ArcherBase, Token.TokenType.ArcherXP, Token.TokenType.ArcherSkull, "specialStart") };
-		Enemy enemy = Make.Prefab<Enemy>("TutorialMonster");
-		Actor(enemy, 400, 5);
-		enemy.m_attackToken = TokenPrefab("SkullToken", Token.TokenType.Enemy);
-		enemy.m_specialTokenList = new Token[0];
-		enemy.m_getHit = new AudioClip[0];
-		tutorial.m_enemy = enemy.gameObject;
-		tutorial.m_enemySpecials = new Token[] { Hex("WeakenToken", Token.SpecialType.Weaken), Hex("PoisonToken", Token.SpecialType.Poison) };
-		tutorial.m_damageRoll = Make.Prefab<DamageGUI>("DamageRoll").gameObject;
-		Digits(tutorial.m_damageRoll, "DamageRoll", 5);
-		tutorial.m_tokenDestroyCollider = DestroyCollider();
+		// the party, the monster and their tokens (the game scene's pieces)
+		tutorial.m_partyGO = GameScene.HeroPrefabs();
+		tutorial.m_enemy = GameScene.Enemy<Enemy>("TutorialMonster", GameStats.EnemyStats.Lagomorph, 400, 5).gameObject;
+		tutorial.m_enemySpecials = new Token[] { GameScene.Hex("WeakenToken", Token.SpecialType.Weaken, GameStats.TokenStats.NotTracked, 1),
+			GameScene.Hex("PoisonToken", Token.SpecialType.Poison, GameStats.TokenStats.NotTracked, 1) };
+		tutorial.m_damageRoll = GameScene.DamageRoll();
+		tutorial.m_tokenDestroyCollider = GameScene.DestroyCollider();
 		puzzle.m_tokenDestroyCollider = tutorial.m_tokenDestroyCollider;
-		puzzle.m_modText = Make.Add<AttackModText>("ModText", null);
-		Digits(puzzle.m_modText.gameObject, "ModRoll", 5);
-		puzzle.m_strikerParticles = new GameObject[] { Particle("StrikerFighter"), Particle("StrikerMage"), Particle("StrikerHealer"), Particle("StrikerArcher") };
-		puzzle.m_shatterParticles = new GameObject[] { Particle("Shatter") };
-		puzzle.m_blankToken = TokenPrefab("BlankToken", Token.TokenType.Blank);
-		puzzle.m_pauseScrolling = TokenPrefab("PauseScrolling", Token.TokenType.Blank);
+		puzzle.m_modText = GameScene.ModText();
+		puzzle.m_strikerParticles = GameScene.Particles("StrikerParticle", 4);
+		puzzle.m_shatterParticles = GameScene.Particles("ShatterParticle", 1);
+		puzzle.m_blankToken = GameScene.Template("BlankToken", Token.TokenType.Blank, GameStats.TokenStats.NotTracked);
+		puzzle.m_pauseScrolling = GameScene.Template("PauseScrolling", Token.TokenType.Blank, GameStats.TokenStats.NotTracked);
 		puzzle.m_pauseScrolling.m_canMove = false;
 
 		PartyManager party = Make.Add<PartyManager>("PartyManager", null);
 		party.m_runParticles = new ParticleToggle[0];
-		party.m_hitParticle = Particle("Hit");
+		party.m_hitParticle = GameScene.Particle("HitParticle");
 		puzzle.m_partyManager = party;
 		TokenManager tokens = Make.Add<TokenManager>("TokenManager", null);
-		tokens.m_tokenDestroyParticle = Particle("TokenDestroy");
-		tokens.m_tokenCreateParticle = Particle("TokenCreate");
-		tokens.m_tokenStarburstParticle = Particle("TokenStarburst");
-		tokens.m_tokenSkullDestroyParticle = Particle("SkullDestroy");
-		tokens.m_tokenArmorHitParticle = Particle("ArmorHit");
+		tokens.m_tokenDestroyParticle = GameScene.Particle("TokenDestroyParticle");
+		tokens.m_tokenCreateParticle = GameScene.Particle("TokenCreateParticle");
+		tokens.m_tokenStarburstParticle = GameScene.Particle("TokenStarburstParticle");
+		tokens.m_tokenSkullDestroyParticle = GameScene.Particle("SkullDestroyParticle");
+		tokens.m_tokenArmorHitParticle = GameScene.Particle("ArmorHitParticle");
 		Hud();
-		HeadlessPlayer.RegisterResource("GenericToken", GenericToken());
 
 		Board(puzzle);
 	}
@@ -276,163 +266,6 @@ public static class TutorialScene
 		hud.m_HealerSpecials = new Button[0];
 		hud.m_ArcherSpecials = new Button[0];
 		hud.m_cursors2x = new Texture2D[0];
-	}
-
-	/// <summary>
-	/// A hero prefab: its class, its tokens, its sounds and the clips the code plays (attack deals
-	/// its damage half way, the class's special clips), its face and the seven face meshes.
-	/// </summary>
-	static GameObject Hero<T>(string name, Token.TokenType attack, Token.TokenType charger, Token.TokenType xp, Token.TokenType skull, params string[] specials) where T : Character
-	{
-		T hero = Make.Prefab<T>(name);
-		Actor(hero, 100, 10);
-		hero.gameObject.AddComponent<ParticleToggle>();
-		hero.gameObject.AddComponent<CameraShake>();
-		hero.m_attackToken = TokenPrefab(name + "Striker", attack);
-		hero.m_baseToken = TokenPrefab(name + "Charger", charger);
-		hero.m_staticBaseToken = TokenPrefab(name + "StaticCharger", charger);
-		hero.m_staticBaseToken.m_canMove = false;
-		hero.m_skullBaseToken = TokenPrefab(name + "SkullCharger", charger);
-		hero.m_skullBaseToken.m_isPlayerBaseSkull = true;
-		hero.m_playerSkull = TokenPrefab(name + "Skull", skull);
-		hero.m_XPToken = TokenPrefab(name + "XP", xp);
-		hero.m_audioAttack = new AudioClip[] { Make.Sound(name + "Attack", 0.5f) };
-		hero.m_FX = new Renderer[0];
-		hero.m_faceFilter = Make.Add<MeshFilter>("Face", hero.transform);
-		hero.m_faceMeshes = new Mesh[7];
-		for (int i = 0; i < hero.m_faceMeshes.Length; i++)
-		{
-			hero.m_faceMeshes[i] = new Mesh();
-		}
-		hero.instantiateFX = new GameObject[0];
-		foreach (string clip in new List<string>(specials) { "idle", "run", "getReady", "getHit", "victory", "reviveNormal", "standToWeak", "death" })
-		{
-			Make.Clip(hero.gameObject, clip, 1f);
-		}
-		Make.Clip(hero.gameObject, "attack", 1f, Make.Event(0.5f, "DoDamage"));
-		return hero.gameObject;
-	}
-
-	/// <summary>
-	/// What heroes and the monster share: health and damage, the sound source, the renderer that
-	/// dissolves, and for the monster the clips the code plays.
-	/// </summary>
-	static void Actor(Actor actor, int health, int damage)
-	{
-		actor.m_baseHealth = health;
-		actor.m_baseDamage = damage;
-		actor.gameObject.AddComponent<AudioSource>();
-		Renderer renderer = actor.gameObject.AddComponent<MeshRenderer>();
-		if (actor is Character)
-		{
-			((Character)actor).dissolveRenderer = renderer;
-			((Character)actor).subMeshes = new Renderer[0];
-			return;
-		}
-		((Enemy)actor).dissolveRenderer = renderer;
-		((Enemy)actor).subMeshes = new Renderer[0];
-		foreach (string clip in new string[] { "idle", "getReady", "getHit", "attack", "death" })
-		{
-			Make.Clip(actor.gameObject, clip, 1f);
-		}
-	}
-
-	/// <summary>
-	/// A token template of that type, with its blank mesh.
-	/// </summary>
-	static Token TokenPrefab(string name, Token.TokenType type)
-	{
-		Token token = Make.Prefab<Token>(name);
-		token.m_type = type;
-		token.m_mesh = new Mesh();
-		return token;
-	}
-
-	/// <summary>
-	/// The pooled board token (GenericToken): a sphere the input and the destroy collider hit, its
-	/// body, its renderer child, its select clip and shatter sounds.
-	/// </summary>
-	static GameObject GenericToken()
-	{
-		Token token = Make.Prefab<Token>("GenericToken");
-		token.gameObject.tag = "Token";
-		token.gameObject.AddComponent<SphereCollider>().radius = 0.5f;
-		token.gameObject.AddComponent<Rigidbody>().isKinematic = true;
-		token.gameObject.AddComponent<AudioSource>();
-		GameObject renderer = Make.Object("TokenRenderer", token.transform);
-		token.m_renderer = renderer.AddComponent<MeshFilter>();
-		renderer.AddComponent<MeshRenderer>();
-		renderer.AddComponent<Rigidbody>().isKinematic = true;
-		Make.Clip(token.gameObject, "TokenSelect", 0.3f);
-		token.m_audioGlassShatter = new AudioClip[] { Make.Sound("GlassShatter", 0.5f) };
-		token.m_audioStoneShatter = new AudioClip[] { Make.Sound("StoneShatter", 0.5f) };
-		return token.gameObject;
-	}
-
-	/// <summary>
-	/// A hex: an enemy special token of that kind.
-	/// </summary>
-	static Token Hex(string name, Token.SpecialType special)
-	{
-		Token token = TokenPrefab(name, Token.TokenType.EnemySpecial);
-		token.m_specialType = special;
-		return token;
-	}
-
-	/// <summary>
-	/// A blank particle prefab.
-	/// </summary>
-	static GameObject Particle(string name)
-	{
-		return Make.Prefab<ParticleSystem>(name).gameObject;
-	}
-
-	/// <summary>
-	/// The digit slots and meshes of a number roll, and its clip.
-	/// </summary>
-	static void Digits(GameObject roll, string clip, int slots)
-	{
-		MeshFilter[] filters = new MeshFilter[slots];
-		for (int i = 0; i < slots; i++)
-		{
-			filters[i] = Make.Object("Digit0" + i, roll.transform).AddComponent<MeshFilter>();
-		}
-		Mesh[] meshes = new Mesh[12];
-		for (int i = 0; i < meshes.Length; i++)
-		{
-			meshes[i] = new Mesh();
-		}
-		DamageGUI damage = roll.GetComponent<DamageGUI>();
-		if (damage != null)
-		{
-			damage.m_numSlots = filters;
-			damage.m_meshList = meshes;
-		}
-		else
-		{
-			roll.GetComponent<AttackModText>().m_numSlots = filters;
-			roll.GetComponent<AttackModText>().m_meshList = meshes;
-		}
-		Make.Clip(roll, clip, 1f);
-	}
-
-	/// <summary>
-	/// The token destroy collider: a trigger sphere with a body that sweeps the board, its clip
-	/// ending with DestroyComplete.
-	/// </summary>
-	static GameObject DestroyCollider()
-	{
-		TokenDestroyCollider destroy = Make.Prefab<TokenDestroyCollider>("TokenDestroyCollider");
-		SphereCollider sphere = destroy.gameObject.AddComponent<SphereCollider>();
-		sphere.isTrigger = true;
-		sphere.radius = 20f;
-		sphere.enabled = false;
-		Rigidbody body = destroy.gameObject.AddComponent<Rigidbody>();
-		body.isKinematic = true;
-		body.useGravity = false;
-		Animation anim = Make.Clip(destroy.gameObject, "TokenDestroy", 0.5f, Make.Event(0.5f, "DestroyComplete"));
-		anim.clip = anim["TokenDestroy"].clip;
-		return destroy.gameObject;
 	}
 
 	/// <summary>
@@ -498,6 +331,7 @@ public static class TutorialScene
 			Message(story, ref t, i, "AnimEvent_AcceptInput");
 		}
 		Lesson(story, ref t, 16, 5, true);	// the battle: the monster's death goes on
+		story.Add(Make.Event(t, "AnimEvent_DestroyMessage"));
 		for (int i = 17; i < 27; i++)
 		{
 			Message(story, ref t, i, "AnimEvent_AcceptInput");
@@ -548,8 +382,8 @@ public static class TutorialScene
 	/// </summary>
 	static void Combo(GameObject manager, string name, string execute)
 	{
-		Make.Clip(manager, name, 1f, Make.Event(0.1f, "AnimEventDrawAttackComboLines"), Make.Event(0.2f, "AnimEventToggleModText", 0f),
-			Make.Event(0.6f, execute), Make.Event(0.8f, "AnimEventRemoveAttackComboLines"), Make.Event(0.9f, "AnimEventHold", 1));
+		Make.Clip(manager, name, 0.5f, Make.Event(0.05f, "AnimEventDrawAttackComboLines"), Make.Event(0.1f, "AnimEventToggleModText", 0f),
+			Make.Event(0.3f, execute), Make.Event(0.4f, "AnimEventRemoveAttackComboLines"), Make.Event(0.45f, "AnimEventHold", 1));
 	}
 
 	/// <summary>

@@ -13,6 +13,52 @@ public class TutorialTests
 		return HeadlessPlayer.Find(name).Count == 1;
 	}
 
+	/// <summary>
+	/// Loads the tutorial and plays it as a player would until the condition holds (at most 300 s of
+	/// play): Next when the interaction button offers it, else a click on a token the lesson asks
+	/// for (XP token, striker, charger) at its screen point, then a second of play.
+	/// </summary>
+	static void PlayUntil(System.Func<bool> done)
+	{
+		Player.Start();
+		Player.Type("load TutorialScene01_PC", "wait 3");
+		for (int i = 0; i < 300 && !done(); i++)
+		{
+			if (Shown("Label") && HeadlessPlayer.Find("Label")[0].GetComponent<UILabel>().text == "Next")
+			{
+				Player.Type("click InteractionButton", "frames 20");
+				continue;
+			}
+			if (TutorialManager.m_gameManager.acceptPuzzleInput && !Tap(i, t => t.isXPToken) && !Tap(i, t => t.isAttackToken && t.type != Token.TokenType.Enemy))
+			{
+				Tap(i, t => t.isBaseToken && t.m_canMove && !t.isPlayerBaseSkull);
+			}
+			Player.Type("wait 1");
+		}
+		Assert.True(done());
+	}
+
+	/// <summary>
+	/// Clicks a token on the board of the kind asked for (the n-th, round), false when there is none.
+	/// </summary>
+	static bool Tap(int n, System.Predicate<Token> which)
+	{
+		List<Vector3> points = new List<Vector3>();
+		foreach (GameObject go in HeadlessPlayer.Find("Token"))
+		{
+			Vector3 point = HeadlessPlayer.ScreenPoint(go);
+			if (which(go.GetComponent<Token>()) && point.x > 150 && point.x < 1750)
+			{
+				points.Add(point);
+			}
+		}
+		if (points.Count > 0)
+		{
+			HeadlessPlayer.Tap(points[n % points.Count].x, points[n % points.Count].y);
+		}
+		return points.Count > 0;
+	}
+
 	[Fact]
 	public void OptionsTutorialButtonStartsTheStoryAndEachClickShowsTheNextMessage()
 	{
@@ -30,5 +76,47 @@ public class TutorialTests
 		Assert.Contains("01_Intro02: Your party", Player.Type("click InteractionButton", "wait 1", "labels"));
 		Assert.False(Shown("00_Intro01"));
 		Assert.Equal(0, HeadlessPlayer.ErrorCount);
+	}
+
+	[Fact]
+	public void ClickedStrikersMakeTheHeroesHitTheMonsterAndTheSkullsLessonFollows()
+	{
+		PlayUntil(() => TutorialManager.m_gameManager.tutorialPhase == TutorialManager.TutorialPhase.Skulls01);
+		Assert.True(TutorialManager.m_gameManager.enemy.health < 400);
+		Player.Type("frames 40");
+		Assert.True(Shown("06_Skulls01"));
+		Assert.False(Shown("05_Strikers01"));
+	}
+
+	/// <summary>
+	/// Whether the Steam stand-in lists the basic-training achievement as earned.
+	/// </summary>
+	static bool BasicTrainingEarned()
+	{
+		bool earned = false;
+		DalreDor.Instance.LoadAchievements(achievements => earned = System.Array.Exists(achievements, a => a.id == DHAchievements.BASICTRAINING));
+		return earned;
+	}
+
+	[Fact]
+	public void BasicTrainingAchievementIsReportedAtMessage26()
+	{
+		PlayUntil(() => Shown("25_Skills01"));
+		DalreDor.Instance.ResetAllAchievements(done => { });
+		Assert.False(BasicTrainingEarned());
+		Player.Type("click InteractionButton", "frames 40");
+		Assert.True(Shown("26_Skills02"));
+		Assert.True(BasicTrainingEarned());
+	}
+
+	[Theory]
+	[InlineData("Back", 0)]
+	[InlineData("Finish", 1)]
+	public void BackAndFinishOfTheLastMessageLeaveToTheirBuildIndex(string leave, int level)
+	{
+		PlayUntil(() => Shown(leave));
+		Vector3 point = HeadlessPlayer.ScreenPoint(HeadlessPlayer.Find(leave)[0]);
+		Player.Type("tap " + point.x + " " + point.y, "frames 2");
+		Assert.Equal(level, HeadlessPlayer.LoadedLevel);
 	}
 }
