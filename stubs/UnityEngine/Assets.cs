@@ -203,7 +203,8 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (!m_instanced)
+				// As Unity, a filter with no mesh makes a new one.
+				if (!m_instanced || sharedMesh == null)
 				{
 					Mesh copy = sharedMesh != null ? (Mesh)sharedMesh.ShallowCopy() : new Mesh();
 					copy.uv = (Vector2[])copy.uv.Clone();

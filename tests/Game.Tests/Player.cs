@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
 using UnityEngine;
 using Xunit;
 
@@ -12,6 +13,9 @@ using Xunit;
 /// </summary>
 public static class Player
 {
+	[DllImport("libc")]
+	static extern int setenv(string name, string value, int overwrite);
+
 	/// <summary>
 	/// A fresh PlayerPrefs file (and Steam stand-in state beside it) for a test that starts anew.
 	/// </summary>
@@ -21,6 +25,8 @@ public static class Player
 		Directory.CreateDirectory(dir);
 		string file = Path.Combine(dir, "playerprefs.txt");
 		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", file);
+		// The Steam stand-in is native code: it reads the process environment, not .NET's copy.
+		setenv("PLAYERPREFS_FILE", file, 1);
 		return file;
 	}
 
