@@ -47,4 +47,52 @@ public class SaveAndSteamTests
 		GameManager.m_gameManager.ReportAchievement(DHAchievements.CRITICALHIT);
 		Assert.Empty(Earned());
 	}
+
+	/// <summary>
+	/// What a resumed run must give back: each hero's level, health and energy, the encounter, and
+	/// the enemy's health, poison and weakness.
+	/// </summary>
+	static string RunState()
+	{
+		string state = "encounter " + PuzzleManager.m_puzzleManager.encounterNum;
+		foreach (Character hero in PartyManager.m_partyManager.partyList)
+		{
+			state += "; " + hero.myClass + " " + hero.level + " " + hero.health + " " + hero.currentEnergy;
+		}
+		Enemy enemy = PuzzleManager.m_puzzleManager.currentEncounter.aliveEnemyList[0];
+		return state + "; enemy " + enemy.health + " poison " + enemy.poisonState + " " + enemy.poisonAmt + " weak " + enemy.weakState;
+	}
+
+	[Fact]
+	public void ARunSavedFromThePauseMenuShowsResumeAndResumesEvenAfterTheProgramQuits()
+	{
+		EndOfRunTests.ToGame();
+		PartyManager.m_partyManager.DamageChar(10, 1);
+		GameManager.m_gameManager.DamageEnemy(7, Color.white);
+		PuzzleManager.m_puzzleManager.currentEncounter.aliveEnemyList[0].InflictPoison(3);
+		string saved = RunState();
+		Player.Type("key Escape", "click SaveQuitButton", "click SaveQuitButton");
+		EndOfRunTests.RunUntil(() => HeadlessPlayer.LoadedLevelName == "MainMenu01_PC");
+		Player.Type("wait 1.5");
+		Assert.Contains("Label: Resume", Player.Type("labels"));
+
+		EndOfRunTests.ToGame(true);
+		Assert.Equal(saved, RunState());
+		Assert.False(new DHSave.GameState().saveStateExists());
+	}
+
+	[Fact]
+	public void ARunSavedInTheBonusRoundResumesInTheBonusRoundOfTheNextEncounter()
+	{
+		EndOfRunTests.ToGame();
+		GameManager.m_gameManager.CharAttack(0, 100000);
+		EndOfRunTests.RunUntil(() => PuzzleManager.m_puzzleManager.puzzleState == PuzzleManager.PuzzleState.BonusMode);
+		Player.Type("key Escape", "click SaveQuitButton", "click SaveQuitButton");
+		EndOfRunTests.RunUntil(() => HeadlessPlayer.LoadedLevelName == "MainMenu01_PC");
+
+		EndOfRunTests.ToGame(true);
+		Assert.Equal(PuzzleManager.PuzzleState.BonusMode, PuzzleManager.m_puzzleManager.puzzleState);
+		Assert.Equal(1, PuzzleManager.m_puzzleManager.encounterNum);
+		Assert.True(PuzzleManager.m_puzzleManager.doScrollSpacer);
+	}
 }
