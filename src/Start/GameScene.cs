@@ -43,16 +43,27 @@ public static class GameScene
 	{
 		Fighter fighter = Hero<Fighter>(HeadlessPlayer.CreatePrefab("Fighter"), 0, "special02Start", "special02End");
 		fighter.m_jumpParticle = Particle("JumpParticle");
+		Make.Clip(fighter.gameObject, "special02Start", 0.5f, Make.Event(0f, "AnimEvent_Jump", 0));
+		Make.Clip(fighter.gameObject, "special02End", 0.5f, Make.Event(0.5f, "AnimEvent_Jump", 1));
 		Mage mage = Hero<Mage>(HeadlessPlayer.CreatePrefab("Mage"), 1, "special01Start", "special02Start", "special03Start");
 		mage.m_skill1CastParticle = mage.m_skill2CastParticle = mage.m_skill3CastParticle = Particle("CastParticle");
 		mage.m_skill1Shockwave = Particle("Shockwave");
 		mage.m_bodyCenter = Make.Object("BodyCenter", mage.transform).transform;
 		mage.gameObject.AddComponent<CameraShake>();
+		mage.m_transumteParticle = Particle("TransmuteParticle");
+		mage.m_audioTransmute = Make.Sound("Transmute", 0.5f);
+		Make.Clip(mage.gameObject, "special01Start", 1f, Make.Event(0.5f, "AnimEvent_Stomp"));
 		Healer healer = Hero<Healer>(HeadlessPlayer.CreatePrefab("Healer"), 2, "special01Start", "special02Start", "special03Start");
 		healer.m_skill1CastParticle = healer.m_skill2CastParticle = healer.m_skill3CastParticle = Particle("CastParticle");
 		Archer archer = Hero<Archer>(HeadlessPlayer.CreatePrefab("Archer"), 3, "specialStart", "specialEnd", "fireSpecial");
 		archer.m_arrow = Particle("Arrow");
 		archer.m_audioFireSpecialArrow = new AudioClip[] { Make.Sound("FireSpecialArrow", 0.5f) };
+		SpecialArrow arrow = Make.Prefab<SpecialArrow>("SpecialArrow");
+		arrow.gameObject.tag = "SpecialArrow";
+		arrow.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+		arrow.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+		arrow.transform.position = new Vector3(0f, 0f, 8.5f);
+		archer.m_specialArrow = arrow.gameObject;
 		GameObject[] heroes = { fighter.gameObject, mage.gameObject, healer.gameObject, archer.gameObject };
 		for (int i = 0; i < 3; i++)
 		{
@@ -180,14 +191,17 @@ public static class GameScene
 	}
 
 	/// <summary>
-	/// The sphere that destroys, shatters or bombs the tokens it touches; its clip ends it.
+	/// The sphere that destroys, shatters or bombs the tokens it touches; its clip ends it. It is
+	/// centred far under the board, so it reaches every token on it while its top stays below the
+	/// tokens the camera's rays hit.
 	/// </summary>
 	public static GameObject DestroyCollider()
 	{
 		TokenDestroyCollider destroyer = Make.Prefab<TokenDestroyCollider>("TokenDestroyCollider");
 		SphereCollider sphere = destroyer.gameObject.AddComponent<SphereCollider>();
 		sphere.isTrigger = true;
-		sphere.radius = 20f;
+		sphere.center = new Vector3(0f, -300f, 0f);
+		sphere.radius = 300.2f;
 		sphere.enabled = false;
 		destroyer.gameObject.AddComponent<Rigidbody>().isKinematic = true;
 		Make.Clip(destroyer.gameObject, "TokenDestroy", 0.5f, Make.Event(0.5f, "DestroyComplete"));
@@ -247,6 +261,98 @@ public static class GameScene
 			particles[i] = Particle(name + i);
 		}
 		return particles;
+	}
+
+	/// <summary>
+	/// The special ability of a class (0 to 3) at skill level 1 to 3, tagged as the code compares it:
+	/// its window (timer bar, and the buttons the special takes) and what acts in it (the fighter's
+	/// attacks, the reaper, the archer's target).
+	/// </summary>
+	static GameObject SpecialPrefab(int hero, int level)
+	{
+		string tag = s_classes[hero] + "Special0" + level;
+		SpecialAbility special = Make.Prefab<SpecialAbility>(tag);
+		special.gameObject.tag = tag;
+		special.m_class = (Character.Class)hero;
+		special.m_clearBoard = hero != 1;
+		GameObject window = HeadlessPlayer.CreatePrefab(tag + "Window");
+		Make.Object("Timer_Parent", window.transform);
+		List<GameObject> objects = new List<GameObject> { window };
+		int buttons = hero == 0 || (hero == 2 && level == 2) ? 1 : hero == 2 ? 4 : 0;
+		for (int i = 0; i < buttons; i++)
+		{
+			SpecialClick click = Make.Add<SpecialClick>("SpecialButton" + i, window.transform);
+			click.m_buttonNum = i;
+		}
+		if (hero == 0)
+		{
+			objects.Add(FighterAttacks(level));
+		}
+		else if (hero == 2 && level == 2)
+		{
+			HealerSpecial02 reaper = Make.Prefab<HealerSpecial02>("Reaper");
+			reaper.transform.position = new Vector3(-4.27f, 0f, 0.5f);
+			reaper.dissolveRenderer = Make.Add<MeshRenderer>("Body", reaper.transform);
+			reaper.subMeshes = new Renderer[0];
+			Make.Clip(reaper.gameObject, "attack", 0.5f);
+			Make.Clip(reaper.gameObject, "death", 1f);
+			objects.Add(reaper.gameObject);
+		}
+		else if (hero == 3)
+		{
+			Target target = Make.Prefab<Target>("Target");
+			target.m_targetType = level;
+			target.m_hitParticle = Particle("TargetHitParticle");
+			target.m_audioHit = Make.Sound("TargetHit", 0.5f);
+			target.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+			target.transform.position = new Vector3(4f, 0f, 5f);
+			objects.Add(target.gameObject);
+		}
+		special.m_specialObjects = objects.ToArray();
+		return special.gameObject;
+	}
+
+	/// <summary>
+	/// The fighter's special attacks: it jumps in, strikes in a loop (a window for the critical
+	/// press, then the hit) and, for 01 and 03, jumps out when the timer ends.
+	/// </summary>
+	static GameObject FighterAttacks(int level)
+	{
+		GameObject go = HeadlessPlayer.CreatePrefab("FighterSpecialAttacks");
+		go.AddComponent<CameraShake>();
+		AnimationEvent[] strike = { Make.Event(0.05f, "AnimEvent_DoWindow", 0), Make.Event(0.1f, "AnimEvent_DoWindow", 1) };
+		AnimationEvent[] jumpIn = { Make.Event(0.4f, "AnimEvent_Land"), Make.Event(0.5f, "AnimEvent_StartAttacking") };
+		if (level == 1)
+		{
+			FighterSpecial01 attacks = go.AddComponent<FighterSpecial01>();
+			attacks.m_landParticle = Particle("LandParticle");
+			Make.Clip(go, "jumpIn", 0.5f, jumpIn);
+			Make.Clip(go, "special01", 0.1f, strike);
+			go.animation["special01"].wrapMode = WrapMode.Loop;
+		}
+		else if (level == 2)
+		{
+			go.AddComponent<FighterSpecial02>();
+			Make.Clip(go, "special02", 1f, Make.Event(0.3f, "AnimEvent_DoWindow", 0), Make.Event(0.5f, "AnimEvent_DoWindow", 1),
+				Make.Event(0.6f, "AnimEvent_DoDamage"), Make.Event(0.65f, "AnimEvent_CheckEnemy"));
+			go.animation["special02"].wrapMode = WrapMode.Loop;
+		}
+		else
+		{
+			FighterSpecial03 attacks = go.AddComponent<FighterSpecial03>();
+			attacks.m_landParticle = Particle("LandParticle");
+			Make.Clip(go, "jumpIn", 0.5f, jumpIn);
+			for (int i = 1; i <= 6; i++)
+			{
+				Make.Clip(go, "frenzyAttack0" + i, 0.5f, Make.Event(0.2f, "AnimEvent_DoWindow", 0), Make.Event(0.4f, "AnimEvent_DoWindow", 1), Make.Event(0.5f, "AnimEvent_StartAttacking"));
+			}
+		}
+		if (level != 2)
+		{
+			Make.Clip(go, "jumpOut", 0.5f, Make.Event(0.5f, "EndSpecial"));
+		}
+		go.animation.playAutomatically = true;
+		return go;
 	}
 
 	// ---- the scene ----
@@ -598,7 +704,8 @@ public static class GameScene
 				Make.Clip(button.gameObject, "TokenStarBurst", 0.5f);
 				button.m_class = (Character.Class)i;
 				button.m_skillLevel = level + 1;
-				button.m_minLevel = 1 + 4 * level;
+				button.m_minLevel = 1 + level;
+				button.m_specialAbility = SpecialPrefab(i, level + 1);
 				buttons[i][level] = button;
 			}
 		}
@@ -717,9 +824,12 @@ public static class GameScene
 			HeadlessPlayer.RegisterResource("EnemyTokens/SkullTokenStatic_" + hp + "HP", Skull("SkullTokenStatic_" + hp + "HP", hp, false));
 			for (int i = 0; i < s_hardTokens.Length; i++)
 			{
-				string name = s_hardTokens[i] + "Token_" + hp + "HP";
-				GameStats.TokenStats stat = GameStats.TokenStats.ArmorPierceHex + i;
-				HeadlessPlayer.RegisterResource("EnemyTokens/Specials/" + name, Hex(name, s_hardTypes[i], stat, hp).gameObject);
+				// Only Haste, Silence and Wall have a 1 HP hex.
+				if (hp > 1 || s_hardTypes[i] == Token.SpecialType.Haste || s_hardTypes[i] == Token.SpecialType.Silence || s_hardTypes[i] == Token.SpecialType.Wall)
+				{
+					string name = s_hardTokens[i] + "Token_" + hp + "HP";
+					HeadlessPlayer.RegisterResource("EnemyTokens/Specials/" + name, Hex(name, s_hardTypes[i], GameStats.TokenStats.ArmorPierceHex + i, hp).gameObject);
+				}
 			}
 		}
 	}

@@ -30,10 +30,11 @@ public class GameSceneTests
 	}
 
 	/// <summary>
-	/// Just after a new column has come in, turns every token on the board blank, then lays the
-	/// given fighter tokens along row 1 from the first column left of x 4; returns them.
+	/// Just after a new column has come in, turns every token on the board blank, then lays tokens
+	/// like the given ones (null: blank) for their owner along row 1 (the mage's) from its first
+	/// touchable column left of x 8; returns them.
 	/// </summary>
-	static Token[] Lay(params Token.TokenType[] types)
+	static Token[] Lay(Actor owner, params Token[] templates)
 	{
 		PuzzleBoard board = PuzzleManager.m_puzzleManager.puzzleBoard;
 		int count = board.Tokens.Count;
@@ -41,31 +42,35 @@ public class GameSceneTests
 		{
 			HeadlessPlayer.Step(1);
 		}
-		Token middle = null;
+		Token first = null;
 		foreach (Token token in board.Tokens)
 		{
 			token.SetBlank();
-			if (middle == null && token.transform.position.x < 4f && token.row == 1)
+			if (first == null && token.transform.position.x < 8f && token.row == 1 && token.collider.enabled)
 			{
-				middle = token;
+				first = token;
 			}
 		}
-		Token[] laid = new Token[types.Length];
-		for (int i = 0; i < types.Length; i++)
+		Token[] laid = new Token[templates.Length];
+		for (int i = 0; i < templates.Length; i++)
 		{
-			laid[i] = board.GetToken(middle.row, middle.col + i);
-			if (types[i] != Token.TokenType.Blank)
+			laid[i] = board.GetToken(first.row, first.col + i);
+			if (templates[i] != null)
 			{
-				Character hero = PartyManager.m_partyManager.partyList[0];
-				laid[i].ReType(types[i] == Token.TokenType.FighterBase ? hero.baseToken : hero.attackToken, hero);
+				laid[i].ReType(templates[i], owner);
 			}
 		}
 		return laid;
 	}
 
-	static string Point(Token token)
+	static Character Hero(int place)
 	{
-		Vector3 p = HeadlessPlayer.ScreenPoint(token.gameObject);
+		return PartyManager.m_partyManager.partyList[place];
+	}
+
+	static string Point(Component component)
+	{
+		Vector3 p = HeadlessPlayer.ScreenPoint(component.gameObject);
 		return p.x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + p.y.ToString(System.Globalization.CultureInfo.InvariantCulture);
 	}
 
@@ -105,7 +110,8 @@ public class GameSceneTests
 	public void PressingAHeroTokenSelectsItAndDraggingOntoABlankSwapsThem()
 	{
 		ToGame(10f);
-		Token[] laid = Lay(Token.TokenType.FighterBase, Token.TokenType.Blank);
+		Character fighter = Hero(0);
+		Token[] laid = Lay(fighter, fighter.baseToken, null);
 		HeadlessPlayer.MouseDown(HeadlessPlayer.ScreenPoint(laid[0].gameObject));
 		HeadlessPlayer.Step(1);
 		Assert.Equal(new[] { laid[0] }, GameManager.m_gameManager.selectedTokens);
@@ -129,17 +135,18 @@ public class GameSceneTests
 	public void ThreeChargersMakeAStrikerThreeStrikersASuperStrikerAndTappingAStrikerAttacks()
 	{
 		ToGame(10f);
-		Token[] laid = Lay(Token.TokenType.FighterBase, Token.TokenType.FighterBase, Token.TokenType.FighterBase);
+		Character fighter = Hero(0);
+		Token[] laid = Lay(fighter, fighter.baseToken, fighter.baseToken, fighter.baseToken);
 		Player.Type("tap " + Point(laid[2]));
 		Assert.Equal(Token.TokenType.Fighter, laid[2].type);
 		Assert.Equal(Token.TokenType.Blank, laid[0].type);
 		Assert.Equal(Token.TokenType.Blank, laid[1].type);
 
-		laid = Lay(Token.TokenType.Fighter, Token.TokenType.Fighter, Token.TokenType.Fighter);
+		laid = Lay(fighter, fighter.attackToken, fighter.attackToken, fighter.attackToken);
 		Player.Type("tap " + Point(laid[2]));
 		Assert.Equal(Token.TokenType.PlayerSpecial, laid[2].type);
 
-		laid = Lay(Token.TokenType.Fighter, Token.TokenType.Blank, Token.TokenType.FighterBase, Token.TokenType.FighterBase);
+		laid = Lay(fighter, fighter.attackToken, null, fighter.baseToken, fighter.baseToken);
 		Player.Type("tap " + Point(laid[0]));
 		Assert.True(GameManager.m_gameManager.animation.IsPlaying("AttackCombo"));
 		Assert.Equal(1, GameManager.m_gameManager.totalComboPoints);
@@ -170,5 +177,106 @@ public class GameSceneTests
 			Assert.Equal(expected[i], new[] { enemy.health, enemy.baseDamage, fighter.maxEnergy, fighter.level });
 			Assert.Equal(speeds[i], EncounterManager.m_encounterManager.GetSpeed(), 3);
 		}
+	}
+
+	/// <summary>
+	/// Runs frame by frame (at most 10 s) until the condition holds, keeping the board blank but
+	/// for the given tokens.
+	/// </summary>
+	static void RunUntil(System.Func<bool> condition, params Token[] keep)
+	{
+		for (int i = 0; i < 600 && !condition(); i++)
+		{
+			foreach (Token token in PuzzleManager.m_puzzleManager.puzzleBoard.Tokens)
+			{
+				if (token.type != Token.TokenType.Blank && System.Array.IndexOf(keep, token) < 0)
+				{
+					token.SetBlank();
+				}
+			}
+			HeadlessPlayer.Step(1);
+		}
+		Assert.True(condition());
+	}
+
+	[Fact]
+	public void AStrikersAttackEndsInTheHerosBlowThatShowsItsDamageAndAFourHeroComboReportsItsAchievement()
+	{
+		ToGame(10f);
+		Enemy rat = HeadlessPlayer.Find("GiantRat(Clone)")[0].GetComponent<Enemy>();
+		Character fighter = Hero(0);
+		Token[] laid = Lay(fighter, fighter.attackToken, null, fighter.baseToken, fighter.baseToken);
+		Player.Type("tap " + Point(laid[0]), "wait 0.7");
+		Assert.True(fighter.animation.IsPlaying("attack"));
+		Assert.Equal(40, rat.health);
+		HeadlessPlayer.Wait(0.3f);
+		Assert.Equal(40 - 13, rat.health);
+		Assert.Equal("13", Meshes("Digit", 2));
+
+		laid = Lay(fighter, fighter.attackToken, Hero(1).attackToken, Hero(2).attackToken, Hero(3).attackToken);
+		for (int i = 1; i < 4; i++)
+		{
+			laid[i].myChar = Hero(i);
+		}
+		Player.Type("tap " + Point(laid[0]));
+		string[] earned = null;
+		DalreDor.Instance.LoadAchievements(achievements => earned = System.Array.ConvertAll(achievements, a => a.id));
+		Assert.Contains(DHAchievements.QUADTECH, earned);
+		Assert.DoesNotContain(DHAchievements.CRITICALHIT, earned);
+	}
+
+	[Fact]
+	public void EnemyTokensAtTheEndStrikeTheirRowsHeroHexesShowTheirStatusAndAHeroAtNoHealthIsKnockedOut()
+	{
+		ToGame(13f);
+		Enemy rat = HeadlessPlayer.Find("GiantRat(Clone)")[0].GetComponent<Enemy>();
+		Character mage = Hero(1);
+		Token poison = ((GameObject)Resources.Load("EnemyTokens/Specials/PoisonToken_2HP")).GetComponent<Token>();
+		Token[] laid = Lay(rat, rat.attackToken, poison);
+		RunUntil(() => laid[0].type == Token.TokenType.Blank, laid);
+		Assert.Equal(mage.maxHealth - 10, mage.health);
+		Assert.Equal(10, GameManager.m_gameManager.damageTaken);
+		Assert.Equal(Mathf.Lerp(0.1f, 15.215f, (mage.maxHealth - 10f) / mage.maxHealth), HeadlessPlayer.Find("MageHealth")[0].transform.localScale.x, 3);
+
+		RunUntil(() => mage.currentStatus == Actor.StatusEffect.Poison, laid);
+		MeshRenderer icon = HeadlessPlayer.Find("MageStatus")[0].GetComponent<MeshRenderer>();
+		Assert.True(icon.enabled);
+		Assert.Equal("Poison", icon.sharedMaterial.name);
+		Assert.Contains("StatusRoll(Clone): POISON", Player.Type("labels"));
+
+		mage.health = 5;
+		laid = Lay(rat, rat.attackToken);
+		RunUntil(() => !mage.isAlive, laid);
+		Assert.Contains(mage, PartyManager.m_partyManager.koPartyList);
+		Assert.Equal(15, GameManager.m_gameManager.damageTaken);
+	}
+
+	[Fact]
+	public void EnergyLightsASpecialButtonAndTappingItRunsTheSpecialToItsEndWithItsEffect()
+	{
+		ToGame(10f);
+		Enemy rat = HeadlessPlayer.Find("GiantRat(Clone)")[0].GetComponent<Enemy>();
+		Button fighterSpecial = HeadlessPlayer.Find("FighterSpecial1")[0].GetComponent<Button>();
+		Assert.Equal(Button.ButtonState.Active, fighterSpecial.state);
+		Player.Type("tap " + Point(fighterSpecial));
+		Assert.Equal("FighterSpecial01(Clone)", PuzzleManager.m_puzzleManager.currentSpecial.name);
+		Assert.Equal(Button.ButtonState.Inactive, fighterSpecial.state);
+		RunUntil(() => PuzzleManager.m_puzzleManager.puzzleState == PuzzleManager.PuzzleState.NormalMode);
+		Assert.True(rat.health < 40);
+
+		// the archer's arrow, swiped from the archer at the target, weakens the enemy
+		Player.Type("tap " + Point(HeadlessPlayer.Find("ArcherSpecial1")[0].transform));
+		GameObject target = HeadlessPlayer.Find("Target(Clone)")[0];
+		Player.Type("drag " + Point(HeadlessPlayer.Find("ArcherSpawn")[0].transform) + " " + Point(target.transform), "wait 0.5");
+		Assert.True(rat.weakState);
+		Assert.True(HeadlessPlayer.Find("EnemyWeak")[0].GetComponent<MeshRenderer>().enabled);
+		RunUntil(() => PuzzleManager.m_puzzleManager.puzzleState == PuzzleManager.PuzzleState.NormalMode);
+
+		Character fighter = Hero(0);
+		fighter.currentEnergy = fighter.maxEnergy - 1;
+		HeadlessPlayer.Wait(2.5f);
+		Token[] laid = Lay(fighter, fighter.attackToken);
+		Player.Type("tap " + Point(laid[0]));
+		Assert.Equal(Button.ButtonState.Active, fighterSpecial.state);
 	}
 }
