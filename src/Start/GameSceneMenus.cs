@@ -102,7 +102,7 @@ public static class GameSceneMenus
 
 		foreach (GameObject panel in new GameObject[] { menu.m_pausePanelBG, menu.m_pausePanel, menu.m_optionsPanel, bestiary, menu.m_gameOverPanel, menu.m_newTokenPanel })
 		{
-			panel.SetActiveRecursively(false);
+			panel.SetActive(false);
 		}
 
 		GameManager game = (GameManager)Object.FindObjectOfType(typeof(GameManager));
