@@ -279,4 +279,55 @@ public class GameSceneTests
 		Player.Type("tap " + Point(laid[0]));
 		Assert.Equal(Button.ButtonState.Active, fighterSpecial.state);
 	}
+
+	[Fact]
+	public void AKilledEnemyIsUnlockedBonusXPLevelsAHeroAndTheTransitionBringsTheNextEnemyBackgroundAndRunes()
+	{
+		ToGame(10f);
+		Enemy rat = HeadlessPlayer.Find("GiantRat(Clone)")[0].GetComponent<Enemy>();
+		Character fighter = Hero(0);
+		rat.health = 1;
+		Token[] laid = Lay(fighter, fighter.attackToken);
+		Player.Type("tap " + Point(laid[0]));
+		RunUntil(() => PuzzleManager.m_puzzleManager.puzzleState == PuzzleManager.PuzzleState.BonusMode);
+		Assert.True(GameStats.IsEnemyUnlocked(GameStats.EnemyStats.Skweek));
+		Assert.Equal(1, PuzzleManager.m_puzzleManager.encounterNum);
+		Assert.True(GameManager.m_gameManager.animation.IsPlaying("BGTransition"));
+
+		HeadlessPlayer.Wait(2.5f);
+		laid = Lay(fighter, fighter.XPToken, fighter.XPToken, fighter.XPToken);
+		Player.Type("tap " + Point(laid[2]));
+		Assert.Equal(2, fighter.level);
+		Assert.Equal("02", Meshes("FighterLevelDigit", 2));
+		Assert.Equal(Button.ButtonState.Active, HeadlessPlayer.Find("FighterSpecial2")[0].GetComponent<Button>().state);
+
+		RunUntil(() => GameManager.m_gameManager.gameState == GameManager.GameState.NewToken);
+		Assert.Single(HeadlessPlayer.Find("Standalone/BG_Mountains_PC(Clone)"));
+		Assert.Single(HeadlessPlayer.Find("Wolf(Clone)"));
+		Assert.True(GameStats.IsTokenUnlocked(GameStats.TokenStats.PoisonHex));
+		Assert.Single(HeadlessPlayer.Find("NewTokenPanel"));
+		Player.Type("key Escape", "wait 2");
+		Assert.Equal(PuzzleManager.PuzzleState.NormalMode, PuzzleManager.m_puzzleManager.puzzleState);
+		Assert.Equal(GameManager.GameState.Active, GameManager.m_gameManager.gameState);
+	}
+
+	[Fact]
+	public void InEndlessTheEnemyComesBackStrongerInsteadOfDyingAndTheEncounterCountRises()
+	{
+		ToGame(2.5f, "EndlessButton");
+		Player.Type("key Escape", "wait 6");
+		Enemy betrayed = HeadlessPlayer.Find("Betrayed(Clone)")[0].GetComponent<Enemy>();
+		betrayed.health = 1;
+		Character fighter = Hero(0);
+		Token[] laid = Lay(fighter, fighter.attackToken);
+		Player.Type("tap " + Point(laid[0]), "wait 1");
+		Assert.True(betrayed.IsAlive());
+		Assert.Equal(1, PuzzleManager.m_puzzleManager.encounterNum);
+		Assert.Equal(new[] { 200, 20 }, new[] { betrayed.health, betrayed.baseDamage });
+		Assert.Equal(PuzzleManager.PuzzleState.NoTokens, PuzzleManager.m_puzzleManager.puzzleState);
+		Player.Type("wait 1");
+		Assert.Equal("1_", Meshes("BannerDigit", 2));
+		Player.Type("wait 1.6");
+		Assert.Equal(PuzzleManager.PuzzleState.NormalMode, PuzzleManager.m_puzzleManager.puzzleState);
+	}
 }
