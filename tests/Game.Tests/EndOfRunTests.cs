@@ -1,3 +1,4 @@
+using System.IO;
 using System.Runtime.InteropServices;
 using UnityEngine;
 using Xunit;
@@ -29,12 +30,14 @@ public class EndOfRunTests
 	}
 
 	/// <summary>
-	/// From the main menu (tutorial prompt already seen), Play, and run until the first battle has begun.
+	/// From the main menu (tutorial prompt already seen; the given commands typed there), Play, and
+	/// run until the first battle has begun.
 	/// </summary>
-	internal static void ToGame(bool keepPrefs = false)
+	internal static void ToGame(bool keepPrefs = false, params string[] inMenu)
 	{
 		ToMenu(keepPrefs);
 		PlayerPrefs.SetInt("FirstPlay", 1);
+		Player.Type(inMenu);
 		Player.Type("click PlayButton");
 		RunUntil(() => HeadlessPlayer.LoadedLevelName == "GameScene01_PC");
 		Player.Type("wait 4");
@@ -54,15 +57,74 @@ public class EndOfRunTests
 
 	/// <summary>
 	/// The game's own cheat (Q and T held with a tap in the corner): the Fighter strikes for 100000;
-	/// then runs until the next battle has begun or the run has ended.
+	/// then runs, past the new-rune panel, until the next battle has begun or the run is won.
 	/// </summary>
 	internal static void WinBattle()
 	{
 		int encounter = PuzzleManager.m_puzzleManager.encounterNum;
 		GameManager.m_gameManager.CharAttack(0, 100000);
-		RunUntil(() => GameManager.m_gameManager.gameState == GameManager.GameState.Victory ||
-			(PuzzleManager.m_puzzleManager.encounterNum > encounter && GameManager.m_gameManager.gameState == GameManager.GameState.Active
-			&& PuzzleManager.m_puzzleManager.puzzleState == PuzzleManager.PuzzleState.NormalMode));
+		RunUntil(() =>
+		{
+			if (GameManager.m_gameManager.gameState == GameManager.GameState.NewToken)
+			{
+				Player.Type("click NewTokenContinueButton");
+			}
+			return GameManager.m_gameManager.gameState == GameManager.GameState.Victory ||
+				(PuzzleManager.m_puzzleManager.encounterNum > encounter && PuzzleManager.m_puzzleManager.puzzleState == PuzzleManager.PuzzleState.NormalMode);
+		});
+	}
+
+	/// <summary>
+	/// What the Steam stand-in keeps for this start's account.
+	/// </summary>
+	internal static string Store()
+	{
+		return File.ReadAllText(System.Environment.GetEnvironmentVariable("PLAYERPREFS_FILE") + ".steam");
+	}
+
+	[Fact]
+	public void WhenThePartyFallsTheGameOverPanelShowsTheRunAddsTheXpAndLeadsToTheMainMenu()
+	{
+		ToGame();
+		WinBattle();
+		// The enemy's blows, as its attacks deal them, until the whole party has fallen.
+		for (int hero = 0; hero < 4; hero++)
+		{
+			PartyManager.m_partyManager.DamageChar(1000, hero);
+		}
+		Player.Type("frames 2");
+		Assert.Equal(GameManager.GameState.GameOver, GameManager.m_gameManager.gameState);
+		Assert.True(MenuManager.m_menuManager.m_gameOverPanel.animation.IsPlaying("GameOver_Lose"));
+		string labels = Player.Type("labels");
+		Assert.Contains("Battles: 1\nBattlesScore: 01000\nLevel: 1\n", labels);
+		Assert.Contains("XPGained: + 1\n", labels);
+		Assert.Contains("score " + MenuManager.m_menuManager.score + " Battle Results Leaderboard", Store());
+		Assert.Equal(0, PlayerPrefs.GetInt("MenuChar"));
+		Assert.Equal(EncounterManager.m_encounterManager.currentBG.m_BGNum, PlayerPrefs.GetInt("LastBG"));
+
+		Player.Type("click GameOverMainMenuButton");
+		RunUntil(() => HeadlessPlayer.LoadedLevelName == "MainMenu01_PC");
+		Assert.Equal(1, SettingsLoader.m_settingsLoader.progress[0]);
+		Player.Start(true);
+		Assert.Equal(1, SettingsLoader.m_settingsLoader.progress[0]);
+		Assert.Equal(1, GameStats.GetEnemyDefeatedParty(GameStats.EnemyStats.NightEyes));
+	}
+
+	[Fact]
+	public void AfterThePlansLastBattleTheVictoryPanelShowsTheRunUnlocksASoundtrackAndReportsTheAchievements()
+	{
+		ToGame();
+		WinBattle();
+		WinBattle();
+		WinBattle();
+		Assert.True(MenuManager.m_menuManager.m_gameOverPanel.animation.IsPlaying("GameOver_Victory"));
+		string labels = Player.Type("labels");
+		Assert.Contains("Battles: 3\n", labels);
+		Assert.Contains("XPGained: + 3\n", labels);
+		Assert.Equal(new bool[] { true, false, false, false }, ArrayPrefs2.GetBoolArray("UnlockedST"));
+		Player.Type("frames 2");
+		Assert.Equal("achievement dh_achievement_finalboss\nachievement dh_achievement_speedboots\nachievement dh_achievement_phoenixfeather\n" +
+			"achievement dh_achievement_ironman\nachievement dh_achievement_minmax\nscore " + MenuManager.m_menuManager.score + " Battle Results Leaderboard\n", Store());
 	}
 
 	[Fact]
