@@ -18,7 +18,8 @@ public static class GameScene
 	static readonly Token.TokenType[] s_xpTokens = { Token.TokenType.FighterXP, Token.TokenType.MageXP, Token.TokenType.HealerXP, Token.TokenType.ArcherXP };
 
 	/// <summary>
-	/// The hard-mode enemy tokens Enemy.Awake loads: path, special type, hit points.
+	/// The hard-mode hexes Enemy.Awake loads (EnemyTokens/Specials/NAMEToken_NHP), with their special
+	/// types, in the order of their stat types from ArmorPierceHex.
 	/// </summary>
 	static readonly string[] s_hardTokens =
 	{
@@ -414,27 +415,27 @@ public static class GameScene
 		run.Add(Make.Event(0f, "AnimEvent_PlayTransitionEffect"));
 		run.Add(Make.Event(0.05f, "StartRunning"));
 		run.Add(Make.Event(0.1f, "StartTransition"));
-		Make.Clip(manager, "IntroTransition", 3.5f, Arrive(run, 0.15f, 2f, "StartEncounter", 0));
-		Make.Clip(manager, "EncounterTransition", 11.5f, Arrive(run, -1f, 10f, "ChangePuzzleState", (int)PuzzleManager.PuzzleState.NormalMode));
+		Make.Clip(manager, "IntroTransition", 3.5f, Arrive(run, true, 2f, "StartEncounter", 0));
+		Make.Clip(manager, "SaveGameTransitionNormal", 3f, Arrive(run, true, -1f, "StartEncounter", 0));
+		Make.Clip(manager, "EncounterTransition", 11.5f, Arrive(run, false, 10f, "ChangePuzzleState", (int)PuzzleManager.PuzzleState.NormalMode));
 		run.Add(Make.Event(5f, "NextBG"));
-		Make.Clip(manager, "BGTransition", 11.5f, Arrive(run, -1f, 10f, "ChangePuzzleState", (int)PuzzleManager.PuzzleState.NormalMode));
-		Make.Clip(manager, "SaveGameTransitionNormal", 3.5f, Arrive(new List<AnimationEvent>(run.GetRange(0, 3)), 0.15f, -1f, "StartEncounter", 0));
+		Make.Clip(manager, "BGTransition", 11.5f, Arrive(run, false, 10f, "ChangePuzzleState", (int)PuzzleManager.PuzzleState.NormalMode));
 		Make.Clip(manager, "AttackCombo", 1f, Combo("AnimEventExecuteAttack"));
 		Make.Clip(manager, "EnemyAttackCombo", 1f, Combo("AnimEventExecuteEnemyAttack"));
 	}
 
 	/// <summary>
-	/// The arrival after the run: hold from holdAt (below 0: no hold), the enemy spawns at spawnAt
-	/// (below 0: already there) and is checked for new tokens, the party stops, the banner, then the
-	/// encounter starts and play goes on.
+	/// The arrival after the run (held from its start if hold): the enemy spawns at spawnAt (below 0:
+	/// already there) and is checked for new tokens, the party stops, the banner, then the encounter
+	/// starts and play goes on.
 	/// </summary>
-	static AnimationEvent[] Arrive(List<AnimationEvent> run, float holdAt, float spawnAt, string start, int state)
+	static AnimationEvent[] Arrive(List<AnimationEvent> run, bool hold, float spawnAt, string start, int state)
 	{
 		List<AnimationEvent> events = new List<AnimationEvent>(run);
 		float t = spawnAt < 0 ? 1.5f : spawnAt;
-		if (holdAt >= 0)
+		if (hold)
 		{
-			events.Add(Make.Event(holdAt, "AnimEventHold", 0f));
+			events.Add(Make.Event(0.15f, "AnimEventHold", 0f));
 		}
 		if (spawnAt >= 0)
 		{
