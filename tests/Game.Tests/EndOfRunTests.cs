@@ -75,6 +75,21 @@ public class EndOfRunTests
 	}
 
 	/// <summary>
+	/// The enemy's blows, as its attacks deal them, until the whole party has fallen; then the
+	/// frames the store takes to answer.
+	/// </summary>
+	internal static void PartyFalls()
+	{
+		PartyManager party = PartyManager.m_partyManager;
+		for (int blow = 0; blow < 100 && party.livingPartyList.Count > 0; blow++)
+		{
+			party.DamageChar(1000, System.Array.IndexOf(party.partyList, party.livingPartyList[0]));
+		}
+		Player.Type("frames 2");
+		Assert.Equal(GameManager.GameState.GameOver, GameManager.m_gameManager.gameState);
+	}
+
+	/// <summary>
 	/// What the Steam stand-in keeps for this start's account.
 	/// </summary>
 	internal static string Store()
@@ -87,13 +102,7 @@ public class EndOfRunTests
 	{
 		ToGame();
 		WinBattle();
-		// The enemy's blows, as its attacks deal them, until the whole party has fallen.
-		for (int hero = 0; hero < 4; hero++)
-		{
-			PartyManager.m_partyManager.DamageChar(1000, hero);
-		}
-		Player.Type("frames 2");
-		Assert.Equal(GameManager.GameState.GameOver, GameManager.m_gameManager.gameState);
+		PartyFalls();
 		Assert.True(MenuManager.m_menuManager.m_gameOverPanel.animation.IsPlaying("GameOver_Lose"));
 		string labels = Player.Type("labels");
 		Assert.Contains("Battles: 1\nBattlesScore: 01000\nLevel: 1\n", labels);

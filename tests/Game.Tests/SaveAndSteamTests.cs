@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -94,5 +95,20 @@ public class SaveAndSteamTests
 		Assert.Equal(PuzzleManager.PuzzleState.BonusMode, PuzzleManager.m_puzzleManager.puzzleState);
 		Assert.Equal(1, PuzzleManager.m_puzzleManager.encounterNum);
 		Assert.True(PuzzleManager.m_puzzleManager.doScrollSpacer);
+	}
+
+	[Fact]
+	public void TheRunsScoreGoesToTheBoardOfItsDifficultyKeepingTheBestAndTheGameOverButtonShowsTheBoard()
+	{
+		EndOfRunTests.ToMenu();
+		File.WriteAllText(Environment.GetEnvironmentVariable("PLAYERPREFS_FILE") + ".steam",
+			"score 999999 Battle Results - Hard Leaderboard\nscore 1 Battle Results - Easy Leaderboard\n");
+		EndOfRunTests.ToGame(true, "click DifficultyButton");
+		EndOfRunTests.PartyFalls();
+		Assert.True(MenuManager.m_menuManager.score < 999999);
+		Assert.Equal("score 999999 Battle Results - Hard Leaderboard\nscore 1 Battle Results - Easy Leaderboard\n", EndOfRunTests.Store());
+		HeadlessPlayer.Logs.Clear();
+		Player.Type("click LeaderboardsButton");
+		Assert.Contains("Leaderboards overlay displayed!", HeadlessPlayer.Logs);
 	}
 }
