@@ -1,5 +1,4 @@
 using System.IO;
-using System.Runtime.InteropServices;
 using UnityEngine;
 using Xunit;
 
@@ -9,21 +8,13 @@ using Xunit;
 /// </summary>
 public class EndOfRunTests
 {
-	[DllImport("libc")]
-	static extern int setenv(string name, string value, int overwrite);
-
 	/// <summary>
 	/// Starts on a new PlayerPrefs file (the current one if keepPrefs), taps the splash and runs
-	/// until the main menu is shown. The new file's name also goes to the process environment,
-	/// where the Steam stand-in (native code, blind to .NET's copy) looks for its state file.
+	/// until the main menu is shown.
 	/// </summary>
 	internal static void ToMenu(bool keepPrefs = false)
 	{
-		if (!keepPrefs)
-		{
-			setenv("PLAYERPREFS_FILE", Player.NewPrefsFile(), 1);
-		}
-		Player.Start(true);
+		Player.Start(keepPrefs);
 		Player.Type("tap 10 10");
 		RunUntil(() => HeadlessPlayer.LoadedLevelName == "MainMenu01_PC");
 		Player.Type("wait 1.5");
