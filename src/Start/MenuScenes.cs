@@ -30,7 +30,8 @@ public static class MenuScenes
 	/// </summary>
 	public static void BuildSplash()
 	{
-		Build.Add<SettingsLoader>("SettingsLoader", null);
+		// Unity's serializer would hold an (empty) soundtrack here until the main menu picks one.
+		Build.Add<SettingsLoader>("SettingsLoader", null).m_currentSoundtrack = new AudioManager.Soundtrack();
 		Build.Add<DalreDor>("DalreDor", null);
 		Build.Add<InputManager>("InputManager", null);
 		SplashScreen splash = Build.Add<SplashScreen>("SplashScreen", null);
