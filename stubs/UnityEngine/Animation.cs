@@ -1,6 +1,5 @@
 // Part of the stand-in for the Unity engine (headless): legacy Animation, clips with events, curves.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,7 +8,6 @@ namespace UnityEngine
 	public enum WrapMode
 	{
 		Default = 0,
-		Once = 1,
 		Clamp = 1,
 		Loop = 2,
 		PingPong = 4,
@@ -39,7 +37,6 @@ namespace UnityEngine
 		public int intParameter;
 		public float floatParameter;
 		public Object objectReferenceParameter;
-		public AnimationState animationState;
 	}
 
 	/// <summary>A clip: a length and its events (no curves are played).</summary>
@@ -48,7 +45,6 @@ namespace UnityEngine
 		internal List<AnimationEvent> m_events = new List<AnimationEvent>();
 
 		public float length;
-		public float frameRate = 60f;
 		public WrapMode wrapMode = WrapMode.Default;
 
 		public AnimationClip()
@@ -59,16 +55,6 @@ namespace UnityEngine
 		{
 			m_events.Add(evt);
 			m_events.Sort((a, b) => a.time.CompareTo(b.time));
-		}
-
-		public AnimationEvent[] events
-		{
-			get { return m_events.ToArray(); }
-			set
-			{
-				m_events = new List<AnimationEvent>(value);
-				m_events.Sort((a, b) => a.time.CompareTo(b.time));
-			}
 		}
 	}
 
@@ -85,20 +71,12 @@ namespace UnityEngine
 		public float time;
 		public float speed = 1f;
 		public int layer;
-		public float weight;
 		public WrapMode wrapMode = WrapMode.Default;
-		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
 		public float length { get { return clip != null ? clip.length : 0f; } }
-
-		public float normalizedTime
-		{
-			get { return length > 0 ? time / length : 0f; }
-			set { time = value * length; }
-		}
 	}
 
 	/// <summary>Legacy animation: named clip states, Play, queueing, events.</summary>
-	public sealed class Animation : Behaviour, IEnumerable
+	public sealed class Animation : Behaviour
 	{
 		List<AnimationState> m_states = new List<AnimationState>();
 		List<KeyValuePair<string, QueueMode>> m_queue = new List<KeyValuePair<string, QueueMode>>();
@@ -106,7 +84,6 @@ namespace UnityEngine
 		public AnimationClip clip;
 		public bool playAutomatically = true;
 		public WrapMode wrapMode = WrapMode.Default;
-		public bool animatePhysics;
 
 		public void AddClip(AnimationClip clip, string newName)
 		{
@@ -127,17 +104,6 @@ namespace UnityEngine
 			m_states.RemoveAll(s => s.name == clipName);
 		}
 
-		public int GetClipCount()
-		{
-			return m_states.Count;
-		}
-
-		public AnimationClip GetClip(string name)
-		{
-			AnimationState s = this[name];
-			return s != null ? s.clip : null;
-		}
-
 		public AnimationState this[string name]
 		{
 			get
@@ -151,11 +117,6 @@ namespace UnityEngine
 				}
 				return null;
 			}
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return new List<AnimationState>(m_states).GetEnumerator();
 		}
 
 		public bool isPlaying
@@ -184,11 +145,6 @@ namespace UnityEngine
 		{
 			string name = DefaultStateName();
 			return name != null && Play(name);
-		}
-
-		public bool Play(PlayMode mode)
-		{
-			return Play();
 		}
 
 		public bool Play(string animation)
@@ -224,7 +180,6 @@ namespace UnityEngine
 			s.time = 0;
 			s.m_enabled = true;
 			s.m_fresh = true;
-			s.weight = 1f;
 			s.m_version++;
 		}
 
@@ -253,17 +208,6 @@ namespace UnityEngine
 			return s;
 		}
 
-		public AnimationState CrossFade(string animation)
-		{
-			Play(animation);
-			return this[animation];
-		}
-
-		public AnimationState CrossFadeQueued(string animation)
-		{
-			return PlayQueued(animation);
-		}
-
 		public void Stop()
 		{
 			m_queue.Clear();
@@ -272,28 +216,6 @@ namespace UnityEngine
 				s.m_enabled = false;
 				s.time = 0;
 			}
-		}
-
-		public void Stop(string name)
-		{
-			AnimationState s = this[name];
-			if (s != null)
-			{
-				s.m_enabled = false;
-				s.time = 0;
-			}
-		}
-
-		public void Rewind()
-		{
-			foreach (AnimationState s in m_states)
-			{
-				s.time = 0;
-			}
-		}
-
-		public void Sample()
-		{
 		}
 
 		/// <summary>The state of the default clip (added under the clip's name if missing).</summary>
@@ -425,7 +347,6 @@ namespace UnityEngine
 
 		void Fire(AnimationEvent e, AnimationState s)
 		{
-			e.animationState = s;
 			bool any = false;
 			foreach (Component c in new List<Component>(gameObject.m_components))
 			{
@@ -501,16 +422,9 @@ namespace UnityEngine
 			this.keys = keys ?? new Keyframe[0];
 		}
 
-		public int length { get { return keys.Length; } }
-
 		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
 		{
 			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-		}
-
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return Linear(timeStart, valueStart, timeEnd, valueEnd);
 		}
 
 		public float Evaluate(float time)

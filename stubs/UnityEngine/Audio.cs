@@ -6,19 +6,11 @@ namespace UnityEngine
 	{
 		public float length;
 
-		public AudioClip()
-		{
-		}
-
 		public AudioClip(string name, float length)
 		{
 			m_name = name;
 			this.length = length;
 		}
-
-		public int frequency { get { return AudioSource.SampleRate; } }
-		public int samples { get { return (int)(length * AudioSource.SampleRate); } }
-		public int channels { get { return 2; } }
 	}
 
 	/// <summary>Plays a clip for its length in unscaled time (looping if loop); Pause keeps the position.</summary>
@@ -32,13 +24,10 @@ namespace UnityEngine
 
 		public AudioClip clip;
 		public float volume = 1f;
-		public float pitch = 1f;
 		public bool mute;
 		public bool loop;
 		public int priority = 128;
 		public bool playOnAwake;
-		public bool ignoreListenerVolume;
-		public bool ignoreListenerPause;
 
 		float Length { get { return clip != null ? clip.length : 0f; } }
 
@@ -109,11 +98,6 @@ namespace UnityEngine
 			m_playing = true;
 		}
 
-		public void Play(ulong delay)
-		{
-			Play();
-		}
-
 		public void PlayOneShot(AudioClip clip)
 		{
 			PlayOneShot(clip, 1f);
@@ -157,10 +141,9 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>The listener: global volume and pause.</summary>
+	/// <summary>The listener: global volume.</summary>
 	public sealed class AudioListener : Behaviour
 	{
 		public static float volume = 1f;
-		public static bool pause;
 	}
 }

@@ -9,9 +9,8 @@ using System.Runtime.CompilerServices;
 namespace UnityEngine
 {
 	/// <summary>
-	/// Copies a GameObject hierarchy: game scripts' public and [SerializeField] fields (others keep their
-	/// initializers), every field of the stand-in's own components; references into the copied hierarchy
-	/// are remapped into the copy.
+	/// Copies a GameObject hierarchy: game scripts' public fields (others keep their initializers), every
+	/// field of the stand-in's own components; references into the copied hierarchy are remapped into the copy.
 	/// </summary>
 	internal static class Cloner
 	{
@@ -109,7 +108,7 @@ namespace UnityEngine
 					{
 						continue;
 					}
-					if (!standIn && !f.IsPublic && !f.IsDefined(typeof(SerializeField), false))
+					if (!standIn && !f.IsPublic)
 					{
 						continue;
 					}

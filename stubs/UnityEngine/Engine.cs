@@ -350,11 +350,6 @@ namespace UnityEngine
 			return found;
 		}
 
-		internal static bool HasMethod(object target, string name)
-		{
-			return FindMethod(target.GetType(), name) != null;
-		}
-
 		/// <summary>Calls the method by name; an exception is logged with its stack and the caller goes on.</summary>
 		internal static bool Invoke(object target, string name, object arg, bool hasArg)
 		{
@@ -376,7 +371,7 @@ namespace UnityEngine
 				MonoBehaviour mb = target as MonoBehaviour;
 				if (routine != null && (object)mb != null)
 				{
-					StartCoroutine(mb, routine, name);
+					StartCoroutine(mb, routine);
 				}
 			}
 			catch (TargetInvocationException e)
@@ -467,7 +462,7 @@ namespace UnityEngine
 
 		// ---- coroutines ----
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null)
 			{
@@ -480,7 +475,6 @@ namespace UnityEngine
 			}
 			Coroutine co = new Coroutine();
 			co.m_owner = owner;
-			co.m_methodName = methodName;
 			co.m_stack.Add(routine);
 			s_coroutines.Add(co);
 			Advance(co);
@@ -581,12 +575,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static IEnumerator InvokeLater(MonoBehaviour mb, string name, float time)
-		{
-			yield return new WaitForSeconds(time);
-			Invoke(mb, name, null, false);
-		}
-
 		// ---- scenes ----
 
 		internal static int SceneIndex(string name)
@@ -642,7 +630,6 @@ namespace UnityEngine
 			}
 			s_loadedLevel = index;
 			s_loadedLevelName = s_scenes[index].Key;
-			Time.OnLevelLoaded();
 			s_deferring = true;
 			try
 			{

@@ -53,7 +53,6 @@ namespace UnityEngine
 			Application.s_quit = false;
 			Application.targetFrameRate = -1;
 			AudioListener.volume = 1f;
-			AudioListener.pause = false;
 			s_mouseOver = null;
 			Logs.Clear();
 			ErrorCount = 0;

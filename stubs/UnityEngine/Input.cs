@@ -47,11 +47,7 @@ namespace UnityEngine
 	/// <summary>A touch (there are none here).</summary>
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
-		public float deltaTime;
-		public int tapCount;
 		public TouchPhase phase;
 	}
 
@@ -64,27 +60,8 @@ namespace UnityEngine
 		static Vector3 s_mouse;
 		static Vector3 s_wantedMouse;
 
-		public static bool multiTouchEnabled;
-
 		public static Vector3 mousePosition { get { return s_mouse; } }
 		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
-		public static bool anyKey { get { return s_now.Count > 0; } }
-
-		public static bool anyKeyDown
-		{
-			get
-			{
-				foreach (KeyCode k in s_now)
-				{
-					if (!s_before.Contains(k))
-					{
-						return true;
-					}
-				}
-				return false;
-			}
-		}
 
 		public static Touch GetTouch(int index)
 		{
@@ -97,16 +74,6 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-
-		public static float GetAxis(string axisName)
-		{
-			return 0f;
-		}
-
-		public static bool GetButtonDown(string buttonName)
-		{
-			return false;
-		}
 
 		// ---- driver side ----
 

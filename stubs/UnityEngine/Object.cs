@@ -24,11 +24,6 @@ namespace UnityEngine
 			return copy;
 		}
 
-		public int GetInstanceID()
-		{
-			return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
-		}
-
 		static bool IsNull(Object o)
 		{
 			return (object)o == null || o.m_destroyed;
@@ -81,11 +76,6 @@ namespace UnityEngine
 			{
 				Engine.s_pendingDestroy.Add(obj);
 			}
-		}
-
-		public static void DestroyImmediate(Object obj)
-		{
-			Engine.DestroyNow(obj);
 		}
 
 		public static void DontDestroyOnLoad(Object target)
@@ -161,20 +151,8 @@ namespace UnityEngine
 
 		public int layer;
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name) : this(name, false)
 		{
-		}
-
-		public GameObject(string name, params Type[] components) : this(name, false)
-		{
-			foreach (Type t in components)
-			{
-				AddComponent(t);
-			}
 		}
 
 		internal GameObject(string name, bool isAsset)
@@ -192,11 +170,6 @@ namespace UnityEngine
 		{
 			get { return m_tag; }
 			set { m_tag = value; }
-		}
-
-		public bool CompareTag(string tag)
-		{
-			return m_tag == tag;
 		}
 
 		public bool activeSelf { get { return m_activeSelf; } }
@@ -327,12 +300,6 @@ namespace UnityEngine
 			return all.Length > 0 ? all[0] : null;
 		}
 
-		public Component GetComponentInChildren(Type type)
-		{
-			Component[] all = GetComponentsInChildren(type, false);
-			return all.Length > 0 ? all[0] : null;
-		}
-
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
 			List<Component> list = new List<Component>();
@@ -363,70 +330,16 @@ namespace UnityEngine
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-
-		public void SendMessage(string methodName)
-		{
-			Engine.Send(this, methodName, null, false);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			Engine.Send(this, methodName, value, true);
-		}
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			Engine.Send(this, methodName, value, true);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			Engine.Send(this, methodName, null, false);
-		}
-
-		public static GameObject Find(string name)
-		{
-			foreach (GameObject go in Engine.SceneObjects())
-			{
-				if (go.m_name == name && go.activeInHierarchy)
-				{
-					return go;
-				}
-			}
-			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			return FindWithTag(tag);
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject go in Engine.SceneObjects())
-			{
-				if (go.m_tag == tag && go.activeInHierarchy)
-				{
-					list.Add(go);
-				}
-			}
-			return list.ToArray();
 		}
 	}
 
 	/// <summary>Options of SendMessage (the stand-in never requires a receiver).</summary>
 	public enum SendMessageOptions
 	{
-		RequireReceiver,
 		DontRequireReceiver
 	}
 
@@ -452,33 +365,16 @@ namespace UnityEngine
 			set { m_gameObject.tag = value; }
 		}
 
-		public bool CompareTag(string tag)
-		{
-			return m_gameObject.tag == tag;
-		}
-
 		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
 		public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return m_gameObject.GetComponent<T>(); }
-		public Component[] GetComponents(Type type) { return m_gameObject.GetComponents(type); }
-		public T[] GetComponents<T>() where T : Component { return m_gameObject.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() where T : Component { return m_gameObject.GetComponentInChildren<T>(); }
-		public Component GetComponentInChildren(Type type) { return m_gameObject.GetComponentInChildren(type); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return m_gameObject.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return m_gameObject.GetComponentsInChildren(type, includeInactive); }
 
 		public Animation animation { get { return m_gameObject.animation; } }
 		public Renderer renderer { get { return m_gameObject.renderer; } }
 		public Collider collider { get { return m_gameObject.collider; } }
 		public Rigidbody rigidbody { get { return m_gameObject.rigidbody; } }
 		public AudioSource audio { get { return m_gameObject.audio; } }
-		public Camera camera { get { return m_gameObject.camera; } }
-		public ParticleSystem particleSystem { get { return m_gameObject.particleSystem; } }
-
-		public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
 
 		/// <summary>Engine hooks of the stand-in's own components (not messages).</summary>
 		internal virtual void OnEngineEnable()
@@ -520,7 +416,7 @@ namespace UnityEngine
 	{
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			return Engine.StartCoroutine(this, routine, null);
+			return Engine.StartCoroutine(this, routine);
 		}
 
 		public Coroutine StartCoroutine(string methodName)
@@ -538,39 +434,7 @@ namespace UnityEngine
 			}
 			object[] args = m.GetParameters().Length == 1 ? new object[] { value } : new object[0];
 			IEnumerator routine = (IEnumerator)m.Invoke(this, args);
-			return Engine.StartCoroutine(this, routine, methodName);
-		}
-
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine c in Engine.s_coroutines)
-			{
-				if (c.m_owner == this && c.m_methodName == methodName)
-				{
-					c.m_done = true;
-				}
-			}
-		}
-
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine c in Engine.s_coroutines)
-			{
-				if (c.m_owner == this)
-				{
-					c.m_done = true;
-				}
-			}
-		}
-
-		public void Invoke(string methodName, float time)
-		{
-			StartCoroutine(Engine.InvokeLater(this, methodName, time));
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
+			return Engine.StartCoroutine(this, routine);
 		}
 	}
 
@@ -583,21 +447,6 @@ namespace UnityEngine
 	public sealed class WaitForSeconds : YieldInstruction
 	{
 		internal float m_seconds;
-
-		public WaitForSeconds(float seconds)
-		{
-			m_seconds = seconds;
-		}
-	}
-
-	/// <summary>Resumes the coroutine next frame (no rendering here).</summary>
-	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
-	/// <summary>Resumes the coroutine next frame.</summary>
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
 	}
 
 	/// <summary>A running coroutine: a stack of nested enumerators and what it waits for.</summary>
@@ -605,17 +454,10 @@ namespace UnityEngine
 	{
 		internal List<IEnumerator> m_stack = new List<IEnumerator>();
 		internal MonoBehaviour m_owner;
-		internal string m_methodName;
 		internal object m_wait;
 		internal float m_waitUntil;
 		internal int m_frame;
 		internal bool m_done;
-	}
-
-	/// <summary>Attribute: serialize a private field (copied by Instantiate).</summary>
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute
-	{
 	}
 
 	/// <summary>Attribute: hide a field in the inspector (no effect here).</summary>
@@ -631,21 +473,6 @@ namespace UnityEngine
 		public AddComponentMenu(string menuName)
 		{
 		}
-	}
-
-	/// <summary>Attribute: required components (no effect here).</summary>
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public sealed class RequireComponent : Attribute
-	{
-		public RequireComponent(Type type)
-		{
-		}
-	}
-
-	/// <summary>Attribute: run in edit mode (no effect here).</summary>
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class ExecuteInEditMode : Attribute
-	{
 	}
 
 	/// <summary>A reference to an engine-internal object (AnimationState); null-like when gone.</summary>

@@ -9,8 +9,7 @@ namespace UnityEngine
 	{
 		Force = 0,
 		Acceleration = 5,
-		Impulse = 1,
-		VelocityChange = 2
+		Impulse = 1
 	}
 
 	/// <summary>Base of colliders: a shape on an object, enabled or not, trigger or not.</summary>
@@ -144,11 +143,6 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>A mesh collider: kept as data, hit like a unit box.</summary>
-	public class MeshCollider : BoxCollider
-	{
-	}
-
 	/// <summary>A body moved by its velocity each frame; gravity unless kinematic.</summary>
 	public class Rigidbody : Component
 	{
@@ -156,7 +150,6 @@ namespace UnityEngine
 		public Vector3 angularVelocity;
 		public float mass = 1f;
 		public float drag;
-		public float angularDrag = 0.05f;
 		public bool useGravity = true;
 		public bool isKinematic;
 		public bool freezeRotation;
@@ -185,31 +178,10 @@ namespace UnityEngine
 			}
 		}
 
-		public void AddForce(float x, float y, float z)
-		{
-			AddForce(new Vector3(x, y, z));
-		}
-
-		public void AddForceAtPosition(Vector3 force, Vector3 position)
-		{
-			AddForceAtPosition(force, position, ForceMode.Force);
-		}
-
 		/// <summary>The linear part only (no torque from the offset).</summary>
 		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)
 		{
 			AddForce(force, mode);
-		}
-
-		public void AddTorque(Vector3 torque)
-		{
-			angularVelocity += torque * Time.deltaTime / mass;
-		}
-
-		public void Sleep()
-		{
-			velocity = Vector3.zero;
-			angularVelocity = Vector3.zero;
 		}
 
 		internal void Integrate(float dt)
@@ -239,12 +211,9 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point;
-		public Vector3 normal;
-		public float distance;
 		public Collider collider;
 
 		public Transform transform { get { return (object)collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return (object)collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	/// <summary>Raycasts against enabled sphere/box colliders of active objects; triggers; bodies.</summary>
@@ -272,43 +241,10 @@ namespace UnityEngine
 					best = t;
 					found = true;
 					hitInfo.collider = c;
-					hitInfo.distance = t;
 					hitInfo.point = ray.GetPoint(t);
-					hitInfo.normal = -ray.direction;
 				}
 			}
 			return found;
-		}
-
-		public static bool Raycast(Ray ray, float distance)
-		{
-			RaycastHit hit;
-			return Raycast(ray, out hit, distance);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance)
-		{
-			return Raycast(new Ray(origin, direction), out hitInfo, distance);
-		}
-
-		public static RaycastHit[] RaycastAll(Ray ray)
-		{
-			List<RaycastHit> hits = new List<RaycastHit>();
-			foreach (Collider c in ActiveColliders())
-			{
-				float t = c.Intersect(ray);
-				if (t >= 0)
-				{
-					RaycastHit h = new RaycastHit();
-					h.collider = c;
-					h.distance = t;
-					h.point = ray.GetPoint(t);
-					h.normal = -ray.direction;
-					hits.Add(h);
-				}
-			}
-			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
-			return hits.ToArray();
 		}
 
 		internal static List<Collider> ActiveColliders()
@@ -450,10 +386,6 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
-		public float depth;
-		public int cullingMask = -1;
-		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0);
 		public Rect rect = new Rect(0, 0, 1, 1);
 
 		/// <summary>The first enabled camera of an active object tagged "MainCamera".</summary>
@@ -481,29 +413,10 @@ namespace UnityEngine
 
 		public static Camera mainCamera { get { return main; } }
 
-		public static Camera[] allCameras
-		{
-			get
-			{
-				List<Camera> list = new List<Camera>();
-				foreach (Camera c in Object.FindObjectsOfType(typeof(Camera)))
-				{
-					if (c.m_enabled)
-					{
-						list.Add(c);
-					}
-				}
-				return list.ToArray();
-			}
-		}
-
 		public Rect pixelRect
 		{
 			get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); }
 		}
-
-		public float pixelWidth { get { return pixelRect.width; } }
-		public float pixelHeight { get { return pixelRect.height; } }
 		public float aspect { get { return pixelRect.height > 0 ? pixelRect.width / pixelRect.height : 1f; } }
 
 		float HalfHeightAt1()
@@ -567,19 +480,6 @@ namespace UnityEngine
 				local = new Vector3(nx * h * aspect * position.z, ny * h * position.z, position.z);
 			}
 			return transform.position + transform.rotation * local;
-		}
-
-		public Vector3 WorldToViewportPoint(Vector3 position)
-		{
-			Vector3 s = WorldToScreenPoint(position);
-			Rect pr = pixelRect;
-			return new Vector3((s.x - pr.x) / pr.width, (s.y - pr.y) / pr.height, s.z);
-		}
-
-		public Vector3 ViewportToWorldPoint(Vector3 position)
-		{
-			Rect pr = pixelRect;
-			return ScreenToWorldPoint(new Vector3(pr.x + position.x * pr.width, pr.y + position.y * pr.height, position.z));
 		}
 	}
 }

@@ -167,12 +167,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void DeleteAll()
-		{
-			Values.Clear();
-			Write();
-		}
-
 		/// <summary>Every change is already on disk.</summary>
 		public static void Save()
 		{

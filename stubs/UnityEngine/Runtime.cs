@@ -11,17 +11,12 @@ namespace UnityEngine
 		static float s_deltaTime;
 		static float s_time;
 		static float s_realtime;
-		static float s_levelLoadTime;
 		static int s_frameCount;
 
 		public static float timeScale = 1f;
-		public static float fixedDeltaTime = 0.02f;
 
 		public static float deltaTime { get { return s_deltaTime; } }
-		public static float smoothDeltaTime { get { return s_deltaTime; } }
-		public static float fixedTime { get { return s_time; } }
 		public static float time { get { return s_time; } }
-		public static float timeSinceLevelLoad { get { return s_time - s_levelLoadTime; } }
 		public static float realtimeSinceStartup { get { return s_realtime; } }
 		public static int frameCount { get { return s_frameCount; } }
 
@@ -30,10 +25,8 @@ namespace UnityEngine
 			s_deltaTime = 0;
 			s_time = 0;
 			s_realtime = 0;
-			s_levelLoadTime = 0;
 			s_frameCount = 0;
 			timeScale = 1f;
-			fixedDeltaTime = 0.02f;
 		}
 
 		internal static void Advance()
@@ -42,11 +35,6 @@ namespace UnityEngine
 			s_realtime += FrameTime;
 			s_deltaTime = FrameTime * timeScale;
 			s_time += s_deltaTime;
-		}
-
-		internal static void OnLevelLoaded()
-		{
-			s_levelLoadTime = s_time;
 		}
 	}
 
@@ -132,36 +120,14 @@ namespace UnityEngine
 				}
 			}
 		}
-
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				while (true)
-				{
-					Vector2 v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-					if (v.sqrMagnitude <= 1f)
-					{
-						return v;
-					}
-				}
-			}
-		}
 	}
 
 	/// <summary>Logging: to HeadlessPlayer.Output and HeadlessPlayer.Logs.</summary>
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
-
 		public static void Log(object message)
 		{
 			HeadlessPlayer.WriteLog(Text(message), false);
-		}
-
-		public static void Log(object message, Object context)
-		{
-			Log(message);
 		}
 
 		public static void LogWarning(object message)
@@ -169,36 +135,14 @@ namespace UnityEngine
 			HeadlessPlayer.WriteLog("Warning: " + Text(message), false);
 		}
 
-		public static void LogWarning(object message, Object context)
-		{
-			LogWarning(message);
-		}
-
 		public static void LogError(object message)
 		{
 			HeadlessPlayer.WriteLog("Error: " + Text(message), true);
 		}
 
-		public static void LogError(object message, Object context)
-		{
-			LogError(message);
-		}
-
 		public static void LogException(Exception exception)
 		{
 			HeadlessPlayer.WriteLog("Exception: " + exception, true);
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end)
-		{
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir)
-		{
 		}
 
 		static string Text(object message)
@@ -215,16 +159,13 @@ namespace UnityEngine
 		WindowsPlayer = 2,
 		WindowsEditor = 7,
 		IPhonePlayer = 8,
-		Android = 11,
 		LinuxPlayer = 13
 	}
 
 	/// <summary>Network reachability.</summary>
 	public enum NetworkReachability
 	{
-		NotReachable,
-		ReachableViaCarrierDataNetwork,
-		ReachableViaLocalAreaNetwork
+		NotReachable
 	}
 
 	/// <summary>A level load in progress; isDone after the load (end of the frame).</summary>
@@ -233,9 +174,6 @@ namespace UnityEngine
 		internal bool m_done;
 
 		public bool isDone { get { return m_done; } }
-		public float progress { get { return m_done ? 1f : 0f; } }
-		public bool allowSceneActivation = true;
-		public int priority;
 	}
 
 	/// <summary>Level loading, quitting, platform.</summary>
@@ -244,22 +182,11 @@ namespace UnityEngine
 		internal static bool s_quit;
 
 		public static int targetFrameRate = -1;
-		public static bool runInBackground;
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
-		public static bool isMobilePlatform { get { return false; } }
 
 		/// <summary>No network here; the game samples it only on iOS.</summary>
 		public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
-
-		public static int loadedLevel { get { return Engine.s_loadedLevel; } }
-		public static string loadedLevelName { get { return Engine.s_loadedLevelName; } }
-		public static int levelCount { get { return Engine.s_scenes.Count; } }
-		public static bool isLoadingLevel { get { return Engine.s_pendingLoad >= 0; } }
-		public static string persistentDataPath { get { return System.IO.Path.GetDirectoryName(PlayerPrefs.FilePath); } }
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
 
 		/// <summary>Loads at the end of this frame.</summary>
 		public static void LoadLevel(int index)
@@ -282,24 +209,9 @@ namespace UnityEngine
 			return op;
 		}
 
-		public static AsyncOperation LoadLevelAsync(int index)
-		{
-			AsyncOperation op = new AsyncOperation();
-			if (!Engine.RequestLoad(index, index.ToString(), op))
-			{
-				op.m_done = true;
-			}
-			return op;
-		}
-
 		public static void Quit()
 		{
 			s_quit = true;
-		}
-
-		public static void OpenURL(string url)
-		{
-			Debug.Log("OpenURL: " + url);
 		}
 	}
 
@@ -318,12 +230,10 @@ namespace UnityEngine
 		static int s_height = 1080;
 
 		public static bool showCursor = true;
-		public static bool lockCursor;
 		public static bool fullScreen;
 
 		public static int width { get { return s_width; } }
 		public static int height { get { return s_height; } }
-		public static float dpi { get { return 96f; } }
 
 		public static Resolution currentResolution
 		{
@@ -335,13 +245,6 @@ namespace UnityEngine
 				r.refreshRate = 60;
 				return r;
 			}
-		}
-
-		public static Resolution[] resolutions { get { return new Resolution[] { currentResolution }; } }
-
-		public static void SetResolution(int width, int height, bool fullscreen)
-		{
-			SetResolution(width, height, fullscreen, 0);
 		}
 
 		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
@@ -356,7 +259,6 @@ namespace UnityEngine
 			s_width = 1920;
 			s_height = 1080;
 			showCursor = true;
-			lockCursor = false;
 			fullScreen = false;
 		}
 	}
@@ -372,12 +274,6 @@ namespace UnityEngine
 				return o;
 			}
 			return null;
-		}
-
-		public static Object Load(string path, Type systemTypeInstance)
-		{
-			Object o = Load(path);
-			return (object)o != null && systemTypeInstance.IsInstanceOfType(o) ? o : null;
 		}
 
 		public static AsyncOperation UnloadUnusedAssets()

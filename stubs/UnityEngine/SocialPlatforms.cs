@@ -1,6 +1,4 @@
 // Part of the stand-in for the Unity engine (headless): Social and the achievement interface.
-using System;
-
 namespace UnityEngine.SocialPlatforms
 {
 	/// <summary>An achievement: id, progress in percent, completed at 100.</summary>
@@ -9,9 +7,6 @@ namespace UnityEngine.SocialPlatforms
 		string id { get; set; }
 		double percentCompleted { get; set; }
 		bool completed { get; }
-		bool hidden { get; }
-		DateTime lastReportedDate { get; }
-		void ReportProgress(Action<bool> callback);
 	}
 
 	/// <summary>The local achievement made by Social.CreateAchievement.</summary>
@@ -20,21 +15,10 @@ namespace UnityEngine.SocialPlatforms
 		public string id { get; set; }
 		public double percentCompleted { get; set; }
 		public bool completed { get { return percentCompleted >= 100.0; } }
-		public bool hidden { get { return false; } }
-		public DateTime lastReportedDate { get; private set; }
 
 		public Achievement()
 		{
 			id = "";
-		}
-
-		public void ReportProgress(Action<bool> callback)
-		{
-			lastReportedDate = DateTime.Now;
-			if (callback != null)
-			{
-				callback(true);
-			}
 		}
 	}
 }

@@ -47,16 +47,6 @@ namespace UnityEngine
 			set { rotation = Quaternion.Euler(value); }
 		}
 
-		public Vector3 localEulerAngles
-		{
-			get { return m_localRotation.eulerAngles; }
-			set { m_localRotation = Quaternion.Euler(value); }
-		}
-
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-
 		/// <summary>Setting keeps the world placement, as Unity does.</summary>
 		public Transform parent
 		{
@@ -151,23 +141,6 @@ namespace UnityEngine
 			return t;
 		}
 
-		public Transform FindChild(string name)
-		{
-			return Find(name);
-		}
-
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; (object)t != null; t = t.m_parent)
-			{
-				if ((object)t == parent)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
 		public Vector3 TransformPoint(Vector3 p)
 		{
 			Vector3 local = m_localPosition + m_localRotation * Vector3.Scale(m_localScale, p);
@@ -186,11 +159,6 @@ namespace UnityEngine
 			return rotation * d;
 		}
 
-		public Vector3 InverseTransformDirection(Vector3 d)
-		{
-			return Quaternion.Inverse(rotation) * d;
-		}
-
 		public void Translate(Vector3 translation)
 		{
 			Translate(translation, Space.Self);
@@ -199,16 +167,6 @@ namespace UnityEngine
 		public void Translate(Vector3 translation, Space relativeTo)
 		{
 			position += relativeTo == Space.World ? translation : TransformDirection(translation);
-		}
-
-		public void Translate(float x, float y, float z)
-		{
-			Translate(new Vector3(x, y, z));
-		}
-
-		public void Rotate(Vector3 eulerAngles)
-		{
-			Rotate(eulerAngles, Space.Self);
 		}
 
 		public void Rotate(Vector3 eulerAngles, Space relativeTo)
@@ -224,11 +182,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void Rotate(float x, float y, float z)
-		{
-			Rotate(new Vector3(x, y, z));
-		}
-
 		public void LookAt(Vector3 worldPosition)
 		{
 			LookAt(worldPosition, Vector3.up);
@@ -241,11 +194,6 @@ namespace UnityEngine
 			{
 				rotation = Quaternion.LookRotation(d, worldUp);
 			}
-		}
-
-		public void LookAt(Transform target)
-		{
-			LookAt(target.position);
 		}
 	}
 }
