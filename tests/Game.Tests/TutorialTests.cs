@@ -118,5 +118,6 @@ public class TutorialTests
 		Vector3 point = HeadlessPlayer.ScreenPoint(HeadlessPlayer.Find(leave)[0]);
 		Player.Type("tap " + point.x + " " + point.y, "frames 2");
 		Assert.Equal(level, HeadlessPlayer.LoadedLevel);
+		Assert.Equal(0, HeadlessPlayer.ErrorCount);
 	}
 }
