@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -9,41 +10,13 @@ using Xunit;
 public class EndOfRunTests
 {
 	/// <summary>
-	/// Starts on a new PlayerPrefs file (the current one if keepPrefs), taps the splash and runs
-	/// until the main menu is shown.
-	/// </summary>
-	internal static void ToMenu(bool keepPrefs = false)
-	{
-		Player.Start(keepPrefs);
-		Player.Type("tap 10 10");
-		RunUntil(() => HeadlessPlayer.LoadedLevelName == "MainMenu01_PC");
-		Player.Type("wait 1.5");
-	}
-
-	/// <summary>
-	/// From the main menu (tutorial prompt already seen; the given commands typed there), Play, and
-	/// run until the first battle has begun.
+	/// From a new start, Play in the main menu (after the given commands there), and run until the
+	/// first battle has begun.
 	/// </summary>
 	internal static void ToGame(bool keepPrefs = false, params string[] inMenu)
 	{
-		ToMenu(keepPrefs);
-		PlayerPrefs.SetInt("FirstPlay", 1);
-		Player.Type(inMenu);
-		Player.Type("click PlayButton");
-		RunUntil(() => HeadlessPlayer.LoadedLevelName == "GameScene01_PC");
+		Player.ToGame(keepPrefs, inMenu.Length > 0 ? inMenu.Concat(new[] { "click PlayButton" }).ToArray() : inMenu);
 		Player.Type("wait 4");
-	}
-
-	/// <summary>
-	/// Runs frames until the condition holds (at most ten minutes of game time).
-	/// </summary>
-	internal static void RunUntil(System.Func<bool> condition)
-	{
-		for (int i = 0; i < 36000 && !condition(); i++)
-		{
-			HeadlessPlayer.Step(1);
-		}
-		Assert.True(condition());
 	}
 
 	/// <summary>
@@ -54,7 +27,7 @@ public class EndOfRunTests
 	{
 		int encounter = PuzzleManager.m_puzzleManager.encounterNum;
 		GameManager.m_gameManager.CharAttack(0, 100000);
-		RunUntil(() =>
+		Player.RunUntil(() =>
 		{
 			if (GameManager.m_gameManager.gameState == GameManager.GameState.NewToken)
 			{
@@ -103,7 +76,7 @@ public class EndOfRunTests
 		Assert.Equal(EncounterManager.m_encounterManager.currentBG.m_BGNum, PlayerPrefs.GetInt("LastBG"));
 
 		Player.Type("click GameOverMainMenuButton");
-		RunUntil(() => HeadlessPlayer.LoadedLevelName == "MainMenu01_PC");
+		Player.RunUntil(() => HeadlessPlayer.LoadedLevelName == "MainMenu01_PC");
 		Assert.Equal(1, SettingsLoader.m_settingsLoader.progress[0]);
 		Player.Start(true);
 		Assert.Equal(1, SettingsLoader.m_settingsLoader.progress[0]);
@@ -162,6 +135,6 @@ public class EndOfRunTests
 		Assert.True(MenuManager.m_menuManager.m_Wipe.IsPlaying("Wipe_Outro"));
 		Player.Type("frames 61");
 		Assert.Equal("LoadingScene01_PC", HeadlessPlayer.LoadedLevelName);
-		RunUntil(() => HeadlessPlayer.LoadedLevelName == "GameScene01_PC");
+		Player.RunUntil(() => HeadlessPlayer.LoadedLevelName == "GameScene01_PC");
 	}
 }

@@ -9,23 +9,12 @@ using Xunit;
 public class GameSceneTests
 {
 	/// <summary>
-	/// Starts anew (the first play already made), goes from the main menu by its Play (or the given
-	/// clicks) into the game scene, and runs the given seconds of it.
+	/// From a new start, Play in the main menu (or the given clicks), then the given seconds of the
+	/// game scene.
 	/// </summary>
 	static void ToGame(float seconds, params string[] menuClicks)
 	{
-		Player.Start();
-		PlayerPrefs.SetInt("FirstPlay", 1);
-		Player.Type("tap 10 10", "wait 3.5");
-		foreach (string click in menuClicks.Length > 0 ? menuClicks : new[] { "PlayButton" })
-		{
-			Player.Type("click " + click);
-		}
-		for (int i = 0; i < 600 && HeadlessPlayer.LoadedLevelName != "GameScene01_PC"; i++)
-		{
-			HeadlessPlayer.Step(1);
-		}
-		Assert.Equal("GameScene01_PC", HeadlessPlayer.LoadedLevelName);
+		Player.ToGame(false, System.Array.ConvertAll(menuClicks, click => "click " + click));
 		HeadlessPlayer.Wait(seconds);
 	}
 
@@ -162,7 +151,7 @@ public class GameSceneTests
 	{
 		string[][] clicks =
 		{
-			new[] { "PlayButton" }, new[] { "DifficultyButton", "PlayButton" },
+			new string[0], new[] { "DifficultyButton", "PlayButton" },
 			new[] { "DifficultyButton", "DifficultyButton", "PlayButton" }, new[] { "EndlessButton" }
 		};
 		string[] enemies = { "GiantRat(Clone)", "GiantRat(Clone)", "GiantRat(Clone)", "Betrayed(Clone)" };

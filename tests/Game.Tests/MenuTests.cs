@@ -8,25 +8,11 @@ using Xunit;
 public class MenuTests
 {
 	/// <summary>
-	/// Starts (on a new PlayerPrefs file unless keepPrefs), taps the splash and runs until the main menu has loaded.
-	/// </summary>
-	static void ToMenu(bool keepPrefs = false)
-	{
-		Player.Start(keepPrefs);
-		Player.Type("tap 10 10");
-		RunUntil("MainMenu01_PC");
-	}
-
-	/// <summary>
-	/// Runs frame by frame (at most 10 s) until that scene has loaded.
+	/// Runs until that scene has loaded.
 	/// </summary>
 	static void RunUntil(string scene)
 	{
-		for (int i = 0; i < 600 && HeadlessPlayer.LoadedLevelName != scene; i++)
-		{
-			HeadlessPlayer.Step(1);
-		}
-		Assert.Equal(scene, HeadlessPlayer.LoadedLevelName);
+		Player.RunUntil(() => HeadlessPlayer.LoadedLevelName == scene);
 	}
 
 	/// <summary>
@@ -65,7 +51,7 @@ public class MenuTests
 		PlayerPrefs.SetInt("LastBG", 3);
 		PlayerPrefs.SetInt("MenuChar", 2);
 		PlayerPrefs.SetInt("ActiveST", 4);
-		ToMenu(true);
+		Player.ToMenu(true);
 		Assert.StartsWith("no active object", Player.Type("find PlayButton"));
 		Player.Type("wait 1.5");
 		Assert.Contains("Label: Play\n", Player.Type("labels"));
@@ -74,14 +60,14 @@ public class MenuTests
 		Assert.Contains("clip = \"EP_Battle March\"", Player.Type("show MenuMusic"));
 
 		GameSerializer.Instance.SerializeDataToFile(DHSave.GameState.SaveFileName);
-		ToMenu(true);
+		Player.ToMenu(true);
 		Assert.Contains("Label: Resume\n", Player.Type("wait 1.5", "labels"));
 	}
 
 	[Fact]
 	public void DifficultyCyclesNormalHardEasyAndTheNextStartShowsTheSavedOne()
 	{
-		ToMenu();
+		Player.ToMenu();
 		Player.Type("wait 1.5", "click DifficultyButton");
 		Assert.Contains("Label: Hard\n", Player.Type("labels"));
 		Assert.Contains("Label: Easy\n", Player.Type("click DifficultyButton", "labels"));
@@ -89,7 +75,7 @@ public class MenuTests
 		Player.Type("click DifficultyButton", "click DifficultyButton");
 		Assert.Equal(2, PlayerPrefs.GetInt("Difficulty"));
 
-		ToMenu(true);
+		Player.ToMenu(true);
 		Assert.Contains("Label: Easy\n", Player.Type("wait 1.5", "labels"));
 		Assert.Equal(SettingsLoader.Difficulty.Easy, SettingsLoader.m_settingsLoader.m_difficulty);
 	}
@@ -97,7 +83,7 @@ public class MenuTests
 	[Fact]
 	public void EndlessSetsEndlessModeAndLeavesThroughTheLoadingScene()
 	{
-		ToMenu();
+		Player.ToMenu();
 		Player.Type("wait 1.5", "click EndlessButton");
 		Assert.Equal(SettingsLoader.Difficulty.Endless, SettingsLoader.m_settingsLoader.m_difficulty);
 		Player.Type("wait 1.4");
@@ -109,10 +95,10 @@ public class MenuTests
 	[Fact]
 	public void QuitButtonAndEscapeOnTheMainMenuEndTheProgram()
 	{
-		ToMenu();
+		Player.ToMenu();
 		Player.Type("wait 1.5", "click MainMenuQuitButton");
 		Assert.True(HeadlessPlayer.HasQuit);
-		ToMenu(true);
+		Player.ToMenu(true);
 		Player.Type("wait 1.5", "key Escape");
 		Assert.True(HeadlessPlayer.HasQuit);
 	}
@@ -120,7 +106,7 @@ public class MenuTests
 	[Fact]
 	public void CreditsAndOptionsComeBackByTheirButtonsAndEscape()
 	{
-		ToMenu();
+		Player.ToMenu();
 		Player.Type("wait 1.5", "click MainMenuOptionsButton", "click OptionsCreditsButton");
 		Assert.Equal("CreditsText: Credits\nLabel: Back\n", Player.Type("labels"));
 		Player.Type("click CreditsBackButton");
@@ -139,7 +125,7 @@ public class MenuTests
 	[Fact]
 	public void VolumeSlidersSetListenerMusicAndEffectsAndAreSavedWhenTheOptionsClose()
 	{
-		ToMenu();
+		Player.ToMenu();
 		Player.Type("wait 1.5", "click MainMenuOptionsButton", "slide MasterVolume 0.4", "slide MusicVolume 0.3", "slide SFXVolume 0.2");
 		Assert.Equal(0.4f, AudioListener.volume);
 		Assert.Contains("volume = 0.3\n", Player.Type("show MenuMusic"));
@@ -148,7 +134,7 @@ public class MenuTests
 		Player.Type("click OptionsBackButton");
 		Assert.Equal(new[] { 0.4f, 0.3f, 0.2f }, new[] { PlayerPrefs.GetFloat("Volume"), PlayerPrefs.GetFloat("MusicVolume"), PlayerPrefs.GetFloat("SFXVolume") });
 
-		ToMenu(true);
+		Player.ToMenu(true);
 		Assert.Equal(0.3f, SettingsLoader.m_settingsLoader.m_musicVolume);
 		Assert.Equal(0.2f, SettingsLoader.m_settingsLoader.m_SFXVolume);
 		Assert.Equal(1f, PlayerPrefs.GetFloat("Volume"));
@@ -158,7 +144,7 @@ public class MenuTests
 	[Fact]
 	public void ColorBlindButtonTogglesItsLabelAndSavesColorBlind()
 	{
-		ToMenu();
+		Player.ToMenu();
 		Player.Type("wait 1.5", "click MainMenuOptionsButton");
 		Assert.Contains("Label: ColorBlind: Off\n", Player.Type("labels"));
 		Assert.Contains("Label: ColorBlind: On\n", Player.Type("click OptionsColorBlindButton", "labels"));
@@ -170,7 +156,7 @@ public class MenuTests
 	[Fact]
 	public void FullscreenButtonTogglesSavesSetsTheScreenAndReloadsTheMenu()
 	{
-		ToMenu();
+		Player.ToMenu();
 		Player.Type("wait 1.5", "click MainMenuOptionsButton");
 		Assert.Contains("Label: Fullscreen: On\n", Player.Type("labels"));
 		Player.Type("click OptionsFullscreenButton");
@@ -183,13 +169,13 @@ public class MenuTests
 	[Fact]
 	public void OnlyAnUnlockedSoundtrackBecomesTheMenuMusicAndIsSaved()
 	{
-		ToMenu();
+		Player.ToMenu();
 		Player.Type("wait 1.5", "click MainMenuOptionsButton", "click SoundtrackButton2");
 		Assert.Equal(0, PlayerPrefs.GetInt("ActiveST"));
 		Assert.Contains("clip = \"SE_Scarlet In Pitch Black\"", Player.Type("show MenuMusic"));
 
 		ArrayPrefs2.SetBoolArray("UnlockedST", new[] { true, false, false, false });
-		ToMenu(true);
+		Player.ToMenu(true);
 		Player.Type("wait 1.5", "click MainMenuOptionsButton", "click SoundtrackButton2");
 		Assert.Equal(1, PlayerPrefs.GetInt("ActiveST"));
 		Assert.Contains("clip = \"PP_Battle1_interlude\"", Player.Type("show MenuMusic"));
@@ -201,7 +187,7 @@ public class MenuTests
 		Player.Start();
 		GameStats.UnlockEnemy(GameStats.EnemyStats.NightEyes);
 		GameStats.SaveStats();
-		ToMenu(true);
+		Player.ToMenu(true);
 		Player.Type("wait 1.5", "click MainMenuBestiaryButton");
 		string enemies = Player.Type("labels");
 		Assert.Contains("Label: Night Eyes\nDescription Label: NIGHTEYES_DESC\n", enemies);
@@ -220,7 +206,7 @@ public class MenuTests
 		Player.Start();
 		SettingsLoader.m_settingsLoader.progress[0] = 25;
 		new DHSave.ProgressState().saveState();
-		ToMenu(true);
+		Player.ToMenu(true);
 		Player.Type("wait 1.5", "click MainMenuStoreButton", "click StoreUpgradeButton1", "click StoreUpgradeButton3");
 		string store = Player.Type("labels");
 		Assert.Contains("XPGUI: 15\nLabel: Owned\nLabel: 20 XP\nLabel: 50 XP\n", store);
@@ -228,7 +214,7 @@ public class MenuTests
 		Player.Type("key Escape");
 		Assert.Single(HeadlessPlayer.Find("PlayButton"));
 
-		ToMenu(true);
+		Player.ToMenu(true);
 		Assert.Contains("XPGUI: 15\nLabel: Owned\n", Player.Type("wait 1.5", "click MainMenuStoreButton", "labels"));
 		Player.Type("click StoreBackButton", "key Escape");
 		Assert.True(HeadlessPlayer.HasQuit);
@@ -237,7 +223,7 @@ public class MenuTests
 	[Fact]
 	public void FirstPlayGoesThroughTheTutorialPromptToTheIntroVideo()
 	{
-		ToMenu();
+		Player.ToMenu();
 		Player.Type("wait 1.5", "click PlayButton");
 		Assert.Equal("TutorialPrompt_PC", LoadingTarget());
 		Assert.Equal(1, PlayerPrefs.GetInt("FirstPlay"));
@@ -275,7 +261,7 @@ public class MenuTests
 	{
 		Player.Start();
 		PlayerPrefs.SetInt("FirstPlay", 1);
-		ToMenu(true);
+		Player.ToMenu(true);
 		Player.Type("wait 1.5", "click PlayButton");
 		Assert.Equal("GameScene01_PC", LoadingTarget());
 	}

@@ -45,6 +45,42 @@ public static class Player
 	}
 
 	/// <summary>
+	/// Starts (on a new PlayerPrefs file unless keepPrefs), taps the splash and runs until the main
+	/// menu has loaded.
+	/// </summary>
+	public static void ToMenu(bool keepPrefs = false)
+	{
+		Start(keepPrefs);
+		Type("tap 10 10");
+		RunUntil(() => HeadlessPlayer.LoadedLevelName == "MainMenu01_PC");
+	}
+
+	/// <summary>
+	/// From a start (the first play already made), types the given commands once the menu's buttons
+	/// show ("click PlayButton" when none) and runs until the game scene has loaded.
+	/// </summary>
+	public static void ToGame(bool keepPrefs, params string[] inMenu)
+	{
+		ToMenu(keepPrefs);
+		PlayerPrefs.SetInt("FirstPlay", 1);
+		Type("wait 1.5");
+		Type(inMenu.Length > 0 ? inMenu : new[] { "click PlayButton" });
+		RunUntil(() => HeadlessPlayer.LoadedLevelName == "GameScene01_PC");
+	}
+
+	/// <summary>
+	/// Runs frame by frame (at most ten minutes of game time) until the condition holds.
+	/// </summary>
+	public static void RunUntil(Func<bool> condition)
+	{
+		for (int i = 0; i < 36000 && !condition(); i++)
+		{
+			HeadlessPlayer.Step(1);
+		}
+		Assert.True(condition());
+	}
+
+	/// <summary>
 	/// Runs typed commands, one a line, and returns their answers.
 	/// </summary>
 	public static string Type(params string[] commands)

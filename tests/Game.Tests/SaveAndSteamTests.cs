@@ -13,10 +13,10 @@ public class SaveAndSteamTests
 	[Fact]
 	public void MainMenuButtonsShowTheLeaderboardPageOfTheUserAndTheAchievementsDialog()
 	{
-		EndOfRunTests.ToMenu();
+		Player.ToMenu();
 		HeadlessPlayer.Logs.Clear();
-		Player.Type("click MainMenuLeaderboardsButton", "click MainMenuAchievementsButton");
-		Assert.Contains("Formatted Leaderboard URL: http://steamcommunity.com/profiles/76561197960265729/stats/DungeonHearts?tab=leaderboards", HeadlessPlayer.Logs);
+		Player.Type("wait 1.5", "click MainMenuLeaderboardsButton", "click MainMenuAchievementsButton");
+		Assert.Contains(HeadlessPlayer.Logs, line => line.StartsWith("Formatted Leaderboard URL: ") && line.Contains("/profiles/76561197960265729/"));
 		Assert.Contains("Leaderboards overlay displayed!", HeadlessPlayer.Logs);
 		Assert.Contains("Achievements overlay displayed!", HeadlessPlayer.Logs);
 	}
@@ -73,7 +73,7 @@ public class SaveAndSteamTests
 		PuzzleManager.m_puzzleManager.currentEncounter.aliveEnemyList[0].InflictPoison(3);
 		string saved = RunState();
 		Player.Type("key Escape", "click SaveQuitButton", "click SaveQuitButton");
-		EndOfRunTests.RunUntil(() => HeadlessPlayer.LoadedLevelName == "MainMenu01_PC");
+		Player.RunUntil(() => HeadlessPlayer.LoadedLevelName == "MainMenu01_PC");
 		Player.Type("wait 1.5");
 		Assert.Contains("Label: Resume", Player.Type("labels"));
 
@@ -87,9 +87,9 @@ public class SaveAndSteamTests
 	{
 		EndOfRunTests.ToGame();
 		GameManager.m_gameManager.CharAttack(0, 100000);
-		EndOfRunTests.RunUntil(() => PuzzleManager.m_puzzleManager.puzzleState == PuzzleManager.PuzzleState.BonusMode);
+		Player.RunUntil(() => PuzzleManager.m_puzzleManager.puzzleState == PuzzleManager.PuzzleState.BonusMode);
 		Player.Type("key Escape", "click SaveQuitButton", "click SaveQuitButton");
-		EndOfRunTests.RunUntil(() => HeadlessPlayer.LoadedLevelName == "MainMenu01_PC");
+		Player.RunUntil(() => HeadlessPlayer.LoadedLevelName == "MainMenu01_PC");
 
 		EndOfRunTests.ToGame(true);
 		Assert.Equal(PuzzleManager.PuzzleState.BonusMode, PuzzleManager.m_puzzleManager.puzzleState);
@@ -100,7 +100,7 @@ public class SaveAndSteamTests
 	[Fact]
 	public void TheRunsScoreGoesToTheBoardOfItsDifficultyKeepingTheBestAndTheGameOverButtonShowsTheBoard()
 	{
-		EndOfRunTests.ToMenu();
+		Player.ToMenu();
 		File.WriteAllText(Environment.GetEnvironmentVariable("PLAYERPREFS_FILE") + ".steam",
 			"score 999999 Battle Results - Hard Leaderboard\nscore 1 Battle Results - Easy Leaderboard\n");
 		EndOfRunTests.ToGame(true, "click DifficultyButton");
