@@ -6,7 +6,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using UnityEngine;
 
 /// <summary>
@@ -225,8 +224,8 @@ public class UIDragPanelContents : MonoBehaviour
 }
 
 /// <summary>
-/// Puts the text of its key on its object's label. Texts come from the TextAsset registered as
-/// the resource "English" (NGUI's "KEY = text" lines); where no text is known the key itself is shown.
+/// Puts the text of its key on its object's label; no localized texts ship here, so the text shown
+/// is the key itself.
 /// </summary>
 public class UILocalize : MonoBehaviour
 {
@@ -248,24 +247,6 @@ public class UILocalize : MonoBehaviour
 		{
 			key = label.text;
 		}
-		label.text = Lookup(key);
-	}
-
-	private static string Lookup(string key)
-	{
-		TextAsset texts = Resources.Load("English") as TextAsset;
-		if(string.IsNullOrEmpty(key) || texts == null || texts.bytes == null)
-		{
-			return key;
-		}
-		foreach(string line in Encoding.UTF8.GetString(texts.bytes).Split('\n'))
-		{
-			int equals = line.IndexOf('=');
-			if(equals > 0 && line.Substring(0, equals).Trim() == key)
-			{
-				return line.Substring(equals + 1).Trim().Replace("\\n", "\n");
-			}
-		}
-		return key;
+		label.text = key;
 	}
 }
