@@ -21,6 +21,16 @@ public static class Build
 	}
 
 	/// <summary>
+	/// A scene object of that name at that world position.
+	/// </summary>
+	public static Transform Place(string name, Vector3 position)
+	{
+		Transform place = Object(name, null).transform;
+		place.position = position;
+		return place;
+	}
+
+	/// <summary>
 	/// A new object of that name holding component T.
 	/// </summary>
 	public static T Add<T>(string name, Transform parent) where T : Component

@@ -472,16 +472,16 @@ public static class GameScene
 		puzzle.m_tokenEndAnims = new Transform[4];
 		for (int row = 0; row < 4; row++)
 		{
-			puzzle.m_tokenSpawns[row] = Place("TokenSpawn0" + row, new Vector3(10.7f, 0f, 6.35f - row));
-			puzzle.m_tokenEndAnims[row] = Place("TokenEnd0" + row, new Vector3(-6f, 0f, 6.35f - row));
+			puzzle.m_tokenSpawns[row] = Make.Place("TokenSpawn0" + row, new Vector3(10.7f, 0f, 6.35f - row));
+			puzzle.m_tokenEndAnims[row] = Make.Place("TokenEnd0" + row, new Vector3(-6f, 0f, 6.35f - row));
 			puzzle.m_tokenEndAnims[row].gameObject.AddComponent<MeshFilter>();
 			puzzle.m_tokenEndAnims[row].gameObject.AddComponent<MeshRenderer>();
 			Make.Clip(puzzle.m_tokenEndAnims[row].gameObject, "TokenEnd", 0.5f);
 			Make.Clip(puzzle.m_tokenEndAnims[row].gameObject, "TokenEnd_Enemy", 0.5f);
 		}
-		puzzle.m_tokenSpacer = Place("TokenSpacer", puzzle.m_tokenSpawns[0].position);
-		puzzle.m_boardEnd = Place("BoardEnd", new Vector3(-6f, 0f, 4.85f));
-		puzzle.m_enemySpawns = new Transform[] { Place("EnemySpawn", new Vector3(7f, 0f, 8.5f)) };
+		puzzle.m_tokenSpacer = Make.Place("TokenSpacer", puzzle.m_tokenSpawns[0].position);
+		puzzle.m_boardEnd = Make.Place("BoardEnd", new Vector3(-6f, 0f, 4.85f));
+		puzzle.m_enemySpawns = new Transform[] { Make.Place("EnemySpawn", new Vector3(7f, 0f, 8.5f)) };
 		puzzle.m_tokenMoveBarrier = Particle("TokenMoveBarrier");
 		puzzle.m_tokenDestroyCollider = DestroyCollider();
 		puzzle.m_blankToken = Template("BlankToken", Token.TokenType.Blank, GameStats.TokenStats.NotTracked);
@@ -528,8 +528,8 @@ public static class GameScene
 		game.m_tokenDestroyCollider = DestroyCollider();
 		game.m_damageRoll = DamageRoll();
 		game.m_statusRoll = StatusRoll();
-		game.m_fingerForce = Place("FingerForce", Vector3.one * 20);
-		game.m_mouseHighlight = Place("MouseHighlight", Vector3.one * 100);
+		game.m_fingerForce = Make.Place("FingerForce", Vector3.one * 20);
+		game.m_mouseHighlight = Make.Place("MouseHighlight", Vector3.one * 100);
 		game.m_mouseHighlight.gameObject.AddComponent<MeshRenderer>();
 		game.m_mouseSelectCircle = Material("SelectCircle");
 		game.m_mouseSelectDiamond = Material("SelectDiamond");
@@ -542,7 +542,7 @@ public static class GameScene
 		game.m_lineCaps = new Transform[3];
 		for (int i = 0; i < 3; i++)
 		{
-			game.m_lineCaps[i] = Place("LineCap0" + i, Vector3.one * 20);
+			game.m_lineCaps[i] = Make.Place("LineCap0" + i, Vector3.one * 20);
 			game.m_lineCaps[i].gameObject.AddComponent<MeshRenderer>();
 		}
 		game.m_audioTokenSelect = Make.Sound("TokenSelect", 0.2f);
@@ -566,8 +566,8 @@ public static class GameScene
 		ui.m_charDamageRoll = new Transform[4];
 		for (int i = 0; i < 4; i++)
 		{
-			party.m_charSpawn[i] = Place(s_classes[i] + "Spawn", new Vector3(-4.5f + 1.5f * i, 0f, 8.5f));
-			ui.m_charDamageRoll[i] = Place(s_classes[i] + "DamageRoll", new Vector3(-4.5f + 1.5f * i, 1f, 9.5f));
+			party.m_charSpawn[i] = Make.Place(s_classes[i] + "Spawn", new Vector3(-4.5f + 1.5f * i, 0f, 8.5f));
+			ui.m_charDamageRoll[i] = Make.Place(s_classes[i] + "DamageRoll", new Vector3(-4.5f + 1.5f * i, 1f, 9.5f));
 		}
 		ParticleToggle runParticles = Make.Add<ParticleToggle>("RunParticles", null);
 		runParticles.m_emitters = new ParticleEmitter[] { runParticles.gameObject.AddComponent<ParticleEmitter>() };
@@ -687,7 +687,7 @@ public static class GameScene
 		for (int i = 0; i < 4; i++)
 		{
 			string name = s_classes[i];
-			Transform panel = Place(name + "Panel", new Vector3(-4.5f + 1.5f * i, 0f, 9.5f));
+			Transform panel = Make.Place(name + "Panel", new Vector3(-4.5f + 1.5f * i, 0f, 9.5f));
 			ui.m_healthBars[i] = Make.Object(name + "Health", panel).transform;
 			ui.m_energyBars[i] = Make.Object(name + "Energy", panel).transform;
 			ui.m_levelBounce[i] = Make.Clip(Make.Object(name + "Level", panel), "LevelBounce", 0.5f);
@@ -723,13 +723,13 @@ public static class GameScene
 		{
 			ui.m_statusEffectMats[i] = Material(((Actor.StatusEffect)(i + 1)).ToString());
 		}
-		ui.m_enemyDamageRoll = new Transform[] { Place("EnemyDamageRoll", new Vector3(7f, 1f, 9.5f)) };
+		ui.m_enemyDamageRoll = new Transform[] { Make.Place("EnemyDamageRoll", new Vector3(7f, 1f, 9.5f)) };
 		ui.m_skillActiveParticle = Particle("SkillActiveParticle");
 		ui.m_skillActivateParticle = Particle("SkillActivateParticle");
 		ui.m_audioSpecialUnlocked = Make.Sound("SpecialUnlocked", 1f);
 		ui.m_audioSpecialActive = Make.Sound("SpecialActive", 1f);
 
-		Transform enemyPanel = Place("EnemyPanel", new Vector3(7f, 0f, 9.5f));
+		Transform enemyPanel = Make.Place("EnemyPanel", new Vector3(7f, 0f, 9.5f));
 		game.m_poisonIcon_Enemy = Icon("EnemyPoison", enemyPanel);
 		game.m_weakIcon_Enemy = Icon("EnemyWeak", enemyPanel);
 		game.m_armorPierceIcon_Enemy = Icon("EnemyArmorPierce", enemyPanel);
@@ -773,12 +773,6 @@ public static class GameScene
 		return icon;
 	}
 
-	static Transform Place(string name, Vector3 position)
-	{
-		Transform place = Make.Object(name, null).transform;
-		place.position = position;
-		return place;
-	}
 
 	static Material Material(string name)
 	{

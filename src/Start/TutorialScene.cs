@@ -143,7 +143,7 @@ public static class TutorialScene
 		button.m_buttonOBJ = button.gameObject;
 
 		// the pause object, and the pause panel with its resume button
-		Transform pause = Place("PauseButton", new Vector3(10.5f, 1f, 9.3f));
+		Transform pause = Make.Place("PauseButton", new Vector3(10.5f, 1f, 9.3f));
 		pause.gameObject.AddComponent<BoxCollider>();
 		pause.gameObject.tag = "Pause";
 		tutorial.m_pausePanel = Make.Object("PausePanel", null);
@@ -165,15 +165,15 @@ public static class TutorialScene
 		tutorial.m_playerDamageRoll = new Transform[4];
 		for (int i = 0; i < 4; i++)
 		{
-			tutorial.m_partySpawns[i] = Place("PartySpawn0" + i, new Vector3(-4.5f + 1.5f * i, 0f, 8.5f));
-			tutorial.m_playerDamageRoll[i] = Place("PlayerDamageRoll0" + i, new Vector3(-4.5f + 1.5f * i, 1f, 9.5f));
+			tutorial.m_partySpawns[i] = Make.Place("PartySpawn0" + i, new Vector3(-4.5f + 1.5f * i, 0f, 8.5f));
+			tutorial.m_playerDamageRoll[i] = Make.Place("PlayerDamageRoll0" + i, new Vector3(-4.5f + 1.5f * i, 1f, 9.5f));
 		}
-		tutorial.m_enemySpawns = new Transform[] { Place("EnemySpawn", new Vector3(7f, 0f, 8.5f)) };
-		tutorial.m_enemyDamageRoll = Place("EnemyDamageRoll", new Vector3(7f, 1f, 9.5f));
+		tutorial.m_enemySpawns = new Transform[] { Make.Place("EnemySpawn", new Vector3(7f, 0f, 8.5f)) };
+		tutorial.m_enemyDamageRoll = Make.Place("EnemyDamageRoll", new Vector3(7f, 1f, 9.5f));
 
 		// input feedback: the finger force, the hover highlight, the selection lines
-		tutorial.m_fingerForce = Place("FingerForce", Vector3.one * 20);
-		tutorial.m_mouseHighlight = Place("MouseHighlight", Vector3.one * 100);
+		tutorial.m_fingerForce = Make.Place("FingerForce", Vector3.one * 20);
+		tutorial.m_mouseHighlight = Make.Place("MouseHighlight", Vector3.one * 100);
 		tutorial.m_mouseHighlight.gameObject.AddComponent<MeshRenderer>();
 		tutorial.m_mouseSelectCircle = new Material((Shader)null);
 		tutorial.m_mouseSelectDiamond = new Material((Shader)null);
@@ -186,7 +186,7 @@ public static class TutorialScene
 		tutorial.m_lineCaps = new Transform[3];
 		for (int i = 0; i < 3; i++)
 		{
-			tutorial.m_lineCaps[i] = Place("LineCap0" + i, Vector3.one * 20);
+			tutorial.m_lineCaps[i] = Make.Place("LineCap0" + i, Vector3.one * 20);
 			tutorial.m_lineCaps[i].gameObject.AddComponent<MeshRenderer>();
 		}
 		tutorial.m_LVLUP_Fighter = Make.Clip(Make.Object("LVLUP_Fighter", null), "LevelUp", 1f);
@@ -278,15 +278,15 @@ public static class TutorialScene
 		puzzle.m_tokenEndAnims = new Transform[4];
 		for (int row = 0; row < 4; row++)
 		{
-			puzzle.m_tokenSpawns[row] = Place("TokenSpawn0" + row, new Vector3(10.7f, 0f, 6.35f - row));
-			puzzle.m_tokenEndAnims[row] = Place("TokenEnd0" + row, new Vector3(-6f, 0f, 6.35f - row));
+			puzzle.m_tokenSpawns[row] = Make.Place("TokenSpawn0" + row, new Vector3(10.7f, 0f, 6.35f - row));
+			puzzle.m_tokenEndAnims[row] = Make.Place("TokenEnd0" + row, new Vector3(-6f, 0f, 6.35f - row));
 			puzzle.m_tokenEndAnims[row].gameObject.AddComponent<MeshFilter>();
 			puzzle.m_tokenEndAnims[row].gameObject.AddComponent<MeshRenderer>();
 			Make.Clip(puzzle.m_tokenEndAnims[row].gameObject, "TokenEnd", 0.5f);
 			Make.Clip(puzzle.m_tokenEndAnims[row].gameObject, "TokenEnd_Enemy", 0.5f);
 		}
-		puzzle.m_tokenSpacer = Place("TokenSpacer", puzzle.m_tokenSpawns[0].position);
-		puzzle.m_boardEnd = Place("BoardEnd", new Vector3(-6f, 0f, 4.85f));
+		puzzle.m_tokenSpacer = Make.Place("TokenSpacer", puzzle.m_tokenSpawns[0].position);
+		puzzle.m_boardEnd = Make.Place("BoardEnd", new Vector3(-6f, 0f, 4.85f));
 		puzzle.m_tokenEndMaterial = new Material((Shader)null);
 		puzzle.m_glowLines_Dark = new Material((Shader)null);
 		puzzle.m_attackComboBar = Make.Prefab<MeshRenderer>("AttackComboBar").gameObject;
@@ -386,15 +386,6 @@ public static class TutorialScene
 			Make.Event(0.3f, execute), Make.Event(0.4f, "AnimEventRemoveAttackComboLines"), Make.Event(0.45f, "AnimEventHold", 1));
 	}
 
-	/// <summary>
-	/// A scene object at a world position.
-	/// </summary>
-	static Transform Place(string name, Vector3 position)
-	{
-		Transform place = Make.Object(name, null).transform;
-		place.position = position;
-		return place;
-	}
 
 	/// <summary>
 	/// Back or Finish: an object of that name and tag the board's input hits.
