@@ -53,8 +53,13 @@ namespace UnityEngine
 
 		public void AddEvent(AnimationEvent evt)
 		{
-			m_events.Add(evt);
-			m_events.Sort((a, b) => a.time.CompareTo(b.time));
+			// Same-time events keep their clip order (a stable insertion, as Unity fires them).
+			int i = m_events.Count;
+			while (i > 0 && m_events[i - 1].time > evt.time)
+			{
+				i--;
+			}
+			m_events.Insert(i, evt);
 		}
 	}
 

@@ -474,6 +474,15 @@ namespace UnityEngine
 					sb.Append('\n');
 				}
 				sb.Append(go.name).Append(" [").Append(go.tag).Append("] at ").Append(Fmt(p.x)).Append(' ').Append(Fmt(p.y));
+				// What the screen shows of it: the mesh of the object or of its renderer child.
+				foreach (MeshFilter filter in go.GetComponentsInChildren<MeshFilter>())
+				{
+					if (filter.sharedMesh != null)
+					{
+						sb.Append(" shows ").Append(filter.sharedMesh.name);
+						break;
+					}
+				}
 			}
 			return sb.ToString();
 		}
