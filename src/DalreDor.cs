@@ -92,8 +92,8 @@ public class DalreDor : MonoBehaviour
 
     void Awake()
     {
-        // Only the first instance sets up Steam; later copies skip it but still run Update and
-        // OnDestroy.
+        // Only the first instance sets up Steam (and shuts it down in OnDestroy); later copies
+        // skip it but still run Update.
         if(m_singletonInstance == null)
         {
             m_singletonInstance = this;
@@ -145,6 +145,10 @@ public class DalreDor : MonoBehaviour
 
     void OnDestroy()
     {
+        if(m_singletonInstance != this)
+        {
+            return;
+        }
         try
         {
             Debug.Log("Shutting down Steam API");

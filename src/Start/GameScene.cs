@@ -90,7 +90,7 @@ public static class GameScene
 		hero.m_FX = new Renderer[0];
 		hero.subMeshes = new Renderer[0];
 		hero.instantiateFX = new GameObject[0];
-		hero.dissolveRenderer = Make.Add<MeshRenderer>("Body", hero.transform);
+		hero.dissolveRenderer = Body(hero.transform);
 		hero.m_faceFilter = Make.Add<MeshFilter>("Face", hero.transform);
 		hero.m_faceFilter.gameObject.AddComponent<MeshRenderer>();
 		hero.m_faceMeshes = Meshes(name + "Face", 7);
@@ -117,6 +117,16 @@ public static class GameScene
 		}
 		go.animation["run"].wrapMode = WrapMode.Loop;
 		return hero;
+	}
+
+	/// <summary>
+	/// The body renderer a character tints and dissolves, with its (blank) material.
+	/// </summary>
+	static MeshRenderer Body(Transform parent)
+	{
+		MeshRenderer body = Make.Add<MeshRenderer>("Body", parent);
+		body.sharedMaterial = Material("Body");
+		return body;
 	}
 
 	/// <summary>
@@ -164,7 +174,7 @@ public static class GameScene
 		enemy.m_staticAttackToken = Template(name + "StaticSkull", Token.TokenType.Enemy, GameStats.TokenStats.EnemyStriker);
 		enemy.m_staticAttackToken.m_canMove = false;
 		enemy.m_specialTokenList = hexes;
-		enemy.dissolveRenderer = Make.Add<MeshRenderer>("Body", enemy.transform);
+		enemy.dissolveRenderer = Body(enemy.transform);
 		enemy.subMeshes = new Renderer[0];
 		enemy.m_hexParticles = new GameObject[0];
 		enemy.m_getHit = new AudioClip[] { Make.Sound(name + "Hit", 0.5f) };
@@ -293,7 +303,7 @@ public static class GameScene
 		{
 			HealerSpecial02 reaper = Make.Prefab<HealerSpecial02>("Reaper");
 			reaper.transform.position = new Vector3(-4.27f, 0f, 0.5f);
-			reaper.dissolveRenderer = Make.Add<MeshRenderer>("Body", reaper.transform);
+			reaper.dissolveRenderer = Body(reaper.transform);
 			reaper.subMeshes = new Renderer[0];
 			Make.Clip(reaper.gameObject, "attack", 0.5f);
 			Make.Clip(reaper.gameObject, "death", 1f);
@@ -360,11 +370,7 @@ public static class GameScene
 
 	public static void Build()
 	{
-		Camera camera = Make.Add<Camera>("Main Camera", null);
-		camera.gameObject.tag = "MainCamera";
-		camera.transform.position = new Vector3(2.35f, 20f, 4.85f);
-		camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
-
+		Camera camera = MainCamera();
 		GameObject manager = Make.Object("GameManager", null);
 		GameManager game = manager.AddComponent<GameManager>();
 		PuzzleManager puzzle = manager.AddComponent<PuzzleManager>();
@@ -389,19 +395,40 @@ public static class GameScene
 		audio.m_audioSources = Make.Object("SFX", audio.transform);
 		audio.m_audioSources.AddComponent<AudioSource>();
 
-		TokenManager tokens = Make.Add<TokenManager>("TokenManager", null);
-		tokens.m_tokenDestroyParticle = Particle("TokenDestroyParticle");
-		tokens.m_tokenCreateParticle = Particle("TokenCreateParticle");
-		tokens.m_tokenStarburstParticle = Particle("TokenStarburstParticle");
-		tokens.m_tokenSkullDestroyParticle = Particle("TokenSkullDestroyParticle");
-		tokens.m_tokenArmorHitParticle = Particle("TokenArmorHitParticle");
+		Tokens();
 
 		Board(puzzle);
 		Input(game);
 		Party(party, ui);
 		Plan(encounters);
 		Hud(game, ui, camera);
-		GameSceneMenus.Build();
+		GameSceneMenus.Build(game, camera);
+	}
+
+	/// <summary>
+	/// The camera over the board, looking down; orthographic, as every camera the start builds.
+	/// </summary>
+	public static Camera MainCamera()
+	{
+		Camera camera = Make.Add<Camera>("Main Camera", null);
+		camera.gameObject.tag = "MainCamera";
+		camera.transform.position = new Vector3(2.35f, 20f, 4.85f);
+		camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+		return camera;
+	}
+
+	/// <summary>
+	/// The TokenManager with the particles it spawns for the tokens.
+	/// </summary>
+	public static TokenManager Tokens()
+	{
+		TokenManager tokens = Make.Add<TokenManager>("TokenManager", null);
+		tokens.m_tokenDestroyParticle = Particle("TokenDestroyParticle");
+		tokens.m_tokenCreateParticle = Particle("TokenCreateParticle");
+		tokens.m_tokenStarburstParticle = Particle("TokenStarburstParticle");
+		tokens.m_tokenSkullDestroyParticle = Particle("TokenSkullDestroyParticle");
+		tokens.m_tokenArmorHitParticle = Particle("TokenArmorHitParticle");
+		return tokens;
 	}
 
 	/// <summary>
@@ -463,57 +490,40 @@ public static class GameScene
 	}
 
 	/// <summary>
-	/// The board: four spawn points on the right (row 0 on top, the party's order), the spacer, the
-	/// end on the left with each row's end animation, the token templates and the combo art.
+	/// The board of a puzzle manager (PuzzleManager or TutorialPuzzleManager: their fields have one
+	/// name): four spawn points on the right (row 0 on top, the party's order), the spacer, the end
+	/// on the left with each row's end animation, the blank token, the combo art and sounds.
 	/// </summary>
-	static void Board(PuzzleManager puzzle)
+	public static void Stream(dynamic puzzle)
 	{
-		puzzle.m_tokenSpawns = new Transform[4];
-		puzzle.m_tokenEndAnims = new Transform[4];
+		Transform[] spawns = new Transform[4];
+		Transform[] ends = new Transform[4];
 		for (int row = 0; row < 4; row++)
 		{
-			puzzle.m_tokenSpawns[row] = Make.Place("TokenSpawn0" + row, new Vector3(10.7f, 0f, 6.35f - row));
-			puzzle.m_tokenEndAnims[row] = Make.Place("TokenEnd0" + row, new Vector3(-6f, 0f, 6.35f - row));
-			puzzle.m_tokenEndAnims[row].gameObject.AddComponent<MeshFilter>();
-			puzzle.m_tokenEndAnims[row].gameObject.AddComponent<MeshRenderer>();
-			Make.Clip(puzzle.m_tokenEndAnims[row].gameObject, "TokenEnd", 0.5f);
-			Make.Clip(puzzle.m_tokenEndAnims[row].gameObject, "TokenEnd_Enemy", 0.5f);
+			spawns[row] = Make.Place("TokenSpawn0" + row, new Vector3(10.7f, 0f, 6.35f - row));
+			ends[row] = Make.Place("TokenEnd0" + row, new Vector3(-6f, 0f, 6.35f - row));
+			ends[row].gameObject.AddComponent<MeshFilter>();
+			ends[row].gameObject.AddComponent<MeshRenderer>();
+			Make.Clip(ends[row].gameObject, "TokenEnd", 0.5f);
+			Make.Clip(ends[row].gameObject, "TokenEnd_Enemy", 0.5f);
 		}
-		puzzle.m_tokenSpacer = Make.Place("TokenSpacer", puzzle.m_tokenSpawns[0].position);
+		puzzle.m_tokenSpawns = spawns;
+		puzzle.m_tokenEndAnims = ends;
+		puzzle.m_tokenSpacer = Make.Place("TokenSpacer", spawns[0].position);
 		puzzle.m_boardEnd = Make.Place("BoardEnd", new Vector3(-6f, 0f, 4.85f));
-		puzzle.m_enemySpawns = new Transform[] { Make.Place("EnemySpawn", new Vector3(7f, 0f, 8.5f)) };
-		puzzle.m_tokenMoveBarrier = Particle("TokenMoveBarrier");
 		puzzle.m_tokenDestroyCollider = DestroyCollider();
 		puzzle.m_blankToken = Template("BlankToken", Token.TokenType.Blank, GameStats.TokenStats.NotTracked);
-		puzzle.m_garbageToken = Template("GarbageToken", Token.TokenType.EnemyBase, GameStats.TokenStats.EnemyCharger);
-		puzzle.m_garbageStaticToken = Template("GarbageStaticToken", Token.TokenType.EnemyBase, GameStats.TokenStats.StaticCharger);
-		puzzle.m_garbageStaticToken.m_canMove = false;
-		puzzle.m_superStriker = Template("SuperStriker", Token.TokenType.PlayerSpecial, GameStats.TokenStats.SuperStriker).gameObject;
-		puzzle.m_frozenMesh = new Mesh();
 		puzzle.m_modText = ModText();
 		puzzle.m_tokenEndMaterial = Material("TokenEnd");
 		puzzle.m_glowLines_Dark = Material("GlowLinesDark");
-		puzzle.m_tokenRing_Dark = Material("TokenRingDark");
-		puzzle.m_tokenRing_Diamond_Dark = Material("TokenRingDiamondDark");
-		puzzle.m_tokenRing_Square_Dark = Material("TokenRingSquareDark");
 		puzzle.m_attackComboBar = Make.Prefab<MeshRenderer>("AttackComboBar").gameObject;
 		puzzle.m_tokenRing = Make.Prefab<MeshRenderer>("TokenRing").gameObject;
 		puzzle.m_tokenRingDiamond = Make.Prefab<MeshRenderer>("TokenRingDiamond").gameObject;
-		puzzle.m_tokenRingSquare = Make.Prefab<MeshRenderer>("TokenRingSquare").gameObject;
 		puzzle.m_strikerParticles = Particles("StrikerParticle", 5);
 		puzzle.m_shatterParticles = Particles("ShatterParticle", 5);
-		puzzle.m_specialsUI = new GameObject[13];
-		Transform specials = Make.Object("SpecialsUI", null).transform;
-		for (int i = 0; i < 13; i++)
-		{
-			puzzle.m_specialsUI[i] = Make.Object("SpecialUI" + i, specials);
-			puzzle.m_specialsUI[i].SetActive(false);
-		}
 		puzzle.m_audioAttackCombo = Make.Sound("AttackCombo", 1f);
 		puzzle.m_audioAttackComboLarge = Make.Sound("AttackComboLarge", 1f);
 		puzzle.m_audioStatusEffect = Make.Sound("StatusEffect", 1f);
-		puzzle.m_audioArmorHit = Make.Sound("ArmorHit", 0.5f);
-		puzzle.m_superStrikerCreate = Make.Sound("SuperStrikerCreate", 1f);
 		puzzle.m_audioSwapToken = new AudioClip[] { Make.Sound("SwapToken", 0.3f) };
 		puzzle.m_audioCombo = new AudioClip[] { Make.Sound("Combo", 0.5f) };
 		puzzle.m_audioEnemyStrike = new AudioClip[] { Make.Sound("EnemyStrike", 0.5f) };
@@ -521,38 +531,89 @@ public static class GameScene
 	}
 
 	/// <summary>
-	/// What the GameManager draws the selection and hover with, its effect prefabs and sounds.
+	/// The game's board: the stream, the enemy's place, the barrier, the garbage tokens, the super
+	/// striker, the frozen mesh, the dark rings and the specials' UI.
+	/// </summary>
+	static void Board(PuzzleManager puzzle)
+	{
+		Stream(puzzle);
+		puzzle.m_enemySpawns = new Transform[] { Make.Place("EnemySpawn", new Vector3(7f, 0f, 8.5f)) };
+		puzzle.m_tokenMoveBarrier = Particle("TokenMoveBarrier");
+		puzzle.m_garbageToken = Template("GarbageToken", Token.TokenType.EnemyBase, GameStats.TokenStats.EnemyCharger);
+		puzzle.m_garbageStaticToken = Template("GarbageStaticToken", Token.TokenType.EnemyBase, GameStats.TokenStats.StaticCharger);
+		puzzle.m_garbageStaticToken.m_canMove = false;
+		puzzle.m_superStriker = Template("SuperStriker", Token.TokenType.PlayerSpecial, GameStats.TokenStats.SuperStriker).gameObject;
+		puzzle.m_frozenMesh = new Mesh();
+		puzzle.m_tokenRing_Dark = Material("TokenRingDark");
+		puzzle.m_tokenRing_Diamond_Dark = Material("TokenRingDiamondDark");
+		puzzle.m_tokenRing_Square_Dark = Material("TokenRingSquareDark");
+		puzzle.m_tokenRingSquare = Make.Prefab<MeshRenderer>("TokenRingSquare").gameObject;
+		puzzle.m_specialsUI = new GameObject[13];
+		Transform specials = Make.Object("SpecialsUI", null).transform;
+		for (int i = 0; i < 13; i++)
+		{
+			puzzle.m_specialsUI[i] = Make.Object("SpecialUI" + i, specials);
+			puzzle.m_specialsUI[i].SetActive(false);
+		}
+		puzzle.m_audioArmorHit = Make.Sound("ArmorHit", 0.5f);
+		puzzle.m_superStrikerCreate = Make.Sound("SuperStrikerCreate", 1f);
+	}
+
+	/// <summary>
+	/// What a game manager (GameManager or TutorialManager: their fields have one name) draws the
+	/// selection and hover with, its damage roll and destroy sphere, and its sounds.
+	/// </summary>
+	public static void Feedback(dynamic manager)
+	{
+		manager.m_tokenDestroyCollider = DestroyCollider();
+		manager.m_damageRoll = DamageRoll();
+		manager.m_fingerForce = Make.Place("FingerForce", Vector3.one * 20);
+		Transform highlight = Make.Place("MouseHighlight", Vector3.one * 100);
+		highlight.gameObject.AddComponent<MeshRenderer>();
+		manager.m_mouseHighlight = highlight;
+		manager.m_mouseSelectCircle = Material("SelectCircle");
+		manager.m_mouseSelectDiamond = Material("SelectDiamond");
+		manager.m_mouseSelectSquare = Material("SelectSquare");
+		manager.m_mouseSelectHex = Material("SelectHex");
+		manager.m_comboMat = Material("Combo");
+		manager.m_swapMat = Material("Swap");
+		manager.m_lineRenderer01 = Make.Add<LineRenderer>("Line01", null);
+		manager.m_lineRenderer02 = Make.Add<LineRenderer>("Line02", null);
+		Transform[] caps = new Transform[3];
+		for (int i = 0; i < 3; i++)
+		{
+			caps[i] = Make.Place("LineCap0" + i, Vector3.one * 20);
+			caps[i].gameObject.AddComponent<MeshRenderer>();
+		}
+		manager.m_lineCaps = caps;
+		manager.m_audioDissolve = Make.Sound("Dissolve", 1f);
+		manager.m_audioLevelUp = new AudioClip[] { Make.Sound("LevelUp", 1f) };
+		manager.m_audioSelect = new AudioClip[] { Make.Sound("Select", 0.2f) };
+	}
+
+	/// <summary>
+	/// The level-up animation of each hero, on the PartyManager or the TutorialManager.
+	/// </summary>
+	public static void LevelUps(dynamic owner)
+	{
+		owner.m_LVLUP_Fighter = Make.Clip(Make.Object("LVLUP_Fighter", null), "LevelUp", 1f);
+		owner.m_LVLUP_Mage = Make.Clip(Make.Object("LVLUP_Mage", null), "LevelUp", 1f);
+		owner.m_LVLUP_Healer = Make.Clip(Make.Object("LVLUP_Healer", null), "LevelUp", 1f);
+		owner.m_LVLUP_Archer = Make.Clip(Make.Object("LVLUP_Archer", null), "LevelUp", 1f);
+	}
+
+	/// <summary>
+	/// The game manager's feedback, its status roll and the sounds of the battles.
 	/// </summary>
 	static void Input(GameManager game)
 	{
-		game.m_tokenDestroyCollider = DestroyCollider();
-		game.m_damageRoll = DamageRoll();
+		Feedback(game);
 		game.m_statusRoll = StatusRoll();
-		game.m_fingerForce = Make.Place("FingerForce", Vector3.one * 20);
-		game.m_mouseHighlight = Make.Place("MouseHighlight", Vector3.one * 100);
-		game.m_mouseHighlight.gameObject.AddComponent<MeshRenderer>();
-		game.m_mouseSelectCircle = Material("SelectCircle");
-		game.m_mouseSelectDiamond = Material("SelectDiamond");
-		game.m_mouseSelectSquare = Material("SelectSquare");
-		game.m_mouseSelectHex = Material("SelectHex");
-		game.m_comboMat = Material("Combo");
-		game.m_swapMat = Material("Swap");
-		game.m_lineRenderer01 = Make.Add<LineRenderer>("Line01", null);
-		game.m_lineRenderer02 = Make.Add<LineRenderer>("Line02", null);
-		game.m_lineCaps = new Transform[3];
-		for (int i = 0; i < 3; i++)
-		{
-			game.m_lineCaps[i] = Make.Place("LineCap0" + i, Vector3.one * 20);
-			game.m_lineCaps[i].gameObject.AddComponent<MeshRenderer>();
-		}
 		game.m_audioTokenSelect = Make.Sound("TokenSelect", 0.2f);
 		game.m_audioBattleStart = Make.Sound("BattleStart", 2f);
 		game.m_audioBattleStartBoss = Make.Sound("BattleStartBoss", 2f);
 		game.m_audioTransition = Make.Sound("Transition", 1f);
-		game.m_audioDissolve = Make.Sound("Dissolve", 1f);
 		game.m_audioDissolveBoss = Make.Sound("DissolveBoss", 1f);
-		game.m_audioLevelUp = new AudioClip[] { Make.Sound("LevelUp", 1f) };
-		game.m_audioSelect = new AudioClip[] { Make.Sound("Select", 0.2f) };
 	}
 
 	/// <summary>
@@ -594,28 +655,23 @@ public static class GameScene
 		party.m_audioKO = Make.Sound("KO", 1f);
 		party.m_audioPoisonHit = Make.Sound("PoisonHit", 0.5f);
 		party.m_audioLifeStealHit = Make.Sound("LifeStealHit", 0.5f);
-		party.m_LVLUP_Fighter = Make.Clip(Make.Object("LVLUP_Fighter", null), "LevelUp", 1f);
-		party.m_LVLUP_Mage = Make.Clip(Make.Object("LVLUP_Mage", null), "LevelUp", 1f);
-		party.m_LVLUP_Healer = Make.Clip(Make.Object("LVLUP_Healer", null), "LevelUp", 1f);
-		party.m_LVLUP_Archer = Make.Clip(Make.Object("LVLUP_Archer", null), "LevelUp", 1f);
+		LevelUps(party);
 	}
 
 	/// <summary>
-	/// The encounter plan: the rat from the first bank, the wolf from the second (with a new
-	/// background), then the boss. Endless draws from the last bank: the Betrayed, four dark heroes
-	/// that come back stronger instead of dying.
+	/// The enemy prefabs, the game's and the main menu's bestiary's: the rat, the wolf, the boss,
+	/// and Endless's Betrayed, four dark heroes that come back stronger instead of dying.
 	/// </summary>
-	static void Plan(EncounterManager encounters)
+	public static Enemy[] EnemyPrefabs()
 	{
-		GameObject rat = Encounter("RatEncounter", Enemy<GiantRat>("GiantRat", GameStats.EnemyStats.Skweek, 40, 10), null);
-		GameObject wolf = Encounter("WolfEncounter", Enemy<Wolf>("Wolf", GameStats.EnemyStats.NightEyes, 60, 12,
-			Hex("PoisonHex", Token.SpecialType.Poison, GameStats.TokenStats.PoisonHex, 1)), null);
+		GiantRat rat = Enemy<GiantRat>("GiantRat", GameStats.EnemyStats.Skweek, 40, 10);
+		Wolf wolf = Enemy<Wolf>("Wolf", GameStats.EnemyStats.NightEyes, 60, 12,
+			Hex("PoisonHex", Token.SpecialType.Poison, GameStats.TokenStats.PoisonHex, 1));
 		Lagomorph lagomorph = Enemy<Lagomorph>("Lagomorph", GameStats.EnemyStats.Lagomorph, 100, 15,
 			Hex("BlindHex", Token.SpecialType.Blind, GameStats.TokenStats.BlindHex, 1),
 			Hex("FreezeHex", Token.SpecialType.Freeze, GameStats.TokenStats.FreezeHex, 1));
 		lagomorph.m_HardModeAttackHPMod = 1;
 		lagomorph.m_HardModeHexHPMod = 1;
-		GameObject boss = Encounter("LagomorphEncounter", lagomorph, "Boss");
 		Enemy betrayed = Enemy<Enemy>("Betrayed", GameStats.EnemyStats.Betrayed, 100, 10,
 			Hex("RestoreHex", Token.SpecialType.Restore, GameStats.TokenStats.RestoreHex, 1));
 		betrayed.m_endless = true;
@@ -626,8 +682,16 @@ public static class GameScene
 			Hero<Character>(dark, i);
 			betrayed.m_endlessCharacters[i] = Make.Clip(dark, "attack", 0.6f);
 		}
-		GameObject endless = Encounter("BetrayedEncounter", betrayed, "Boss");
+		return new Enemy[] { rat, wolf, lagomorph, betrayed };
+	}
 
+	/// <summary>
+	/// The encounter plan: the rat from the first bank, the wolf from the second (with a new
+	/// background), then the boss. Endless draws from the last bank: the Betrayed.
+	/// </summary>
+	static void Plan(EncounterManager encounters)
+	{
+		Enemy[] enemies = EnemyPrefabs();
 		encounters.m_encounterList = new EncounterManager.NewEncounter[3];
 		for (int i = 0; i < 3; i++)
 		{
@@ -639,7 +703,11 @@ public static class GameScene
 		encounters.m_encounterList[2].isBossFight = true;
 		encounters.m_encounterBank = new EncounterManager.EncounterBank[3];
 		encounters.m_bossEncounterBank = new EncounterManager.EncounterBank[1];
-		GameObject[] banks = { rat, wolf, endless, boss };
+		GameObject[] banks =
+		{
+			Encounter("RatEncounter", enemies[0], null), Encounter("WolfEncounter", enemies[1], null),
+			Encounter("BetrayedEncounter", enemies[3], "Boss"), Encounter("LagomorphEncounter", enemies[2], "Boss")
+		};
 		for (int i = 0; i < 4; i++)
 		{
 			EncounterManager.EncounterBank bank = new EncounterManager.EncounterBank();
@@ -676,23 +744,13 @@ public static class GameScene
 	/// </summary>
 	static void Hud(GameManager game, UIManager ui, Camera camera)
 	{
-		ui.m_healthBars = new Transform[4];
-		ui.m_energyBars = new Transform[4];
-		ui.m_levelBounce = new Animation[4];
+		Transform[] panels = HeroPanels(ui);
 		ui.m_statusEffectRenderers = new Renderer[4];
-		ui.m_numberList = Meshes("", 10);
-		ui.m_cursors2x = new Texture2D[0];
-		MeshFilter[][] levels = new MeshFilter[4][];
 		Button[][] buttons = new Button[4][];
 		for (int i = 0; i < 4; i++)
 		{
 			string name = s_classes[i];
-			Transform panel = Make.Place(name + "Panel", new Vector3(-4.5f + 1.5f * i, 0f, 9.5f));
-			ui.m_healthBars[i] = Make.Object(name + "Health", panel).transform;
-			ui.m_energyBars[i] = Make.Object(name + "Energy", panel).transform;
-			ui.m_levelBounce[i] = Make.Clip(Make.Object(name + "Level", panel), "LevelBounce", 0.5f);
-			levels[i] = Slots(name + "LevelDigit", ui.m_levelBounce[i].transform, 2);
-			ui.m_statusEffectRenderers[i] = Icon(name + "Status", panel);
+			ui.m_statusEffectRenderers[i] = Icon(name + "Status", panels[i]);
 			buttons[i] = new Button[3];
 			for (int level = 0; level < 3; level++)
 			{
@@ -710,10 +768,6 @@ public static class GameScene
 				buttons[i][level] = button;
 			}
 		}
-		ui.m_numSlotsFighter = levels[0];
-		ui.m_numSlotsMage = levels[1];
-		ui.m_numSlotsHealer = levels[2];
-		ui.m_numSlotsArcher = levels[3];
 		ui.m_FighterSpecials = buttons[0];
 		ui.m_MageSpecials = buttons[1];
 		ui.m_HealerSpecials = buttons[2];
@@ -763,6 +817,35 @@ public static class GameScene
 	}
 
 	/// <summary>
+	/// Each hero's panel of the HUD (in the game and the tutorial): its health and energy bars, and
+	/// its level digits in the level bounce.
+	/// </summary>
+	public static Transform[] HeroPanels(UIManager ui)
+	{
+		Transform[] panels = new Transform[4];
+		ui.m_healthBars = new Transform[4];
+		ui.m_energyBars = new Transform[4];
+		ui.m_levelBounce = new Animation[4];
+		ui.m_numberList = Meshes("", 10);
+		ui.m_cursors2x = new Texture2D[0];
+		MeshFilter[][] levels = new MeshFilter[4][];
+		for (int i = 0; i < 4; i++)
+		{
+			string name = s_classes[i];
+			panels[i] = Make.Place(name + "Panel", new Vector3(-4.5f + 1.5f * i, 0f, 9.5f));
+			ui.m_healthBars[i] = Make.Object(name + "Health", panels[i]).transform;
+			ui.m_energyBars[i] = Make.Object(name + "Energy", panels[i]).transform;
+			ui.m_levelBounce[i] = Make.Clip(Make.Object(name + "Level", panels[i]), "LevelBounce", 0.5f);
+			levels[i] = Slots(name + "LevelDigit", ui.m_levelBounce[i].transform, 2);
+		}
+		ui.m_numSlotsFighter = levels[0];
+		ui.m_numSlotsMage = levels[1];
+		ui.m_numSlotsHealer = levels[2];
+		ui.m_numSlotsArcher = levels[3];
+		return panels;
+	}
+
+	/// <summary>
 	/// A status icon: hidden until a status shows it, bouncing when it does.
 	/// </summary>
 	static MeshRenderer Icon(string name, Transform parent)
@@ -773,8 +856,10 @@ public static class GameScene
 		return icon;
 	}
 
-
-	static Material Material(string name)
+	/// <summary>
+	/// A blank material of that name.
+	/// </summary>
+	public static Material Material(string name)
 	{
 		Material material = new Material((Shader)null);
 		material.name = name;

@@ -17,7 +17,7 @@ public static class GameSceneMenus
 		"DamageTaken", "DamageScore", "Combo", "ComboScore", "TotalScore", "XPGained"
 	};
 
-	public static void Build()
+	public static void Build(GameManager game, Camera camera)
 	{
 		Transform root = global::Build.Object("Menus", null).transform;
 
@@ -30,11 +30,7 @@ public static class GameSceneMenus
 		GameObject pauseTap = global::Build.Object("PauseButton", root);
 		pauseTap.tag = "Pause";
 		pauseTap.AddComponent<SphereCollider>().radius = 0.4f;
-		Camera camera = Camera.main;
-		if (camera != null)
-		{
-			pauseTap.transform.position = camera.ScreenToWorldPoint(new Vector3(60, Screen.height - 60, camera.nearClipPlane + 1));
-		}
+		pauseTap.transform.position = camera.ScreenToWorldPoint(new Vector3(60, Screen.height - 60, camera.nearClipPlane + 1));
 
 		// The pause panel and the options and bestiary it opens.
 		menu.m_pausePanelBG = global::Build.Object("PauseBG", root);
@@ -60,13 +56,7 @@ public static class GameSceneMenus
 		Transform optionsPanel = menu.m_optionsPanel.transform;
 		optionsPanel.gameObject.AddComponent<OptionsMenu>();
 		global::Build.Label("OptionsTitle", optionsPanel, "Options");
-		string[] volumes = { "MasterVolume", "MusicVolume", "SFXVolume" };
-		for (int i = 0; i < volumes.Length; i++)
-		{
-			VolumeSlider slider = global::Build.Add<VolumeSlider>(volumes[i], optionsPanel);
-			slider.gameObject.AddComponent<UISlider>();
-			slider.m_volumeType = i;
-		}
+		MenuScenes.VolumeSliders(optionsPanel);
 		OptionsBackButton optionsBack = Button<OptionsBackButton>("OptionsBackButton", optionsPanel, "Back");
 		optionsBack.m_mainMenu = menu.m_pausePanel;
 		optionsBack.m_optionsMenu = menu.m_optionsPanel;
@@ -98,24 +88,16 @@ public static class GameSceneMenus
 		menu.m_newTokenScrollPanel.AddComponent<UIDraggablePanel>();
 		menu.m_newTokenScrollPanel.AddComponent<UIGrid>();
 		Button<ResumeGameplayButton>("NewTokenContinueButton", menu.m_newTokenPanel.transform, "Continue");
-		menu.m_bestiaryRunePrefab = RunePrefab();
+		menu.m_bestiaryRunePrefab = MenuScenes.Entry("BestiaryRune", "Rune Icon");
 
 		foreach (GameObject panel in new GameObject[] { menu.m_pausePanelBG, menu.m_pausePanel, menu.m_optionsPanel, bestiary, menu.m_gameOverPanel, menu.m_newTokenPanel })
 		{
 			panel.SetActive(false);
 		}
 
-		GameManager game = (GameManager)Object.FindObjectOfType(typeof(GameManager));
-		if (game != null)
-		{
-			game.m_menuManager = menu;
-			game.m_audioPause = global::Build.Sound("Pause", 0.5f);
-			game.m_audioNewToken = global::Build.Sound("NewToken", 0.5f);
-			if (game.GetComponent<AudioSource>() == null)
-			{
-				game.gameObject.AddComponent<AudioSource>();
-			}
-		}
+		game.m_menuManager = menu;
+		game.m_audioPause = global::Build.Sound("Pause", 0.5f);
+		game.m_audioNewToken = global::Build.Sound("NewToken", 0.5f);
 	}
 
 	/// <summary>
@@ -142,26 +124,5 @@ public static class GameSceneMenus
 		button.m_saveGameStats = true;
 		button.m_resetButtons = new LoadLevelButton[0];
 		return button;
-	}
-
-	/// <summary>
-	/// The rune panel the new-rune list copies: the children BestiaryRunes.SetupRunePanel fills.
-	/// </summary>
-	static GameObject RunePrefab()
-	{
-		GameObject rune = HeadlessPlayer.CreatePrefab("BestiaryRune");
-		GameObject header = HeadlessPlayer.CreatePrefab("Title Header");
-		header.transform.parent = rune.transform;
-		GameObject title = HeadlessPlayer.CreatePrefab("Label");
-		title.transform.parent = header.transform;
-		title.AddComponent<UILabel>();
-		GameObject icon = HeadlessPlayer.CreatePrefab("Rune Icon");
-		icon.transform.parent = rune.transform;
-		icon.AddComponent<UISprite>();
-		GameObject description = HeadlessPlayer.CreatePrefab("Description Label");
-		description.transform.parent = rune.transform;
-		description.AddComponent<UILabel>();
-		description.AddComponent<UILocalize>();
-		return rune;
 	}
 }

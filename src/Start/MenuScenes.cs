@@ -154,13 +154,7 @@ public static class MenuScenes
 	static void BuildOptions(MainMenu menu, GameObject mainPanel, GameObject options, GameObject credits, GameObject background)
 	{
 		Transform panel = options.transform;
-		string[] volumes = { "MasterVolume", "MusicVolume", "SFXVolume" };
-		for (int i = 0; i < volumes.Length; i++)
-		{
-			VolumeSlider slider = Build.Add<VolumeSlider>(volumes[i], panel);
-			slider.gameObject.AddComponent<UISlider>();
-			slider.m_volumeType = i;
-		}
+		VolumeSliders(panel);
 		UILabel label;
 		Button<OptionsColorBlindButton>("OptionsColorBlindButton", panel, "", out label).m_buttonText = label;
 		Button<OptionsFullscreenButton>("OptionsFullscreenButton", panel, "", out label).m_buttonText = label;
@@ -187,6 +181,21 @@ public static class MenuScenes
 		CreditsBackButton creditsBack = Button<CreditsBackButton>("CreditsBackButton", credits.transform, "Back", out label);
 		creditsBack.m_mainMenu = options;
 		creditsBack.m_optionsMenu = credits;
+	}
+
+	/// <summary>
+	/// The three volume sliders of an options panel (the main menu's and the pause menu's): master,
+	/// music, SFX.
+	/// </summary>
+	public static void VolumeSliders(Transform panel)
+	{
+		string[] volumes = { "MasterVolume", "MusicVolume", "SFXVolume" };
+		for (int i = 0; i < volumes.Length; i++)
+		{
+			VolumeSlider slider = Build.Add<VolumeSlider>(volumes[i], panel);
+			slider.gameObject.AddComponent<UISlider>();
+			slider.m_volumeType = i;
+		}
 	}
 
 	/// <summary>
@@ -229,11 +238,7 @@ public static class MenuScenes
 			Build.Label("Label", hex, "");
 		}
 		enemies.m_bestiaryEntryPrefab2 = enemies.m_bestiaryEntryPrefab;
-		enemies.m_enemyPrefabs = new GameObject[]
-		{
-			BestiaryEnemy<Lagomorph>(GameStats.EnemyStats.Lagomorph), BestiaryEnemy<GiantRat>(GameStats.EnemyStats.Skritch),
-			BestiaryEnemy<Wolf>(GameStats.EnemyStats.NightEyes)
-		};
+		enemies.m_enemyPrefabs = System.Array.ConvertAll(GameScene.EnemyPrefabs(), enemy => enemy.gameObject);
 
 		BestiaryRunes runes = group.m_runesScrollPane.AddComponent<BestiaryRunes>();
 		runes.m_gridLayoutRoot = Build.Add<UIGrid>("RunesGrid", group.m_runesScrollPane.transform).gameObject;
@@ -246,26 +251,16 @@ public static class MenuScenes
 	}
 
 	/// <summary>
-	/// A bestiary entry prefab: its title label, localized description and an icon sprite.
+	/// A bestiary entry prefab (the game scene's new-rune list copies the rune one): its title label,
+	/// localized description and an icon sprite.
 	/// </summary>
-	static GameObject Entry(string name, string icon)
+	public static GameObject Entry(string name, string icon)
 	{
 		GameObject entry = HeadlessPlayer.CreatePrefab(name);
 		Build.Label("Label", Build.Object("Title Header", entry.transform).transform, "");
 		Build.Label("Description Label", entry.transform, "").gameObject.AddComponent<UILocalize>();
 		Build.Add<UISprite>(icon, entry.transform);
 		return entry;
-	}
-
-	/// <summary>
-	/// A plain enemy prefab of that kind, with no hexes, as the bestiary reads it.
-	/// </summary>
-	static GameObject BestiaryEnemy<T>(GameStats.EnemyStats type) where T : Enemy
-	{
-		T enemy = Build.Prefab<T>(typeof(T).Name);
-		enemy.m_enemyType = type;
-		enemy.m_specialTokenList = new Token[0];
-		return enemy.gameObject;
 	}
 
 	/// <summary>

@@ -17,18 +17,20 @@ public static class Program
 	}
 
 	/// <summary>
-	/// Registers the scenes in build order (the splash is index 0, the loading scene index 1) and
-	/// the resources. Tests call it after HeadlessPlayer.Reset.
+	/// Registers the scenes in build order, as the game's level codes number them (MenuManager,
+	/// LoadLevelButton, TutorialManager): 0 the splash, 1 the main menu, 2 the game scene, 3 the
+	/// tutorial, 6 the intro video; the loading scene and the tutorial prompt, loaded by name, fill 4
+	/// and 5. Then the resources. Tests call it after HeadlessPlayer.Reset.
 	/// </summary>
 	public static void Register()
 	{
 		HeadlessPlayer.RegisterScene("SplashScreen_PC", MenuScenes.BuildSplash);
-		HeadlessPlayer.RegisterScene("LoadingScene01_PC", MenuScenes.BuildLoading);
 		HeadlessPlayer.RegisterScene("MainMenu01_PC", MenuScenes.BuildMainMenu);
-		HeadlessPlayer.RegisterScene("TutorialPrompt_PC", MenuScenes.BuildTutorialPrompt);
-		HeadlessPlayer.RegisterScene("IntroVideo_PC", MenuScenes.BuildIntroVideo);
 		HeadlessPlayer.RegisterScene("GameScene01_PC", GameScene.Build);
 		HeadlessPlayer.RegisterScene("TutorialScene01_PC", TutorialScene.Build);
+		HeadlessPlayer.RegisterScene("LoadingScene01_PC", MenuScenes.BuildLoading);
+		HeadlessPlayer.RegisterScene("TutorialPrompt_PC", MenuScenes.BuildTutorialPrompt);
+		HeadlessPlayer.RegisterScene("IntroVideo_PC", MenuScenes.BuildIntroVideo);
 		MenuScenes.RegisterResources();
 		GameScene.RegisterResources();
 	}

@@ -11,42 +11,15 @@ using Make = Build;
 public static class TutorialScene
 {
 	/// <summary>
-	/// The messages in index order: name (as the code compares them), text.
+	/// The messages in index order, by the names the code compares them with; each label shows its
+	/// name (no texts ship here).
 	/// </summary>
 	static readonly string[] s_messages =
 	{
-		"00_Intro01", "Welcome, hero! This training teaches you how to fight.",
-		"01_Intro02", "Your party: the Fighter, the Mage, the Healer and the Archer.",
-		"02_Enemy01", "A monster blocks the way! Defeat it to go on.",
-		"03_FateStream01", "This is the Fate Stream: tokens flow along it from right to left.",
-		"04_FateStream02", "Each hero owns the tokens of its colour.",
-		"05_Strikers01", "Strikers are attack tokens. Click a striker to make its hero attack! Strike 4 times.",
-		"06_Skulls01", "Skulls are the monster's strikers: when one reaches the end of the stream, the monster attacks.",
-		"07_Cross01", "Strikers in the row or column of other strikers join their attack. Click a striker!",
-		"08_Cross02", "Well done! Strikers in line make a combo and hit harder.",
-		"09_Chargers01", "Chargers make strikers: click a charger touching two more of its kind, then click the new striker. Attack 4 times!",
-		"10_Chargers02", "Chargers in line with a striker add to its power. Click the striker!",
-		"11_Combo01", "Great hit! The more tokens in the combo, the bigger the damage.",
-		"12_Move01", "You can also drag a token to an empty place next to it.",
-		"13_Move02", "Move chargers together to make strikers faster.",
-		"14_Skulls02", "Skulls in line with other skulls make the monster's combos.",
-		"15_Weak01", "A weak monster's tokens crack and shatter.",
-		"16_Battle01", "Now defeat the monster with all you have learned!",
-		"17_Victory01", "Victory! The monster is defeated.",
-		"18_Victory02", "Each battle won brings your party closer to the dungeon's heart.",
-		"19_UI00", "Let's look at your party.",
-		"20_UI01", "The red bars show each hero's health.",
-		"21_UI02", "The blue bars show energy, won by attacking.",
-		"22_UI03", "The number is the hero's level.",
-		"23_UI04", "Higher levels give more health and damage.",
-		"24_UI05", "Keep an eye on them in battle!",
-		"25_Skills01", "Energy unlocks each hero's skills, beside the portraits.",
-		"26_Skills02", "Click a glowing skill to use it. Your basic training is done!",
-		"27_XP01", "XP tokens level your heroes up: click an XP token touching two more of its kind. Level up 13 times!",
-		"28_XP02", "Your heroes are stronger now!",
-		"29_Advanced01", "Some monsters send hexes and skulls of your own heroes. Click Next when you are ready.",
-		"30_Outro01", "You are ready for the dungeon!",
-		"31_Outro02", "Click Finish to begin your quest, or Back to leave.",
+		"00_Intro01", "01_Intro02", "02_Enemy01", "03_FateStream01", "04_FateStream02", "05_Strikers01", "06_Skulls01",
+		"07_Cross01", "08_Cross02", "09_Chargers01", "10_Chargers02", "11_Combo01", "12_Move01", "13_Move02", "14_Skulls02",
+		"15_Weak01", "16_Battle01", "17_Victory01", "18_Victory02", "19_UI00", "20_UI01", "21_UI02", "22_UI03", "23_UI04",
+		"24_UI05", "25_Skills01", "26_Skills02", "27_XP01", "28_XP02", "29_Advanced01", "30_Outro01", "31_Outro02"
 	};
 
 	/// <summary>
@@ -96,11 +69,7 @@ public static class TutorialScene
 
 	public static void Build()
 	{
-		Camera camera = Make.Add<Camera>("Main Camera", null);
-		camera.gameObject.tag = "MainCamera";
-		camera.transform.position = new Vector3(2.35f, 20f, 4.85f);
-		camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
-
+		GameScene.MainCamera();
 		TutorialManager tutorial = Make.Add<TutorialManager>("TutorialManager", null);
 		GameObject manager = tutorial.gameObject;
 		TutorialPuzzleManager puzzle = manager.AddComponent<TutorialPuzzleManager>();
@@ -112,10 +81,10 @@ public static class TutorialScene
 
 		// the messages, hidden until the story shows them; the last one holds Back and Finish
 		Transform messages = Make.Object("Messages", null).transform;
-		tutorial.m_messages = new GameObject[s_messages.Length / 2];
+		tutorial.m_messages = new GameObject[s_messages.Length];
 		for (int i = 0; i < tutorial.m_messages.Length; i++)
 		{
-			tutorial.m_messages[i] = Make.Label(s_messages[2 * i], messages, s_messages[2 * i + 1]).gameObject;
+			tutorial.m_messages[i] = Make.Label(s_messages[i], messages, s_messages[i]).gameObject;
 		}
 		GameObject outro = tutorial.m_messages[tutorial.m_messages.Length - 1];
 		Leave("Back", outro.transform, new Vector3(-4f, 1f, 1.5f));
@@ -171,33 +140,10 @@ public static class TutorialScene
 		tutorial.m_enemySpawns = new Transform[] { Make.Place("EnemySpawn", new Vector3(7f, 0f, 8.5f)) };
 		tutorial.m_enemyDamageRoll = Make.Place("EnemyDamageRoll", new Vector3(7f, 1f, 9.5f));
 
-		// input feedback: the finger force, the hover highlight, the selection lines
-		tutorial.m_fingerForce = Make.Place("FingerForce", Vector3.one * 20);
-		tutorial.m_mouseHighlight = Make.Place("MouseHighlight", Vector3.one * 100);
-		tutorial.m_mouseHighlight.gameObject.AddComponent<MeshRenderer>();
-		tutorial.m_mouseSelectCircle = new Material((Shader)null);
-		tutorial.m_mouseSelectDiamond = new Material((Shader)null);
-		tutorial.m_mouseSelectSquare = new Material((Shader)null);
-		tutorial.m_mouseSelectHex = new Material((Shader)null);
-		tutorial.m_comboMat = new Material((Shader)null);
-		tutorial.m_swapMat = new Material((Shader)null);
-		tutorial.m_lineRenderer01 = Make.Add<LineRenderer>("Line01", null);
-		tutorial.m_lineRenderer02 = Make.Add<LineRenderer>("Line02", null);
-		tutorial.m_lineCaps = new Transform[3];
-		for (int i = 0; i < 3; i++)
-		{
-			tutorial.m_lineCaps[i] = Make.Place("LineCap0" + i, Vector3.one * 20);
-			tutorial.m_lineCaps[i].gameObject.AddComponent<MeshRenderer>();
-		}
-		tutorial.m_LVLUP_Fighter = Make.Clip(Make.Object("LVLUP_Fighter", null), "LevelUp", 1f);
-		tutorial.m_LVLUP_Mage = Make.Clip(Make.Object("LVLUP_Mage", null), "LevelUp", 1f);
-		tutorial.m_LVLUP_Healer = Make.Clip(Make.Object("LVLUP_Healer", null), "LevelUp", 1f);
-		tutorial.m_LVLUP_Archer = Make.Clip(Make.Object("LVLUP_Archer", null), "LevelUp", 1f);
-
+		// input feedback (the game scene's): the finger force, the hover highlight, the selection lines
+		GameScene.Feedback(tutorial);
+		GameScene.LevelUps(tutorial);
 		tutorial.m_audioPause = Make.Sound("Pause", 0.5f);
-		tutorial.m_audioDissolve = Make.Sound("Dissolve", 1f);
-		tutorial.m_audioLevelUp = new AudioClip[] { Make.Sound("LevelUp", 1f) };
-		tutorial.m_audioSelect = new AudioClip[] { Make.Sound("Select", 0.2f) };
 		tutorial.m_audioPopUp = new AudioClip[] { Make.Sound("PopUp", 0.3f) };
 		tutorial.m_runParticles = new GameObject[0];
 
@@ -206,13 +152,7 @@ public static class TutorialScene
 		tutorial.m_enemy = GameScene.Enemy<Enemy>("TutorialMonster", GameStats.EnemyStats.Lagomorph, 400, 5).gameObject;
 		tutorial.m_enemySpecials = new Token[] { GameScene.Hex("WeakenToken", Token.SpecialType.Weaken, GameStats.TokenStats.NotTracked, 1),
 			GameScene.Hex("PoisonToken", Token.SpecialType.Poison, GameStats.TokenStats.NotTracked, 1) };
-		tutorial.m_damageRoll = GameScene.DamageRoll();
-		tutorial.m_tokenDestroyCollider = GameScene.DestroyCollider();
-		puzzle.m_tokenDestroyCollider = tutorial.m_tokenDestroyCollider;
-		puzzle.m_modText = GameScene.ModText();
-		puzzle.m_strikerParticles = GameScene.Particles("StrikerParticle", 4);
-		puzzle.m_shatterParticles = GameScene.Particles("ShatterParticle", 1);
-		puzzle.m_blankToken = GameScene.Template("BlankToken", Token.TokenType.Blank, GameStats.TokenStats.NotTracked);
+		GameScene.Stream(puzzle);
 		puzzle.m_pauseScrolling = GameScene.Template("PauseScrolling", Token.TokenType.Blank, GameStats.TokenStats.NotTracked);
 		puzzle.m_pauseScrolling.m_canMove = false;
 
@@ -220,85 +160,12 @@ public static class TutorialScene
 		party.m_runParticles = new ParticleToggle[0];
 		party.m_hitParticle = GameScene.Particle("HitParticle");
 		puzzle.m_partyManager = party;
-		TokenManager tokens = Make.Add<TokenManager>("TokenManager", null);
-		tokens.m_tokenDestroyParticle = GameScene.Particle("TokenDestroyParticle");
-		tokens.m_tokenCreateParticle = GameScene.Particle("TokenCreateParticle");
-		tokens.m_tokenStarburstParticle = GameScene.Particle("TokenStarburstParticle");
-		tokens.m_tokenSkullDestroyParticle = GameScene.Particle("SkullDestroyParticle");
-		tokens.m_tokenArmorHitParticle = GameScene.Particle("ArmorHitParticle");
-		Hud();
+		GameScene.Tokens();
 
-		Board(puzzle);
-	}
-
-	/// <summary>
-	/// The party's panel (UIManager): for each hero a health bar, an energy bar, two level digits
-	/// and the level bounce under the hero's panel; no skill buttons.
-	/// </summary>
-	static void Hud()
-	{
+		// the party's panel: the game scene's hero panels, no skill buttons
 		UIManager hud = Make.Add<UIManager>("UIManager", null);
-		hud.m_healthBars = new Transform[4];
-		hud.m_energyBars = new Transform[4];
-		hud.m_levelBounce = new Animation[4];
-		hud.m_numSlotsFighter = new MeshFilter[2];
-		hud.m_numSlotsMage = new MeshFilter[2];
-		hud.m_numSlotsHealer = new MeshFilter[2];
-		hud.m_numSlotsArcher = new MeshFilter[2];
-		MeshFilter[][] slots = { hud.m_numSlotsFighter, hud.m_numSlotsMage, hud.m_numSlotsHealer, hud.m_numSlotsArcher };
-		for (int i = 0; i < 4; i++)
-		{
-			Transform panel = Make.Object("HeroPanel0" + i, hud.transform).transform;
-			hud.m_healthBars[i] = Make.Object("HealthBar", panel).transform;
-			hud.m_energyBars[i] = Make.Object("EnergyBar", panel).transform;
-			hud.m_levelBounce[i] = Make.Clip(Make.Object("LevelBounce", panel), "LevelBounce", 0.5f);
-			hud.m_levelBounce[i].clip = hud.m_levelBounce[i]["LevelBounce"].clip;
-			slots[i][0] = Make.Add<MeshFilter>("LevelDigit0", panel);
-			slots[i][1] = Make.Add<MeshFilter>("LevelDigit1", panel);
-		}
-		hud.m_numberList = new Mesh[10];
-		for (int i = 0; i < 10; i++)
-		{
-			hud.m_numberList[i] = new Mesh();
-		}
-		hud.m_FighterSpecials = new Button[0];
-		hud.m_MageSpecials = new Button[0];
-		hud.m_HealerSpecials = new Button[0];
-		hud.m_ArcherSpecials = new Button[0];
-		hud.m_cursors2x = new Texture2D[0];
-	}
-
-	/// <summary>
-	/// The board: four spawn points on the right (row 0 on top), the spacer, the end on the left with
-	/// the end animation of each row, and the combo art.
-	/// </summary>
-	static void Board(TutorialPuzzleManager puzzle)
-	{
-		puzzle.m_tokenSpawns = new Transform[4];
-		puzzle.m_tokenEndAnims = new Transform[4];
-		for (int row = 0; row < 4; row++)
-		{
-			puzzle.m_tokenSpawns[row] = Make.Place("TokenSpawn0" + row, new Vector3(10.7f, 0f, 6.35f - row));
-			puzzle.m_tokenEndAnims[row] = Make.Place("TokenEnd0" + row, new Vector3(-6f, 0f, 6.35f - row));
-			puzzle.m_tokenEndAnims[row].gameObject.AddComponent<MeshFilter>();
-			puzzle.m_tokenEndAnims[row].gameObject.AddComponent<MeshRenderer>();
-			Make.Clip(puzzle.m_tokenEndAnims[row].gameObject, "TokenEnd", 0.5f);
-			Make.Clip(puzzle.m_tokenEndAnims[row].gameObject, "TokenEnd_Enemy", 0.5f);
-		}
-		puzzle.m_tokenSpacer = Make.Place("TokenSpacer", puzzle.m_tokenSpawns[0].position);
-		puzzle.m_boardEnd = Make.Place("BoardEnd", new Vector3(-6f, 0f, 4.85f));
-		puzzle.m_tokenEndMaterial = new Material((Shader)null);
-		puzzle.m_glowLines_Dark = new Material((Shader)null);
-		puzzle.m_attackComboBar = Make.Prefab<MeshRenderer>("AttackComboBar").gameObject;
-		puzzle.m_tokenRing = Make.Prefab<MeshRenderer>("TokenRing").gameObject;
-		puzzle.m_tokenRingDiamond = Make.Prefab<MeshRenderer>("TokenRingDiamond").gameObject;
-		puzzle.m_audioAttackCombo = Make.Sound("AttackCombo", 1f);
-		puzzle.m_audioAttackComboLarge = Make.Sound("AttackComboLarge", 1f);
-		puzzle.m_audioStatusEffect = Make.Sound("StatusEffect", 1f);
-		puzzle.m_audioSwapToken = new AudioClip[] { Make.Sound("SwapToken", 0.3f) };
-		puzzle.m_audioCombo = new AudioClip[] { Make.Sound("Combo", 0.5f) };
-		puzzle.m_audioEnemyStrike = new AudioClip[] { Make.Sound("EnemyStrike", 0.5f) };
-		puzzle.m_audioElectric = new AudioClip[] { Make.Sound("Electric", 0.5f) };
+		GameScene.HeroPanels(hud);
+		hud.m_FighterSpecials = hud.m_MageSpecials = hud.m_HealerSpecials = hud.m_ArcherSpecials = new Button[0];
 	}
 
 	/// <summary>

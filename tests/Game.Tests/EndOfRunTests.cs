@@ -84,6 +84,22 @@ public class EndOfRunTests
 	}
 
 	[Fact]
+	public void AfterAWonBattleTheWolfPoisonsTheIdlePartyUntilTheGameOverPanelComes()
+	{
+		ToGame();
+		WinBattle();
+		bool poisoned = false;
+		Player.RunUntil(() =>
+		{
+			poisoned |= PartyManager.m_partyManager.partyList.Any(hero => hero.currentStatus == Actor.StatusEffect.Poison);
+			return GameManager.m_gameManager.gameState == GameManager.GameState.GameOver;
+		});
+		Assert.True(poisoned);
+		Assert.True(MenuManager.m_menuManager.m_gameOverPanel.animation.IsPlaying("GameOver_Lose"));
+		Assert.Equal(0, HeadlessPlayer.ErrorCount);
+	}
+
+	[Fact]
 	public void AfterThePlansLastBattleTheVictoryPanelShowsTheRunUnlocksASoundtrackAndReportsTheAchievements()
 	{
 		ToGame();

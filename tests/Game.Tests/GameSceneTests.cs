@@ -89,6 +89,10 @@ public class GameSceneTests
 		HeadlessPlayer.Wait(2f);
 		List<GameObject> tokens = HeadlessPlayer.Find("Token");
 		Assert.NotEmpty(tokens);
+		List<GameObject> shown = tokens.FindAll(go => go.GetComponent<Token>().type != Token.TokenType.Blank);
+		string found = Player.Type("find Token");
+		Assert.Equal(shown.Count, found.Split(" shows ").Length - 1);
+		Assert.Contains(" shows " + shown[0].GetComponent<Token>().m_mesh.name + "\n", found);
 		float x = tokens[0].transform.position.x;
 		HeadlessPlayer.Wait(1f);
 		Assert.Equal(x - 1.4f, tokens[0].transform.position.x, 1);

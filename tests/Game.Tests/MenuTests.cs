@@ -182,15 +182,16 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void BestiaryListsEnemiesByUnlockSwitchesTabsAndComesBack()
+	public void BestiaryListsTheEnemiesTheRunsBeatWithTheirHexesSwitchesTabsAndComesBack()
 	{
-		Player.Start();
-		GameStats.UnlockEnemy(GameStats.EnemyStats.NightEyes);
-		GameStats.SaveStats();
+		EndOfRunTests.ToGame();
+		EndOfRunTests.WinBattle();
+		EndOfRunTests.WinBattle();
 		Player.ToMenu(true);
 		Player.Type("wait 1.5", "click MainMenuBestiaryButton");
 		string enemies = Player.Type("labels");
-		Assert.Contains("Label: Night Eyes\nDescription Label: NIGHTEYES_DESC\n", enemies);
+		Assert.Contains("Label: Skweek\nDescription Label: SKWEEK_DESC\n", enemies);
+		Assert.Contains("Label: Night Eyes\nDescription Label: NIGHTEYES_DESC\nLabel: POISON\n", enemies);
 		Assert.Equal(2, enemies.Split("Label: Locked\n").Length - 1);
 		Assert.Contains("Label: Nether Breath\n", Player.Type("click BestiaryModeButton3", "labels"));
 		Assert.DoesNotContain("Description Label", Player.Type("click BestiaryModeButton2", "labels"));

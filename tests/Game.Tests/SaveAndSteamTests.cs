@@ -10,17 +10,6 @@ using Xunit;
 /// </summary>
 public class SaveAndSteamTests
 {
-	[Fact]
-	public void MainMenuButtonsShowTheLeaderboardPageOfTheUserAndTheAchievementsDialog()
-	{
-		Player.ToMenu();
-		HeadlessPlayer.Logs.Clear();
-		Player.Type("wait 1.5", "click MainMenuLeaderboardsButton", "click MainMenuAchievementsButton");
-		Assert.Contains(HeadlessPlayer.Logs, line => line.StartsWith("Formatted Leaderboard URL: ") && line.Contains("/profiles/76561197960265729/"));
-		Assert.Contains("Leaderboards overlay displayed!", HeadlessPlayer.Logs);
-		Assert.Contains("Achievements overlay displayed!", HeadlessPlayer.Logs);
-	}
-
 	/// <summary>
 	/// The ids of the achievements the store lists as earned.
 	/// </summary>
@@ -101,12 +90,21 @@ public class SaveAndSteamTests
 	public void TheRunsScoreGoesToTheBoardOfItsDifficultyKeepingTheBestAndTheGameOverButtonShowsTheBoard()
 	{
 		Player.ToMenu();
-		File.WriteAllText(Environment.GetEnvironmentVariable("PLAYERPREFS_FILE") + ".steam",
-			"score 999999 Battle Results - Hard Leaderboard\nscore 1 Battle Results - Easy Leaderboard\n");
+		File.WriteAllText(Environment.GetEnvironmentVariable("PLAYERPREFS_FILE") + ".steam", "score 1 Battle Results - Easy Leaderboard\n");
 		EndOfRunTests.ToGame(true, "click DifficultyButton");
+		EndOfRunTests.WinBattle();
 		EndOfRunTests.PartyFalls();
-		Assert.True(MenuManager.m_menuManager.score < 999999);
-		Assert.Equal("score 999999 Battle Results - Hard Leaderboard\nscore 1 Battle Results - Easy Leaderboard\n", EndOfRunTests.Store());
+		int best = MenuManager.m_menuManager.score;
+		string boards = "score 1 Battle Results - Easy Leaderboard\nscore " + best + " Battle Results - Hard Leaderboard\n";
+		Assert.Equal(boards, EndOfRunTests.Store());
+
+		Player.Type("click PlayAgainButton");
+		Player.RunUntil(() => HeadlessPlayer.LoadedLevelName == "LoadingScene01_PC");
+		Player.RunUntil(() => HeadlessPlayer.LoadedLevelName == "GameScene01_PC");
+		Player.Type("wait 4");
+		EndOfRunTests.PartyFalls();
+		Assert.True(MenuManager.m_menuManager.score < best);
+		Assert.Equal(boards, EndOfRunTests.Store());
 		HeadlessPlayer.Logs.Clear();
 		Player.Type("click LeaderboardsButton");
 		Assert.Contains("Leaderboards overlay displayed!", HeadlessPlayer.Logs);

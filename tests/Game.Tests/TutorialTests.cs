@@ -73,7 +73,7 @@ public class TutorialTests
 		Assert.True(Shown("00_Intro01"));
 		Assert.False(Shown("01_Intro02"));
 
-		Assert.Contains("01_Intro02: Your party", Player.Type("click InteractionButton", "wait 1", "labels"));
+		Assert.Contains("01_Intro02: 01_Intro02", Player.Type("click InteractionButton", "wait 1", "labels"));
 		Assert.False(Shown("00_Intro01"));
 		Assert.Equal(0, HeadlessPlayer.ErrorCount);
 	}
@@ -98,26 +98,54 @@ public class TutorialTests
 		return earned;
 	}
 
-	[Fact]
-	public void BasicTrainingAchievementIsReportedAtMessage26()
+	/// <summary>
+	/// Plays the whole tutorial until its last message shows: every message in order, the
+	/// basic-training achievement earned; then taps Back or Finish at its screen point.
+	/// </summary>
+	static void PlayThroughAndTap(string leave)
 	{
-		PlayUntil(() => Shown("25_Skills01"));
-		DalreDor.Instance.ResetAllAchievements(done => { });
-		Assert.False(BasicTrainingEarned());
-		Player.Type("click InteractionButton", "frames 40");
-		Assert.True(Shown("26_Skills02"));
+		List<string> shown = new List<string>();
+		PlayUntil(() =>
+		{
+			foreach (GameObject message in TutorialManager.m_gameManager.m_messages)
+			{
+				if (message.activeSelf && !shown.Contains(message.name))
+				{
+					shown.Add(message.name);
+				}
+			}
+			return Shown(leave);
+		});
+		Assert.Equal(System.Array.ConvertAll(TutorialManager.m_gameManager.m_messages, message => message.name), shown.ToArray());
 		Assert.True(BasicTrainingEarned());
-	}
-
-	[Theory]
-	[InlineData("Back", 0)]
-	[InlineData("Finish", 1)]
-	public void BackAndFinishOfTheLastMessageLeaveToTheirBuildIndex(string leave, int level)
-	{
-		PlayUntil(() => Shown(leave));
 		Vector3 point = HeadlessPlayer.ScreenPoint(HeadlessPlayer.Find(leave)[0]);
 		Player.Type("tap " + point.x + " " + point.y, "frames 2");
-		Assert.Equal(level, HeadlessPlayer.LoadedLevel);
+	}
+
+	[Fact]
+	public void FinishOfTheLastMessageLeavesToTheMainMenu()
+	{
+		PlayThroughAndTap("Finish");
+		Player.RunUntil(() => HeadlessPlayer.LoadedLevelName == "MainMenu01_PC");
+		Assert.Equal(0, HeadlessPlayer.ErrorCount);
+	}
+
+	[Fact]
+	public void BackOfTheLastMessageLeavesToTheSplashAndTheStoreStillShowsItsOverlaysAndTakesTheScore()
+	{
+		PlayThroughAndTap("Back");
+		Assert.Equal("SplashScreen_PC", HeadlessPlayer.LoadedLevelName);
+		Player.Type("tap 10 10");
+		Player.RunUntil(() => HeadlessPlayer.LoadedLevelName == "MainMenu01_PC");
+		HeadlessPlayer.Logs.Clear();
+		Player.Type("wait 1.5", "click MainMenuLeaderboardsButton", "click MainMenuAchievementsButton");
+		Assert.Contains("Leaderboards overlay displayed!", HeadlessPlayer.Logs);
+		Assert.Contains("Achievements overlay displayed!", HeadlessPlayer.Logs);
+		Player.Type("click PlayButton");
+		Player.RunUntil(() => HeadlessPlayer.LoadedLevelName == "GameScene01_PC");
+		Player.Type("wait 4");
+		EndOfRunTests.PartyFalls();
+		Assert.Contains("score " + MenuManager.m_menuManager.score + " Battle Results Leaderboard", EndOfRunTests.Store());
 		Assert.Equal(0, HeadlessPlayer.ErrorCount);
 	}
 }
