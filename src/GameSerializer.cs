@@ -7,7 +7,8 @@ using System.Text;
 /// Key/value buffer for the save files. Values are put in with Save*, written out with
 /// SerializeDataToFile and read back with DeserializeDataFromFile and Load*. A "file" is one
 /// PlayerPrefs string under the file name, holding one "key=type:value" line per value (type i, f,
-/// b or s; '\', '=' and line breaks escaped with '\').
+/// b or s). Keys are DHSave's constants and the only strings saved are puzzle state names, so
+/// nothing needs escaping.
 /// </summary>
 public class GameSerializer
 {
@@ -131,7 +132,7 @@ public class GameSerializer
 				type = "s";
 				value = (string)pair.Value;
 			}
-			text.Append(Escape(pair.Key)).Append('=').Append(type).Append(':').Append(Escape(value)).Append('\n');
+			text.Append(pair.Key).Append('=').Append(type).Append(':').Append(value).Append('\n');
 		}
 
 		PlayerPrefs.SetString(name, text.ToString());
@@ -158,30 +159,16 @@ public class GameSerializer
 				continue;
 			}
 
-			// The key ends at the first '=' that is not escaped.
-			int split = -1;
-			for (int i = 0; i < line.Length; i++)
-			{
-				if (line[i] == '\\')
-				{
-					i++;
-				}
-				else if (line[i] == '=')
-				{
-					split = i;
-					break;
-				}
-			}
-
+			int split = line.IndexOf('=');
 			if (split < 0 || line.Length < split + 3 || line[split + 2] != ':')
 			{
 				Debug.Log("GameSerializer: skipped a bad line in " + name + ": " + line);
 				continue;
 			}
 
-			string key = Unescape(line.Substring(0, split));
+			string key = line.Substring(0, split);
 			char type = line[split + 1];
-			string value = Unescape(line.Substring(split + 3));
+			string value = line.Substring(split + 3);
 
 			if (type == 'i')
 			{
@@ -226,54 +213,5 @@ public class GameSerializer
 			PlayerPrefs.DeleteKey(name);
 			PlayerPrefs.Save();
 		}
-	}
-
-	private static string Escape(string text)
-	{
-		StringBuilder escaped = new StringBuilder();
-		foreach (char c in text)
-		{
-			if (c == '\\' || c == '=')
-			{
-				escaped.Append('\\').Append(c);
-			}
-			else if (c == '\n')
-			{
-				escaped.Append("\\n");
-			}
-			else if (c == '\r')
-			{
-				escaped.Append("\\r");
-			}
-			else
-			{
-				escaped.Append(c);
-			}
-		}
-		return escaped.ToString();
-	}
-
-	private static string Unescape(string text)
-	{
-		StringBuilder plain = new StringBuilder();
-		for (int i = 0; i < text.Length; i++)
-		{
-			char c = text[i];
-			if (c == '\\' && i + 1 < text.Length)
-			{
-				i++;
-				c = text[i];
-				if (c == 'n')
-				{
-					c = '\n';
-				}
-				else if (c == 'r')
-				{
-					c = '\r';
-				}
-			}
-			plain.Append(c);
-		}
-		return plain.ToString();
 	}
 }

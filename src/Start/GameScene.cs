@@ -575,10 +575,10 @@ public static class GameScene
 		manager.m_mouseSelectDiamond = Material("SelectDiamond");
 		manager.m_mouseSelectSquare = Material("SelectSquare");
 		manager.m_mouseSelectHex = Material("SelectHex");
-		manager.m_comboMat = Material("Combo");
-		manager.m_swapMat = Material("Swap");
 		manager.m_lineRenderer01 = Make.Add<LineRenderer>("Line01", null);
 		manager.m_lineRenderer02 = Make.Add<LineRenderer>("Line02", null);
+		manager.m_comboMat = Material("Combo");
+		manager.m_swapMat = Material("Swap");
 		Transform[] caps = new Transform[3];
 		for (int i = 0; i < 3; i++)
 		{
