@@ -7,7 +7,8 @@ using Make = Build;
 /// PartyManager and UIManager with the clips the code plays on it), the board the tokens scroll on,
 /// the party and enemy places, the HUD, and the encounter plan; and the resources the game loads by
 /// name (GenericToken, GenericToken_ColorBlind, the hard-mode EnemyTokens/...).
-/// The public pieces from HeroPrefabs() down are shared with the tutorial scene (TutorialScene.cs).
+/// Its public pieces are shared with the tutorial scene (TutorialScene.cs), and its enemy prefabs
+/// with the main menu's bestiary.
 /// </summary>
 public static class GameScene
 {
@@ -32,8 +33,6 @@ public static class GameScene
 		Token.SpecialType.Freeze, Token.SpecialType.Haste, Token.SpecialType.LifeSteal, Token.SpecialType.Poison,
 		Token.SpecialType.Restore, Token.SpecialType.Silence, Token.SpecialType.Wall, Token.SpecialType.Weaken
 	};
-
-	// ---- pieces shared with the tutorial scene ----
 
 	/// <summary>
 	/// The four hero prefabs in party order (Fighter, Mage, Healer, Archer): the class script, its
@@ -365,8 +364,6 @@ public static class GameScene
 		go.animation.playAutomatically = true;
 		return go;
 	}
-
-	// ---- the scene ----
 
 	public static void Build()
 	{
