@@ -143,7 +143,7 @@ public class UISlider : MonoBehaviour
 			if(newValue != m_value)
 			{
 				m_value = newValue;
-				gameObject.SendMessage("OnSliderChange", newValue, SendMessageOptions.DontRequireReceiver);
+				gameObject.SendMessage("OnSliderChange", newValue);
 			}
 		}
 	}

@@ -9,23 +9,13 @@ namespace UnityEngine
 	{
 		Default = 0,
 		Clamp = 1,
-		Loop = 2,
-		PingPong = 4,
-		ClampForever = 8
+		Loop = 2
 	}
 
 	/// <summary>When a queued clip starts.</summary>
 	public enum QueueMode
 	{
-		CompleteOthers = 0,
-		PlayNow = 2
-	}
-
-	/// <summary>Which clips Play stops.</summary>
-	public enum PlayMode
-	{
-		StopSameLayer = 0,
-		StopAll = 4
+		CompleteOthers = 0
 	}
 
 	/// <summary>Calls a method by name when its clip's time passes it.</summary>
@@ -36,7 +26,6 @@ namespace UnityEngine
 		public string stringParameter = "";
 		public int intParameter;
 		public float floatParameter;
-		public Object objectReferenceParameter;
 	}
 
 	/// <summary>A clip: a length and its events (no curves are played).</summary>
@@ -45,11 +34,6 @@ namespace UnityEngine
 		internal List<AnimationEvent> m_events = new List<AnimationEvent>();
 
 		public float length;
-		public WrapMode wrapMode = WrapMode.Default;
-
-		public AnimationClip()
-		{
-		}
 
 		public void AddEvent(AnimationEvent evt)
 		{
@@ -84,7 +68,7 @@ namespace UnityEngine
 	public sealed class Animation : Behaviour
 	{
 		List<AnimationState> m_states = new List<AnimationState>();
-		List<KeyValuePair<string, QueueMode>> m_queue = new List<KeyValuePair<string, QueueMode>>();
+		List<string> m_queue = new List<string>();
 
 		public AnimationClip clip;
 		public bool playAutomatically = true;
@@ -92,7 +76,7 @@ namespace UnityEngine
 
 		public void AddClip(AnimationClip clip, string newName)
 		{
-			RemoveClip(newName);
+			m_states.RemoveAll(s => s.name == newName);
 			AnimationState s = new AnimationState();
 			s.m_animation = this;
 			s.clip = clip;
@@ -102,11 +86,6 @@ namespace UnityEngine
 			{
 				this.clip = clip;
 			}
-		}
-
-		public void RemoveClip(string clipName)
-		{
-			m_states.RemoveAll(s => s.name == clipName);
 		}
 
 		public AnimationState this[string name]
@@ -152,13 +131,8 @@ namespace UnityEngine
 			return name != null && Play(name);
 		}
 
+		/// <summary>Starts the clip from time 0 and stops the others on its layer.</summary>
 		public bool Play(string animation)
-		{
-			return Play(animation, PlayMode.StopSameLayer);
-		}
-
-		/// <summary>Starts the clip from time 0 and stops the others on its layer (or all).</summary>
-		public bool Play(string animation, PlayMode mode)
 		{
 			AnimationState s = this[animation];
 			if (s == null)
@@ -169,13 +143,13 @@ namespace UnityEngine
 			}
 			foreach (AnimationState other in m_states)
 			{
-				if (other != s && (mode == PlayMode.StopAll || other.layer == s.layer))
+				if (other != s && other.layer == s.layer)
 				{
 					other.m_enabled = false;
 					other.time = 0;
 				}
 			}
-			m_queue.RemoveAll(q => this[q.Key] != null && this[q.Key].layer == s.layer);
+			m_queue.RemoveAll(q => this[q] != null && this[q].layer == s.layer);
 			Start(s);
 			return true;
 		}
@@ -193,7 +167,7 @@ namespace UnityEngine
 			return PlayQueued(animation, QueueMode.CompleteOthers);
 		}
 
-		/// <summary>CompleteOthers: starts when nothing else plays; PlayNow: at once.</summary>
+		/// <summary>CompleteOthers: starts when nothing else plays.</summary>
 		public AnimationState PlayQueued(string animation, QueueMode queue)
 		{
 			AnimationState s = this[animation];
@@ -202,13 +176,13 @@ namespace UnityEngine
 				Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!");
 				return null;
 			}
-			if (queue == QueueMode.PlayNow || !isPlaying)
+			if (!isPlaying)
 			{
 				Play(animation);
 			}
 			else
 			{
-				m_queue.Add(new KeyValuePair<string, QueueMode>(animation, queue));
+				m_queue.Add(animation);
 			}
 			return s;
 		}
@@ -251,7 +225,7 @@ namespace UnityEngine
 
 		internal override void OnEngineCloned(Component source)
 		{
-			m_queue = new List<KeyValuePair<string, QueueMode>>();
+			m_queue = new List<string>();
 			m_states = new List<AnimationState>();
 			foreach (AnimationState s in ((Animation)source).m_states)
 			{
@@ -279,7 +253,7 @@ namespace UnityEngine
 				float to = from + dt * s.speed;
 				s.time = to;
 				float len = EffectiveLength(s);
-				WrapMode mode = s.wrapMode != WrapMode.Default ? s.wrapMode : (wrapMode != WrapMode.Default || s.clip == null ? wrapMode : s.clip.wrapMode);
+				WrapMode mode = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
 				if (mode == WrapMode.Loop && len > 0 && to >= len)
 				{
 					int version = s.m_version;
@@ -291,7 +265,7 @@ namespace UnityEngine
 					}
 					continue;
 				}
-				if (to < len || mode == WrapMode.ClampForever || mode == WrapMode.PingPong)
+				if (to < len)
 				{
 					FireEvents(s, from, Math.Min(to, len), includeFrom);
 					continue;
@@ -321,7 +295,7 @@ namespace UnityEngine
 		{
 			while (m_queue.Count > 0 && !isPlaying)
 			{
-				string next = m_queue[0].Key;
+				string next = m_queue[0];
 				m_queue.RemoveAt(0);
 				Play(next);
 			}
@@ -374,7 +348,7 @@ namespace UnityEngine
 					{
 						arg = e.stringParameter;
 					}
-					else if (t == typeof(int) || t.IsEnum)
+					else if (t == typeof(int))
 					{
 						arg = e.intParameter;
 					}
@@ -382,16 +356,8 @@ namespace UnityEngine
 					{
 						arg = e.floatParameter;
 					}
-					else if (t == typeof(AnimationEvent))
-					{
-						arg = e;
-					}
-					else
-					{
-						arg = e.objectReferenceParameter;
-					}
 				}
-				Engine.Invoke(c, e.functionName, arg, true);
+				Engine.Invoke(c, e.functionName, arg);
 			}
 			if (!any)
 			{
@@ -400,74 +366,38 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>A key of an AnimationCurve.</summary>
-	[Serializable]
-	public struct Keyframe
-	{
-		public float time;
-		public float value;
-
-		public Keyframe(float time, float value)
-		{
-			this.time = time;
-			this.value = value;
-		}
-	}
-
-	/// <summary>A curve evaluated by linear interpolation between its keys.</summary>
+	/// <summary>A straight-line curve between two keys, clamped at both ends.</summary>
 	[Serializable]
 	public class AnimationCurve
 	{
-		public Keyframe[] keys;
-		public WrapMode preWrapMode = WrapMode.Clamp;
-		public WrapMode postWrapMode = WrapMode.Clamp;
+		float m_timeStart;
+		float m_valueStart;
+		float m_timeEnd;
+		float m_valueEnd;
 
-		public AnimationCurve(params Keyframe[] keys)
-		{
-			this.keys = keys ?? new Keyframe[0];
-		}
+		public WrapMode postWrapMode = WrapMode.Clamp;
 
 		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
 		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
+			AnimationCurve c = new AnimationCurve();
+			c.m_timeStart = timeStart;
+			c.m_valueStart = valueStart;
+			c.m_timeEnd = timeEnd;
+			c.m_valueEnd = valueEnd;
+			return c;
 		}
 
 		public float Evaluate(float time)
 		{
-			if (keys.Length == 0)
+			if (time <= m_timeStart)
 			{
-				return 0;
+				return m_valueStart;
 			}
-			float t0 = keys[0].time;
-			float t1 = keys[keys.Length - 1].time;
-			float span = t1 - t0;
-			if (span > 0 && (time > t1 || time < t0))
+			if (time >= m_timeEnd)
 			{
-				WrapMode mode = time > t1 ? postWrapMode : preWrapMode;
-				if (mode == WrapMode.Loop)
-				{
-					time = t0 + Mathf.Repeat(time - t0, span);
-				}
-				else if (mode == WrapMode.PingPong)
-				{
-					time = t0 + Mathf.PingPong(time - t0, span);
-				}
+				return m_valueEnd;
 			}
-			if (time <= t0)
-			{
-				return keys[0].value;
-			}
-			for (int i = 1; i < keys.Length; i++)
-			{
-				if (time <= keys[i].time)
-				{
-					Keyframe a = keys[i - 1];
-					Keyframe b = keys[i];
-					float d = b.time - a.time;
-					return d <= 0 ? b.value : a.value + (b.value - a.value) * (time - a.time) / d;
-				}
-			}
-			return keys[keys.Length - 1].value;
+			return m_valueStart + (m_valueEnd - m_valueStart) * (time - m_timeStart) / (m_timeEnd - m_timeStart);
 		}
 	}
 }

@@ -43,7 +43,6 @@ namespace UnityEngine
 				GameObject d = new GameObject(s == srcRoot ? s.m_name + "(Clone)" : s.m_name, false);
 				d.m_activeSelf = s.m_activeSelf;
 				d.tag = s.tag;
-				d.layer = s.layer;
 				map[s] = d;
 				map[s.transform] = d.transform;
 				pairs.Add(new KeyValuePair<Component, Component>(s.transform, d.transform));

@@ -19,7 +19,6 @@ namespace UnityEngine
 		internal static int s_loadedLevel = -1;
 		internal static string s_loadedLevelName = "";
 		internal static int s_pendingLoad = -1;
-		internal static AsyncOperation s_pendingOp;
 		static int s_order;
 		static Dictionary<Type, Dictionary<string, MethodInfo>> s_methods = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 
@@ -43,7 +42,6 @@ namespace UnityEngine
 			s_loadedLevel = -1;
 			s_loadedLevelName = "";
 			s_pendingLoad = -1;
-			s_pendingOp = null;
 			s_order = 0;
 		}
 
@@ -127,7 +125,7 @@ namespace UnityEngine
 				c.m_awoken = true;
 				if (c is MonoBehaviour)
 				{
-					Invoke(c, "Awake", null, false);
+					Invoke(c, "Awake", null);
 				}
 			}
 			if (!c.m_destroyed && IsEnabled(c) && c.m_gameObject.activeInHierarchy)
@@ -141,7 +139,7 @@ namespace UnityEngine
 			c.OnEngineEnable();
 			if (c is MonoBehaviour)
 			{
-				Invoke(c, "OnEnable", null, false);
+				Invoke(c, "OnEnable", null);
 			}
 		}
 
@@ -149,7 +147,7 @@ namespace UnityEngine
 		{
 			if (c is MonoBehaviour)
 			{
-				Invoke(c, "OnDisable", null, false);
+				Invoke(c, "OnDisable", null);
 			}
 			c.OnEngineDisable();
 		}
@@ -267,7 +265,7 @@ namespace UnityEngine
 						}
 						if (messages && c.m_awoken && c is MonoBehaviour && !c.m_destroyed)
 						{
-							Invoke(c, "OnDestroy", null, false);
+							Invoke(c, "OnDestroy", null);
 						}
 					}
 				}
@@ -291,11 +289,6 @@ namespace UnityEngine
 			Component comp = o as Component;
 			if ((object)comp != null)
 			{
-				if (comp is Transform)
-				{
-					Debug.LogError("Destroying the Transform component is not permitted: destroy the GameObject instead");
-					return;
-				}
 				GameObject owner = comp.m_gameObject;
 				if (Receives(owner) && owner.activeInHierarchy && comp.m_awoken && IsEnabled(comp))
 				{
@@ -303,7 +296,7 @@ namespace UnityEngine
 				}
 				if (Receives(owner) && comp.m_awoken && comp is MonoBehaviour)
 				{
-					Invoke(comp, "OnDestroy", null, false);
+					Invoke(comp, "OnDestroy", null);
 				}
 				foreach (Coroutine co in s_coroutines)
 				{
@@ -351,28 +344,22 @@ namespace UnityEngine
 		}
 
 		/// <summary>Calls the method by name; an exception is logged with its stack and the caller goes on.</summary>
-		internal static bool Invoke(object target, string name, object arg, bool hasArg)
+		internal static void Invoke(object target, string name, object arg)
 		{
 			MethodInfo m = FindMethod(target.GetType(), name);
 			if (m == null)
 			{
-				return false;
+				return;
 			}
 			ParameterInfo[] ps = m.GetParameters();
 			object[] args = new object[ps.Length];
 			if (ps.Length == 1)
 			{
-				args[0] = ConvertArg(hasArg ? arg : null, ps[0].ParameterType);
+				args[0] = ConvertArg(arg, ps[0].ParameterType);
 			}
 			try
 			{
-				object result = m.Invoke(target, args);
-				IEnumerator routine = result as IEnumerator;
-				MonoBehaviour mb = target as MonoBehaviour;
-				if (routine != null && (object)mb != null)
-				{
-					StartCoroutine(mb, routine);
-				}
+				m.Invoke(target, args);
 			}
 			catch (TargetInvocationException e)
 			{
@@ -382,7 +369,6 @@ namespace UnityEngine
 			{
 				Debug.LogException(e);
 			}
-			return true;
 		}
 
 		static object ConvertArg(object arg, Type type)
@@ -397,7 +383,7 @@ namespace UnityEngine
 			}
 			try
 			{
-				return type.IsEnum ? Enum.ToObject(type, arg) : Convert.ChangeType(arg, type);
+				return Convert.ChangeType(arg, type);
 			}
 			catch (Exception)
 			{
@@ -406,7 +392,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>SendMessage: every script of an active object that has the method.</summary>
-		internal static void Send(GameObject go, string name, object arg, bool hasArg)
+		internal static void Send(GameObject go, string name, object arg)
 		{
 			if (go.m_destroyed || !go.activeInHierarchy)
 			{
@@ -416,7 +402,7 @@ namespace UnityEngine
 			{
 				if (c is MonoBehaviour && !c.m_destroyed)
 				{
-					Invoke(c, name, arg, hasArg);
+					Invoke(c, name, arg);
 				}
 			}
 		}
@@ -436,7 +422,7 @@ namespace UnityEngine
 					if ((object)mb != null && mb.m_startDone && mb.m_enabled && !mb.m_destroyed && !go.m_destroyed
 						&& go.activeInHierarchy && FindMethod(mb.GetType(), name) != null)
 					{
-						Invoke(mb, name, null, false);
+						Invoke(mb, name, null);
 					}
 				}
 			}
@@ -454,7 +440,7 @@ namespace UnityEngine
 						&& !go.m_destroyed && go.activeInHierarchy)
 					{
 						mb.m_startDone = true;
-						Invoke(mb, "Start", null, false);
+						Invoke(mb, "Start", null);
 					}
 				}
 			}
@@ -464,10 +450,6 @@ namespace UnityEngine
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			if (routine == null)
-			{
-				return null;
-			}
 			if (owner.m_destroyed || !owner.gameObject.activeInHierarchy)
 			{
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
@@ -475,72 +457,25 @@ namespace UnityEngine
 			}
 			Coroutine co = new Coroutine();
 			co.m_owner = owner;
-			co.m_stack.Add(routine);
+			co.m_routine = routine;
 			s_coroutines.Add(co);
 			Advance(co);
 			return co;
 		}
 
-		/// <summary>Runs the coroutine to its next yield and records what it waits for.</summary>
+		/// <summary>Runs the coroutine to its next yield (the game yields only null: the next frame).</summary>
 		static void Advance(Coroutine co)
 		{
 			co.m_frame = Time.frameCount;
-			co.m_wait = null;
-			while (!co.m_done)
+			try
 			{
-				if (co.m_stack.Count == 0)
-				{
-					co.m_done = true;
-					return;
-				}
-				IEnumerator top = co.m_stack[co.m_stack.Count - 1];
-				bool moved;
-				try
-				{
-					moved = top.MoveNext();
-				}
-				catch (Exception e)
-				{
-					Debug.LogException(e);
-					co.m_done = true;
-					return;
-				}
-				if (!moved)
-				{
-					co.m_stack.RemoveAt(co.m_stack.Count - 1);
-					continue;
-				}
-				object cur = top.Current;
-				if (cur is IEnumerator)
-				{
-					co.m_stack.Add((IEnumerator)cur);
-					continue;
-				}
-				if (cur is WaitForSeconds)
-				{
-					co.m_waitUntil = Time.time + ((WaitForSeconds)cur).m_seconds;
-				}
-				co.m_wait = cur;
-				return;
+				co.m_done = !co.m_routine.MoveNext();
 			}
-		}
-
-		static bool Ready(Coroutine co)
-		{
-			object w = co.m_wait;
-			if (w is Coroutine)
+			catch (Exception e)
 			{
-				return ((Coroutine)w).m_done;
+				Debug.LogException(e);
+				co.m_done = true;
 			}
-			if (w is WaitForSeconds)
-			{
-				return Time.time >= co.m_waitUntil;
-			}
-			if (w is AsyncOperation)
-			{
-				return ((AsyncOperation)w).isDone;
-			}
-			return true;
 		}
 
 		internal static void ResumeCoroutines()
@@ -556,7 +491,7 @@ namespace UnityEngine
 					co.m_done = true;
 					continue;
 				}
-				if (co.m_frame != Time.frameCount && Ready(co))
+				if (co.m_frame != Time.frameCount)
 				{
 					Advance(co);
 				}
@@ -589,16 +524,14 @@ namespace UnityEngine
 			return -1;
 		}
 
-		internal static bool RequestLoad(int index, string asked, AsyncOperation op)
+		internal static void RequestLoad(int index, string asked)
 		{
 			if (index < 0 || index >= s_scenes.Count)
 			{
 				Debug.LogError("Level '" + asked + "' (" + index + ") couldn't be loaded because it has not been added to the build settings.");
-				return false;
+				return;
 			}
 			s_pendingLoad = index;
-			s_pendingOp = op;
-			return true;
 		}
 
 		internal static void DoPendingLoad()
@@ -608,14 +541,8 @@ namespace UnityEngine
 				return;
 			}
 			int index = s_pendingLoad;
-			AsyncOperation op = s_pendingOp;
 			s_pendingLoad = -1;
-			s_pendingOp = null;
 			LoadNow(index);
-			if (op != null)
-			{
-				op.m_done = true;
-			}
 		}
 
 		/// <summary>Destroys the scene (not DontDestroyOnLoad), builds the next with messages deferred, then wakes it.</summary>

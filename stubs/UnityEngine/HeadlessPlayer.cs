@@ -141,17 +141,17 @@ namespace UnityEngine
 			{
 				if (s_mouseOver != null)
 				{
-					Engine.Send(s_mouseOver, "OnMouseExit", null, false);
+					Engine.Send(s_mouseOver, "OnMouseExit", null);
 				}
 				if (hit != null)
 				{
-					Engine.Send(hit, "OnMouseEnter", null, false);
+					Engine.Send(hit, "OnMouseEnter", null);
 				}
 				s_mouseOver = hit;
 			}
 			if (hit != null)
 			{
-				Engine.Send(hit, "OnMouseOver", null, false);
+				Engine.Send(hit, "OnMouseOver", null);
 			}
 		}
 
@@ -214,9 +214,9 @@ namespace UnityEngine
 			{
 				return false;
 			}
-			Engine.Send(go, "OnPress", true, true);
-			Engine.Send(go, "OnPress", false, true);
-			Engine.Send(go, "OnClick", null, false);
+			Engine.Send(go, "OnPress", true);
+			Engine.Send(go, "OnPress", false);
+			Engine.Send(go, "OnClick", null);
 			Step(1);
 			return true;
 		}

@@ -80,15 +80,7 @@ namespace UnityEngine
 
 		public static void DontDestroyOnLoad(Object target)
 		{
-			GameObject go = target as GameObject;
-			if ((object)go == null && target is Component)
-			{
-				go = ((Component)target).gameObject;
-			}
-			if ((object)go != null)
-			{
-				go.transform.root.gameObject.m_dontDestroy = true;
-			}
+			((GameObject)target).transform.root.gameObject.m_dontDestroy = true;
 		}
 
 		public static Object FindObjectOfType(Type type)
@@ -107,10 +99,6 @@ namespace UnityEngine
 				{
 					continue;
 				}
-				if (type.IsInstanceOfType(go))
-				{
-					found.Add(go);
-				}
 				foreach (Component c in go.m_components)
 				{
 					if (type.IsInstanceOfType(c) && !c.m_destroyed)
@@ -119,7 +107,7 @@ namespace UnityEngine
 					}
 				}
 			}
-			Array arr = Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), found.Count);
+			Array arr = Array.CreateInstance(type, found.Count);
 			for (int i = 0; i < found.Count; i++)
 			{
 				arr.SetValue(found[i], i);
@@ -149,8 +137,6 @@ namespace UnityEngine
 		string m_tag = "Untagged";
 		Transform m_transform;
 
-		public int layer;
-
 		public GameObject(string name) : this(name, false)
 		{
 		}
@@ -160,7 +146,7 @@ namespace UnityEngine
 			m_name = name;
 			m_isAsset = isAsset;
 			Engine.Register(this);
-			m_transform = (Transform)AddComponent(typeof(Transform));
+			m_transform = (Transform)Engine.AddComponent(this, typeof(Transform));
 		}
 
 		public GameObject gameObject { get { return this; } }
@@ -233,11 +219,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Component AddComponent(Type componentType)
-		{
-			return Engine.AddComponent(this, componentType);
-		}
-
 		public T AddComponent<T>() where T : Component
 		{
 			return (T)Engine.AddComponent(this, typeof(T));
@@ -276,22 +257,17 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component[] GetComponents(Type type)
+		public T[] GetComponents<T>() where T : Component
 		{
-			List<Component> list = new List<Component>();
+			List<T> list = new List<T>();
 			foreach (Component c in m_components)
 			{
-				if (type.IsInstanceOfType(c) && !c.m_destroyed)
+				if (c is T && !c.m_destroyed)
 				{
-					list.Add(c);
+					list.Add((T)c);
 				}
 			}
 			return list.ToArray();
-		}
-
-		public T[] GetComponents<T>() where T : Component
-		{
-			return Array.ConvertAll(GetComponents(typeof(T)), c => (T)c);
 		}
 
 		public T GetComponentInChildren<T>() where T : Component
@@ -300,47 +276,30 @@ namespace UnityEngine
 			return all.Length > 0 ? all[0] : null;
 		}
 
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
+		/// <summary>Of the active objects of the hierarchy.</summary>
+		public T[] GetComponentsInChildren<T>() where T : Component
 		{
-			List<Component> list = new List<Component>();
+			List<T> list = new List<T>();
 			List<GameObject> all = new List<GameObject>();
 			Engine.CollectHierarchy(this, all);
 			foreach (GameObject go in all)
 			{
-				if (includeInactive || go.activeInHierarchy)
+				if (go.activeInHierarchy)
 				{
-					list.AddRange(go.GetComponents(type));
+					list.AddRange(go.GetComponents<T>());
 				}
 			}
 			return list.ToArray();
 		}
 
-		public T[] GetComponentsInChildren<T>() where T : Component
-		{
-			return GetComponentsInChildren<T>(false);
-		}
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
-		{
-			return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)c);
-		}
-
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		/// <summary>No receiver is required.</summary>
+		public void SendMessage(string methodName, object value)
 		{
-			Engine.Send(this, methodName, value, true);
+			Engine.Send(this, methodName, value);
 		}
-	}
-
-	/// <summary>Options of SendMessage (the stand-in never requires a receiver).</summary>
-	public enum SendMessageOptions
-	{
-		DontRequireReceiver
 	}
 
 	/// <summary>A part attached to a GameObject.</summary>
@@ -359,11 +318,7 @@ namespace UnityEngine
 			set { if ((object)m_gameObject != null) m_gameObject.name = value; }
 		}
 
-		public string tag
-		{
-			get { return m_gameObject.tag; }
-			set { m_gameObject.tag = value; }
-		}
+		public string tag { get { return m_gameObject.tag; } }
 
 		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
 		public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
@@ -372,9 +327,9 @@ namespace UnityEngine
 
 		public Animation animation { get { return m_gameObject.animation; } }
 		public Renderer renderer { get { return m_gameObject.renderer; } }
-		public Collider collider { get { return m_gameObject.collider; } }
-		public Rigidbody rigidbody { get { return m_gameObject.rigidbody; } }
-		public AudioSource audio { get { return m_gameObject.audio; } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
+		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
 		/// <summary>Engine hooks of the stand-in's own components (not messages).</summary>
 		internal virtual void OnEngineEnable()
@@ -421,41 +376,21 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(string methodName)
 		{
-			return StartCoroutine(methodName, null);
-		}
-
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
 			System.Reflection.MethodInfo m = Engine.FindMethod(GetType(), methodName);
 			if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
 			{
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
-			object[] args = m.GetParameters().Length == 1 ? new object[] { value } : new object[0];
-			IEnumerator routine = (IEnumerator)m.Invoke(this, args);
-			return Engine.StartCoroutine(this, routine);
+			return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, new object[0]));
 		}
 	}
 
-	/// <summary>Base of what a coroutine can yield.</summary>
-	public class YieldInstruction
+	/// <summary>A running coroutine: its enumerator, resumed once a frame.</summary>
+	public sealed class Coroutine
 	{
-	}
-
-	/// <summary>Suspends a coroutine for seconds of scaled time.</summary>
-	public sealed class WaitForSeconds : YieldInstruction
-	{
-		internal float m_seconds;
-	}
-
-	/// <summary>A running coroutine: a stack of nested enumerators and what it waits for.</summary>
-	public sealed class Coroutine : YieldInstruction
-	{
-		internal List<IEnumerator> m_stack = new List<IEnumerator>();
+		internal IEnumerator m_routine;
 		internal MonoBehaviour m_owner;
-		internal object m_wait;
-		internal float m_waitUntil;
 		internal int m_frame;
 		internal bool m_done;
 	}
@@ -509,15 +444,7 @@ namespace UnityEngine
 	{
 		public static T CreateInstance<T>() where T : ScriptableObject
 		{
-			return (T)CreateInstance(typeof(T));
-		}
-
-		public static ScriptableObject CreateInstance(Type type)
-		{
-			ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
-			Engine.Invoke(so, "Awake", null, false);
-			Engine.Invoke(so, "OnEnable", null, false);
-			return so;
+			return (T)Activator.CreateInstance(typeof(T), true);
 		}
 	}
 }

@@ -337,11 +337,11 @@ namespace UnityEngine
 			{
 				if (!p.Key.m_destroyed && !p.Value.m_destroyed)
 				{
-					Engine.Send(p.Key.gameObject, "OnTriggerEnter", p.Value, true);
+					Engine.Send(p.Key.gameObject, "OnTriggerEnter", p.Value);
 				}
 				if (!p.Key.m_destroyed && !p.Value.m_destroyed)
 				{
-					Engine.Send(p.Value.gameObject, "OnTriggerEnter", p.Key, true);
+					Engine.Send(p.Value.gameObject, "OnTriggerEnter", p.Key);
 				}
 			}
 		}

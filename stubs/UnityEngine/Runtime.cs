@@ -168,14 +168,6 @@ namespace UnityEngine
 		NotReachable
 	}
 
-	/// <summary>A level load in progress; isDone after the load (end of the frame).</summary>
-	public class AsyncOperation : YieldInstruction
-	{
-		internal bool m_done;
-
-		public bool isDone { get { return m_done; } }
-	}
-
 	/// <summary>Level loading, quitting, platform.</summary>
 	public static class Application
 	{
@@ -191,22 +183,18 @@ namespace UnityEngine
 		/// <summary>Loads at the end of this frame.</summary>
 		public static void LoadLevel(int index)
 		{
-			Engine.RequestLoad(index, index.ToString(), null);
+			Engine.RequestLoad(index, index.ToString());
 		}
 
 		public static void LoadLevel(string name)
 		{
-			Engine.RequestLoad(Engine.SceneIndex(name), name, null);
+			Engine.RequestLoad(Engine.SceneIndex(name), name);
 		}
 
-		public static AsyncOperation LoadLevelAsync(string name)
+		/// <summary>Loads at the end of this frame, as LoadLevel.</summary>
+		public static void LoadLevelAsync(string name)
 		{
-			AsyncOperation op = new AsyncOperation();
-			if (!Engine.RequestLoad(Engine.SceneIndex(name), name, op))
-			{
-				op.m_done = true;
-			}
-			return op;
+			LoadLevel(name);
 		}
 
 		public static void Quit()
@@ -276,11 +264,8 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static AsyncOperation UnloadUnusedAssets()
+		public static void UnloadUnusedAssets()
 		{
-			AsyncOperation op = new AsyncOperation();
-			op.m_done = true;
-			return op;
 		}
 	}
 }
