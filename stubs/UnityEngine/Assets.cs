@@ -16,17 +16,13 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>A material: a shader and named colours, floats and textures.</summary>
+	/// <summary>A material: a shader, named colours and texture scales (floats, textures and offsets are not kept).</summary>
 	public class Material : Object
 	{
 		Dictionary<string, Color> m_colors = new Dictionary<string, Color>();
-		Dictionary<string, float> m_floats = new Dictionary<string, float>();
-		Dictionary<string, Texture> m_textures = new Dictionary<string, Texture>();
-		Dictionary<string, Vector2> m_offsets = new Dictionary<string, Vector2>();
 		Dictionary<string, Vector2> m_scales = new Dictionary<string, Vector2>();
 
 		public Shader shader;
-		public int renderQueue = 2000;
 
 		public Material(Shader shader)
 		{
@@ -38,24 +34,19 @@ namespace UnityEngine
 		{
 			shader = source.shader;
 			m_name = source.m_name;
-			renderQueue = source.renderQueue;
 			m_colors = new Dictionary<string, Color>(source.m_colors);
-			m_floats = new Dictionary<string, float>(source.m_floats);
-			m_textures = new Dictionary<string, Texture>(source.m_textures);
-			m_offsets = new Dictionary<string, Vector2>(source.m_offsets);
 			m_scales = new Dictionary<string, Vector2>(source.m_scales);
 		}
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+		public Texture mainTexture { set { } }
 		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
 		public void SetColor(string propertyName, Color color) { m_colors[propertyName] = color; }
 		public Color GetColor(string propertyName) { Color c; return m_colors.TryGetValue(propertyName, out c) ? c : Color.white; }
-		public void SetFloat(string propertyName, float value) { m_floats[propertyName] = value; }
-		public void SetTexture(string propertyName, Texture texture) { m_textures[propertyName] = texture; }
-		public Texture GetTexture(string propertyName) { Texture t; return m_textures.TryGetValue(propertyName, out t) ? t : null; }
-		public void SetTextureOffset(string propertyName, Vector2 offset) { m_offsets[propertyName] = offset; }
+		public void SetFloat(string propertyName, float value) { }
+		public void SetTexture(string propertyName, Texture texture) { }
+		public void SetTextureOffset(string propertyName, Vector2 offset) { }
 		public void SetTextureScale(string propertyName, Vector2 scale) { m_scales[propertyName] = scale; }
 		public Vector2 GetTextureScale(string propertyName) { Vector2 v; return m_scales.TryGetValue(propertyName, out v) ? v : Vector2.one; }
 	}
@@ -67,24 +58,17 @@ namespace UnityEngine
 		public int height;
 	}
 
-	/// <summary>A texture of pixels.</summary>
+	/// <summary>A texture of pixels (not kept).</summary>
 	public class Texture2D : Texture
 	{
-		Color[] m_pixels;
-
 		public Texture2D(int width, int height)
 		{
 			this.width = width;
 			this.height = height;
-			m_pixels = new Color[Math.Max(0, width * height)];
 		}
 
 		public void SetPixel(int x, int y, Color color)
 		{
-			if (x >= 0 && y >= 0 && x < width && y < height)
-			{
-				m_pixels[y * width + x] = color;
-			}
 		}
 
 		public void Apply()
@@ -97,8 +81,6 @@ namespace UnityEngine
 	{
 		float m_duration;
 		float m_start = -1;
-
-		public bool loop;
 
 		public MovieTexture(float duration)
 		{
@@ -113,7 +95,7 @@ namespace UnityEngine
 				{
 					return false;
 				}
-				if (!loop && Time.realtimeSinceStartup - m_start >= m_duration)
+				if (Time.realtimeSinceStartup - m_start >= m_duration)
 				{
 					m_start = -1;
 				}
@@ -130,10 +112,9 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>A mesh: vertices and uvs.</summary>
+	/// <summary>A mesh: its uvs.</summary>
 	public sealed class Mesh : Object
 	{
-		public Vector3[] vertices = new Vector3[0];
 		public Vector2[] uv = new Vector2[0];
 	}
 
@@ -152,7 +133,6 @@ namespace UnityEngine
 				{
 					Mesh copy = sharedMesh != null ? (Mesh)sharedMesh.ShallowCopy() : new Mesh();
 					copy.uv = (Vector2[])copy.uv.Clone();
-					copy.vertices = (Vector3[])copy.vertices.Clone();
 					sharedMesh = copy;
 					m_instanced = true;
 				}
@@ -241,38 +221,26 @@ namespace UnityEngine
 	{
 	}
 
-	/// <summary>A polyline: positions and widths.</summary>
+	/// <summary>A polyline (its positions and widths are not kept).</summary>
 	public sealed class LineRenderer : Renderer
 	{
-		Vector3[] m_positions = new Vector3[0];
-		public float startWidth = 1f;
-		public float endWidth = 1f;
-
 		public void SetVertexCount(int count)
 		{
-			Array.Resize(ref m_positions, Math.Max(0, count));
 		}
 
 		public void SetPosition(int index, Vector3 position)
 		{
-			if (index >= 0 && index < m_positions.Length)
-			{
-				m_positions[index] = position;
-			}
 		}
 
 		public void SetWidth(float start, float end)
 		{
-			startWidth = start;
-			endWidth = end;
 		}
 	}
 
-	/// <summary>A particle system: play state and the particles set on it.</summary>
+	/// <summary>A particle system: the particles set on it (Play and Stop do nothing here).</summary>
 	public sealed class ParticleSystem : Component
 	{
 		Particle[] m_particles = new Particle[0];
-		bool m_playing;
 
 		public float startSpeed = 5f;
 
@@ -283,8 +251,8 @@ namespace UnityEngine
 			public Vector3 velocity;
 		}
 
-		public void Play() { m_playing = true; }
-		public void Stop() { m_playing = false; }
+		public void Play() { }
+		public void Stop() { }
 
 		public int GetParticles(Particle[] particles)
 		{
@@ -367,6 +335,6 @@ namespace UnityEngine
 	/// <summary>A GUI style state.</summary>
 	public sealed class GUIStyleState
 	{
-		public Color textColor = Color.black;
+		public Color textColor;
 	}
 }

@@ -27,7 +27,6 @@ namespace UnityEngine
 		public bool mute;
 		public bool loop;
 		public int priority = 128;
-		public bool playOnAwake;
 
 		float Length { get { return clip != null ? clip.length : 0f; } }
 
@@ -100,11 +99,6 @@ namespace UnityEngine
 
 		public void PlayOneShot(AudioClip clip)
 		{
-			PlayOneShot(clip, 1f);
-		}
-
-		public void PlayOneShot(AudioClip clip, float volumeScale)
-		{
 			if (clip != null)
 			{
 				m_oneShotEnd = System.Math.Max(m_oneShotEnd, Time.realtimeSinceStartup + clip.length);
@@ -125,14 +119,6 @@ namespace UnityEngine
 			m_playing = false;
 			m_pausedAt = 0;
 			m_oneShotEnd = -1;
-		}
-
-		internal override void OnEngineEnable()
-		{
-			if (playOnAwake && !m_playing)
-			{
-				Play();
-			}
 		}
 
 		internal override void OnEngineDisable()

@@ -8,7 +8,6 @@ namespace UnityEngine
 	public enum ForceMode
 	{
 		Force = 0,
-		Acceleration = 5,
 		Impulse = 1
 	}
 
@@ -92,19 +91,19 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>A box collider in its object's local space (scale and rotation honoured).</summary>
+	/// <summary>A unit box collider in its object's local space (scale and rotation honoured).</summary>
 	public class BoxCollider : Collider
 	{
-		public Vector3 size = Vector3.one;
-		public Vector3 center = Vector3.zero;
+		internal static readonly Vector3 Min = Vector3.one * -0.5f;
+		internal static readonly Vector3 Max = Vector3.one * 0.5f;
 
 		internal override float Intersect(Ray ray)
 		{
 			// Slab test in local space; the local parameter is the world distance (affine map).
 			Vector3 o = transform.InverseTransformPoint(ray.origin);
 			Vector3 d = transform.InverseTransformPoint(ray.origin + ray.direction) - o;
-			Vector3 min = center - size * 0.5f;
-			Vector3 max = center + size * 0.5f;
+			Vector3 min = Min;
+			Vector3 max = Max;
 			float tmin = float.NegativeInfinity;
 			float tmax = float.PositiveInfinity;
 			for (int i = 0; i < 3; i++)
@@ -135,7 +134,7 @@ namespace UnityEngine
 			max = -min;
 			for (int i = 0; i < 8; i++)
 			{
-				Vector3 corner = center + Vector3.Scale(size * 0.5f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1));
+				Vector3 corner = new Vector3((i & 1) == 0 ? -0.5f : 0.5f, (i & 2) == 0 ? -0.5f : 0.5f, (i & 4) == 0 ? -0.5f : 0.5f);
 				Vector3 w = transform.TransformPoint(corner);
 				min = Vector3.Min(min, w);
 				max = Vector3.Max(max, w);
@@ -143,45 +142,22 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>A body moved by its velocity each frame; gravity unless kinematic.</summary>
+	/// <summary>A body of mass 1 moved by its velocity each frame, with gravity, unless kinematic (it does not turn).</summary>
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
 		public Vector3 angularVelocity;
-		public float mass = 1f;
-		public float drag;
-		public bool useGravity = true;
 		public bool isKinematic;
-		public bool freezeRotation;
 
 		public void AddForce(Vector3 force)
 		{
-			AddForce(force, ForceMode.Force);
-		}
-
-		public void AddForce(Vector3 force, ForceMode mode)
-		{
-			switch (mode)
-			{
-				case ForceMode.Force:
-					velocity += force * Time.deltaTime / mass;
-					break;
-				case ForceMode.Acceleration:
-					velocity += force * Time.deltaTime;
-					break;
-				case ForceMode.Impulse:
-					velocity += force / mass;
-					break;
-				default:
-					velocity += force;
-					break;
-			}
+			velocity += force * Time.deltaTime;
 		}
 
 		/// <summary>The linear part only (no torque from the offset).</summary>
 		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)
 		{
-			AddForce(force, mode);
+			velocity += mode == ForceMode.Impulse ? force : force * Time.deltaTime;
 		}
 
 		internal void Integrate(float dt)
@@ -190,20 +166,8 @@ namespace UnityEngine
 			{
 				return;
 			}
-			if (useGravity)
-			{
-				velocity += Physics.gravity * dt;
-			}
-			if (drag > 0)
-			{
-				velocity *= Math.Max(0f, 1f - drag * dt);
-			}
+			velocity.y -= 9.81f * dt;
 			transform.position += velocity * dt;
-			if (!freezeRotation && angularVelocity.sqrMagnitude > 0)
-			{
-				float angle = angularVelocity.magnitude * dt * Mathf.Rad2Deg;
-				transform.rotation = Quaternion.AngleAxis(angle, angularVelocity) * transform.rotation;
-			}
 		}
 	}
 
@@ -219,19 +183,13 @@ namespace UnityEngine
 	/// <summary>Raycasts against enabled sphere/box colliders of active objects; triggers; bodies.</summary>
 	public static class Physics
 	{
-		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 		static HashSet<long> s_overlaps = new HashSet<long>();
 		static Dictionary<Collider, int> s_ids = new Dictionary<Collider, int>();
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
 		{
-			return Raycast(ray, out hitInfo, float.PositiveInfinity);
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-		{
 			hitInfo = new RaycastHit();
-			float best = distance;
+			float best = float.PositiveInfinity;
 			bool found = false;
 			foreach (Collider c in ActiveColliders())
 			{
@@ -270,7 +228,6 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			gravity = new Vector3(0, -9.81f, 0);
 			s_overlaps.Clear();
 			s_ids.Clear();
 		}
@@ -368,9 +325,7 @@ namespace UnityEngine
 				{
 					// Closest point of the box (local space) to the sphere centre.
 					Vector3 lc = box.transform.InverseTransformPoint(s.WorldCenter);
-					Vector3 min = box.center - box.size * 0.5f;
-					Vector3 max = box.center + box.size * 0.5f;
-					Vector3 closest = Vector3.Min(Vector3.Max(lc, min), max);
+					Vector3 closest = Vector3.Min(Vector3.Max(lc, BoxCollider.Min), BoxCollider.Max);
 					Vector3 w = box.transform.TransformPoint(closest);
 					return (w - s.WorldCenter).sqrMagnitude <= s.WorldRadius * s.WorldRadius;
 				}
@@ -379,12 +334,10 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>A camera: orthographic (default) or perspective, looking along its transform's forward.</summary>
+	/// <summary>An orthographic camera looking along its transform's forward.</summary>
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5f;
-		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
 		public Rect rect = new Rect(0, 0, 1, 1);
 
@@ -419,46 +372,17 @@ namespace UnityEngine
 		}
 		public float aspect { get { return pixelRect.height > 0 ? pixelRect.width / pixelRect.height : 1f; } }
 
-		float HalfHeightAt1()
-		{
-			return (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-		}
-
 		public Ray ScreenPointToRay(Vector3 position)
 		{
-			Rect pr = pixelRect;
-			float nx = (position.x - pr.x) / pr.width * 2f - 1f;
-			float ny = (position.y - pr.y) / pr.height * 2f - 1f;
-			Quaternion rot = transform.rotation;
-			Vector3 pos = transform.position;
-			if (orthographic)
-			{
-				Vector3 local = new Vector3(nx * orthographicSize * aspect, ny * orthographicSize, nearClipPlane);
-				return new Ray(pos + rot * local, rot * Vector3.forward);
-			}
-			float h = HalfHeightAt1();
-			Vector3 dir = new Vector3(nx * h * aspect, ny * h, 1f);
-			return new Ray(pos + rot * (dir * nearClipPlane), rot * dir);
+			return new Ray(ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane)), transform.rotation * Vector3.forward);
 		}
 
 		/// <summary>Pixels; z is the distance along the camera's forward.</summary>
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
 			Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-			float nx;
-			float ny;
-			if (orthographic)
-			{
-				nx = local.x / (orthographicSize * aspect);
-				ny = local.y / orthographicSize;
-			}
-			else
-			{
-				float h = HalfHeightAt1();
-				float z = Math.Abs(local.z) < 1e-6f ? 1e-6f : local.z;
-				nx = local.x / (z * h * aspect);
-				ny = local.y / (z * h);
-			}
+			float nx = local.x / (orthographicSize * aspect);
+			float ny = local.y / orthographicSize;
 			Rect pr = pixelRect;
 			return new Vector3(pr.x + (nx + 1f) * 0.5f * pr.width, pr.y + (ny + 1f) * 0.5f * pr.height, local.z);
 		}
@@ -469,16 +393,7 @@ namespace UnityEngine
 			Rect pr = pixelRect;
 			float nx = (position.x - pr.x) / pr.width * 2f - 1f;
 			float ny = (position.y - pr.y) / pr.height * 2f - 1f;
-			Vector3 local;
-			if (orthographic)
-			{
-				local = new Vector3(nx * orthographicSize * aspect, ny * orthographicSize, position.z);
-			}
-			else
-			{
-				float h = HalfHeightAt1();
-				local = new Vector3(nx * h * aspect * position.z, ny * h * position.z, position.z);
-			}
+			Vector3 local = new Vector3(nx * orthographicSize * aspect, ny * orthographicSize, position.z);
 			return transform.position + transform.rotation * local;
 		}
 	}

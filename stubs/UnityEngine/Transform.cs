@@ -54,7 +54,7 @@ namespace UnityEngine
 			set { SetParent(value); }
 		}
 
-		public void SetParent(Transform newParent)
+		void SetParent(Transform newParent)
 		{
 			if ((object)newParent == m_parent)
 			{
@@ -117,28 +117,17 @@ namespace UnityEngine
 			return new List<Transform>(m_children).GetEnumerator();
 		}
 
-		/// <summary>A child by name, or a path "a/b" of names.</summary>
+		/// <summary>A child by name.</summary>
 		public Transform Find(string name)
 		{
-			Transform t = this;
-			foreach (string part in name.Split('/'))
+			foreach (Transform c in m_children)
 			{
-				Transform next = null;
-				foreach (Transform c in t.m_children)
+				if (c.gameObject.name == name && !c.m_destroyed)
 				{
-					if (c.gameObject.name == part && !c.m_destroyed)
-					{
-						next = c;
-						break;
-					}
+					return c;
 				}
-				if ((object)next == null)
-				{
-					return null;
-				}
-				t = next;
 			}
-			return t;
+			return null;
 		}
 
 		public Vector3 TransformPoint(Vector3 p)
@@ -154,19 +143,10 @@ namespace UnityEngine
 			return new Vector3(Div(v.x, m_localScale.x), Div(v.y, m_localScale.y), Div(v.z, m_localScale.z));
 		}
 
-		public Vector3 TransformDirection(Vector3 d)
-		{
-			return rotation * d;
-		}
-
+		/// <summary>In its own space.</summary>
 		public void Translate(Vector3 translation)
 		{
-			Translate(translation, Space.Self);
-		}
-
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			position += relativeTo == Space.World ? translation : TransformDirection(translation);
+			position += rotation * translation;
 		}
 
 		public void Rotate(Vector3 eulerAngles, Space relativeTo)
@@ -184,15 +164,10 @@ namespace UnityEngine
 
 		public void LookAt(Vector3 worldPosition)
 		{
-			LookAt(worldPosition, Vector3.up);
-		}
-
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-		{
 			Vector3 d = worldPosition - position;
 			if (d.sqrMagnitude > 1e-12f)
 			{
-				rotation = Quaternion.LookRotation(d, worldUp);
+				rotation = Quaternion.LookRotation(d, Vector3.up);
 			}
 		}
 	}
