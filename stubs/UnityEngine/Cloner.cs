@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -22,17 +21,7 @@ namespace UnityEngine
 			{
 				throw new ArgumentException("The Object you want to instantiate is null.");
 			}
-			GameObject srcRoot = original as GameObject;
-			if ((object)srcRoot == null && original is Component)
-			{
-				srcRoot = ((Component)original).m_gameObject;
-			}
-			if ((object)srcRoot == null)
-			{
-				Object copy = original.ShallowCopy();
-				copy.m_name = original.m_name + "(Clone)";
-				return copy;
-			}
+			GameObject srcRoot = original as GameObject ?? ((Component)original).m_gameObject;
 
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			List<GameObject> srcs = new List<GameObject>();
@@ -142,10 +131,6 @@ namespace UnityEngine
 			Array arr = v as Array;
 			if (arr != null)
 			{
-				if (arr.Rank != 1)
-				{
-					return arr.Clone();
-				}
 				Array copy = Array.CreateInstance(type.GetElementType(), arr.Length);
 				for (int i = 0; i < arr.Length; i++)
 				{
@@ -168,15 +153,7 @@ namespace UnityEngine
 			}
 			if ((type.Attributes & TypeAttributes.Serializable) != 0 && !type.FullName.StartsWith("System.") && depth < 7)
 			{
-				object copy;
-				try
-				{
-					copy = Activator.CreateInstance(type, true);
-				}
-				catch (Exception)
-				{
-					copy = RuntimeHelpers.GetUninitializedObject(type);
-				}
+				object copy = Activator.CreateInstance(type, true);
 				CopyFields(v, copy, map, depth + 1);
 				return copy;
 			}

@@ -20,9 +20,6 @@ namespace UnityEngine
 		/// <summary>Every Debug.Log/LogWarning/LogError line and logged exception, in order.</summary>
 		public static List<string> Logs = new List<string>();
 
-		/// <summary>Where log lines are printed (null: nowhere).</summary>
-		public static TextWriter Output = Console.Out;
-
 		public static int ErrorCount { get; private set; }
 		public static bool HasQuit { get { return Application.s_quit; } }
 		public static string LoadedLevelName { get { return Engine.s_loadedLevelName; } }
@@ -35,10 +32,7 @@ namespace UnityEngine
 			{
 				ErrorCount++;
 			}
-			if (Output != null)
-			{
-				Output.WriteLine(line);
-			}
+			Console.WriteLine(line);
 		}
 
 		/// <summary>Forgets every object, scene, resource, time, input, logs; reloads PlayerPrefs.</summary>
@@ -389,8 +383,7 @@ namespace UnityEngine
 					case "key":
 						{
 							KeyCode key;
-							string keyName = args.Length == 1 && args[0].Length == 1 && char.IsDigit(args[0][0]) ? "Alpha" + args[0] : rest;
-							if (args.Length != 1 || !Enum.TryParse(keyName, true, out key) || !Enum.IsDefined(typeof(KeyCode), key))
+							if (args.Length != 1 || !Enum.TryParse(rest, true, out key) || !Enum.IsDefined(typeof(KeyCode), key))
 							{
 								return "unknown key: " + rest;
 							}

@@ -130,28 +130,24 @@ namespace UnityEngine
 
 		public static void SetInt(string key, int value) { Set(key, value); }
 		public static void SetFloat(string key, float value) { Set(key, value); }
-		public static void SetString(string key, string value) { Set(key, value ?? ""); }
+		public static void SetString(string key, string value) { Set(key, value); }
 
-		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static string GetString(string key) { return GetString(key, ""); }
-
-		public static int GetInt(string key, int defaultValue)
+		public static int GetInt(string key)
 		{
 			object v;
-			return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
+			return Values.TryGetValue(key, out v) && v is int ? (int)v : 0;
 		}
 
-		public static float GetFloat(string key, float defaultValue)
+		public static float GetFloat(string key)
 		{
 			object v;
-			return Values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
+			return Values.TryGetValue(key, out v) && v is float ? (float)v : 0f;
 		}
 
-		public static string GetString(string key, string defaultValue)
+		public static string GetString(string key)
 		{
 			object v;
-			return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
+			return Values.TryGetValue(key, out v) && v is string ? (string)v : "";
 		}
 
 		public static bool HasKey(string key)

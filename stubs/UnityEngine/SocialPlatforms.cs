@@ -15,11 +15,6 @@ namespace UnityEngine.SocialPlatforms
 		public string id { get; set; }
 		public double percentCompleted { get; set; }
 		public bool completed { get { return percentCompleted >= 100.0; } }
-
-		public Achievement()
-		{
-			id = "";
-		}
 	}
 }
 
