@@ -81,8 +81,8 @@ public class UISprite : UIWidget
 }
 
 /// <summary>
-/// A button that shows its normal, hover and pressed sprites on its target sprite as NGUI's
-/// camera sends it OnHover and OnPress.
+/// A button that shows its normal and pressed sprites on its target sprite as NGUI's camera sends
+/// it OnPress (no hover here).
 /// </summary>
 public class UIImageButton : MonoBehaviour
 {
@@ -102,11 +102,6 @@ public class UIImageButton : MonoBehaviour
 	void OnEnable()
 	{
 		Show(normalSprite);
-	}
-
-	void OnHover(bool isOver)
-	{
-		Show(isOver ? hoverSprite : normalSprite);
 	}
 
 	void OnPress(bool pressed)
@@ -150,14 +145,12 @@ public class UISlider : MonoBehaviour
 }
 
 /// <summary>
-/// Lays its active children out in a grid of cells, sorted by name, one row of NGUI's default
-/// 200 x 200 cells (NGUI's maxPerLine 0), keeping each child's depth.
+/// Lays its active children out, sorted by name, in one row of NGUI's default 200-wide cells
+/// (NGUI's maxPerLine 0), keeping each child's depth.
 /// </summary>
 public class UIGrid : MonoBehaviour
 {
 	private float m_cellWidth = 200f;
-	private float m_cellHeight = 200f;
-	private int m_maxPerLine = 0;
 
 	void Start()
 	{
@@ -176,15 +169,9 @@ public class UIGrid : MonoBehaviour
 		}
 
 		int x = 0;
-		int y = 0;
 		foreach(Transform child in children.OrderBy(c => c.name, StringComparer.Ordinal))
 		{
-			child.localPosition = new Vector3(m_cellWidth * x, -m_cellHeight * y, child.localPosition.z);
-			if(++x >= m_maxPerLine && m_maxPerLine > 0)
-			{
-				x = 0;
-				++y;
-			}
+			child.localPosition = new Vector3(m_cellWidth * x++, 0f, child.localPosition.z);
 		}
 	}
 }
@@ -208,19 +195,11 @@ public class UIDraggablePanel : MonoBehaviour
 }
 
 /// <summary>
-/// The drag area of a scrolling panel: the panel it scrolls (by default the first one above it).
+/// The drag area of a scrolling panel: the panel it scrolls (no drags here).
 /// </summary>
 public class UIDragPanelContents : MonoBehaviour
 {
 	public UIDraggablePanel draggablePanel;
-
-	void Awake()
-	{
-		for(Transform parent = transform; draggablePanel == null && parent != null; parent = parent.parent)
-		{
-			draggablePanel = parent.GetComponent<UIDraggablePanel>();
-		}
-	}
 }
 
 /// <summary>

@@ -3,7 +3,6 @@
 // saves or restores a level (the game keeps its own saves in PlayerPrefs), so the flags stay false.
 
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -58,15 +57,12 @@ public class MonoBehaviourEx : MonoBehaviour
 }
 
 /// <summary>
-/// Registers function types the plug-in can save delegates to; this only remembers them.
+/// Registers function types the plug-in can save delegates to; nothing is saved here, so nothing is kept.
 /// </summary>
 public static class DelegateSupport
 {
-	private static readonly HashSet<KeyValuePair<Type, Type>> m_functionTypes = new HashSet<KeyValuePair<Type, Type>>();
-
 	public static void RegisterFunctionType<TType, TReturns>()
 	{
-		m_functionTypes.Add(new KeyValuePair<Type, Type>(typeof(TType), typeof(TReturns)));
 	}
 }
 

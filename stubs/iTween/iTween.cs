@@ -28,7 +28,6 @@ public class iTween : MonoBehaviour
 	private Vector3 m_from;
 	private Vector3 m_to;
 	private Vector3 m_amount;
-	private bool m_local;
 
 	/// <summary>
 	/// Moves target to the world position over time seconds; a move already running on it stops.
@@ -43,8 +42,8 @@ public class iTween : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shakes target by up to args["amount"] (Vector3) on each axis for args["time"] seconds
-	/// (default 1), locally when args["islocal"] is true, then puts it back. A shake already
+	/// Shakes target locally (the game always passes args["islocal"] true) by up to args["amount"]
+	/// (Vector3) on each axis for args["time"] seconds, then puts it back. A shake already
 	/// running on it ends first, so the object goes back to where it rested.
 	/// </summary>
 	public static void ShakePosition(GameObject target, Hashtable args)
@@ -52,9 +51,8 @@ public class iTween : MonoBehaviour
 		StopAll(target, Kind.Shake);
 		iTween tween = target.AddComponent<iTween>();
 		tween.m_kind = Kind.Shake;
-		tween.m_amount = args.ContainsKey("amount") ? (Vector3)args["amount"] : Vector3.zero;
-		tween.m_local = args.ContainsKey("islocal") && Convert.ToBoolean(args["islocal"]);
-		tween.m_time = args.ContainsKey("time") ? Convert.ToSingle(args["time"]) : 1f;
+		tween.m_amount = (Vector3)args["amount"];
+		tween.m_time = Convert.ToSingle(args["time"]);
 	}
 
 	/// <summary>
@@ -85,7 +83,7 @@ public class iTween : MonoBehaviour
 		if(!m_started)
 		{
 			m_started = true;
-			m_from = m_local ? transform.localPosition : transform.position;
+			m_from = m_kind == Kind.Shake ? transform.localPosition : transform.position;
 		}
 
 		m_elapsed += Time.deltaTime;
@@ -107,7 +105,7 @@ public class iTween : MonoBehaviour
 		{
 			float left = 1f - t;
 			Vector3 offset = new Vector3(Jitter(m_amount.x * left), Jitter(m_amount.y * left), Jitter(m_amount.z * left));
-			SetPosition(m_from + offset);
+			transform.localPosition = m_from + offset;
 		}
 	}
 
@@ -118,22 +116,10 @@ public class iTween : MonoBehaviour
 	{
 		if(m_kind == Kind.Shake && m_started)
 		{
-			SetPosition(m_from);
+			transform.localPosition = m_from;
 		}
 		m_done = true;
 		Destroy(this);
-	}
-
-	private void SetPosition(Vector3 position)
-	{
-		if(m_local)
-		{
-			transform.localPosition = position;
-		}
-		else
-		{
-			transform.position = position;
-		}
 	}
 
 	private static float Jitter(float amount)
