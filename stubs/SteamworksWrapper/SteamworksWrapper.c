@@ -4,7 +4,7 @@
  *
  * It plays a signed-in store account: init succeeds, the user id is non-zero, achievements are
  * set, read and cleared, stats are stored, leaderboards are found by name (made on first use) and
- * take scores keep-best (1) or forced (2), as Steam's ELeaderboardUploadScoreMethod. Every result
+ * keep the best score (DalreDor uploads keep-best only). Every result
  * goes back through its callback on the next RunCallbacks, as Steam's callbacks do. The overlays
  * print what they would show and return true. No network.
  *
@@ -31,8 +31,6 @@
 #define USER_STEAM_ID 76561197960265729ULL
 /* Leaderboard handles are this plus the board's index; 0 is never a valid handle. */
 #define LEADERBOARD_HANDLE_BASE 1000ULL
-#define UPLOAD_KEEP_BEST 1
-#define UPLOAD_FORCE_UPDATE 2
 
 typedef void (*RequestStatsCallback)(void);
 typedef void (*StoreStatsCallback)(int success);
@@ -180,10 +178,6 @@ static int AddBoard(const char *name)
 
 static void Queue(PendingKind kind, void *callback, int success, uint64_t handle)
 {
-	if(callback == NULL)
-	{
-		return;
-	}
 	if(m_pendingCount == m_pendingCapacity)
 	{
 		int capacity = m_pendingCapacity == 0 ? 16 : m_pendingCapacity * 2;
@@ -330,7 +324,7 @@ EXPORT int ActivateGameOverlay(const char *dialog)
 	{
 		return 0;
 	}
-	printf("[steam overlay] %s\n", dialog != NULL ? dialog : "");
+	printf("[steam overlay] %s\n", dialog);
 	fflush(stdout);
 	return 1;
 }
@@ -341,7 +335,7 @@ EXPORT int ActivateGameOverlayToWebPage(const char *url)
 	{
 		return 0;
 	}
-	printf("[steam overlay] web page %s\n", url != NULL ? url : "");
+	printf("[steam overlay] web page %s\n", url);
 	fflush(stdout);
 	return 1;
 }
@@ -396,13 +390,12 @@ EXPORT void RequestCurrentStats(RequestStatsCallback callback)
 
 EXPORT int GetAchievement(const char *achievementName)
 {
-	return m_initialized && achievementName != NULL && FindAchievement(achievementName) >= 0;
+	return m_initialized && FindAchievement(achievementName) >= 0;
 }
 
 EXPORT void SetAchievement(const char *achievementName)
 {
-	if(!m_initialized || achievementName == NULL || achievementName[0] == '\0'
-		|| FindAchievement(achievementName) >= 0)
+	if(!m_initialized || FindAchievement(achievementName) >= 0)
 	{
 		return;
 	}
@@ -413,7 +406,7 @@ EXPORT void SetAchievement(const char *achievementName)
 EXPORT void ClearAchievement(const char *achievementName)
 {
 	int index;
-	if(!m_initialized || achievementName == NULL)
+	if(!m_initialized)
 	{
 		return;
 	}
@@ -437,7 +430,7 @@ EXPORT void StoreStats(StoreStatsCallback callback)
 EXPORT void FindLeaderboard(const char *leaderboardName, LeaderboardFindResultCallback callback)
 {
 	int index = -1;
-	if(m_initialized && leaderboardName != NULL && leaderboardName[0] != '\0')
+	if(m_initialized)
 	{
 		index = AddBoard(leaderboardName);
 	}
@@ -456,11 +449,10 @@ EXPORT void UploadLeaderboardScore(uint64_t leaderboardId, int uploadMethod, int
 {
 	int success = 0;
 	uint64_t index = leaderboardId - LEADERBOARD_HANDLE_BASE;
-	if(m_initialized && leaderboardId >= LEADERBOARD_HANDLE_BASE && index < (uint64_t)m_boardCount
-		&& (uploadMethod == UPLOAD_KEEP_BEST || uploadMethod == UPLOAD_FORCE_UPDATE))
+	if(m_initialized && leaderboardId >= LEADERBOARD_HANDLE_BASE && index < (uint64_t)m_boardCount)
 	{
 		Leaderboard *board = &m_boards[index];
-		if(uploadMethod == UPLOAD_FORCE_UPDATE || !board->hasScore || newScore > board->score)
+		if(!board->hasScore || newScore > board->score)
 		{
 			board->hasScore = 1;
 			board->score = newScore;
