@@ -320,11 +320,11 @@ namespace UnityEngine
 				{
 					return;
 				}
-				Fire(e, s);
+				Fire(e);
 			}
 		}
 
-		void Fire(AnimationEvent e, AnimationState s)
+		void Fire(AnimationEvent e)
 		{
 			bool any = false;
 			foreach (Component c in new List<Component>(gameObject.m_components))

@@ -102,11 +102,6 @@ namespace UnityEngine
 
 		internal static Component AddComponent(GameObject go, Type type)
 		{
-			if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract)
-			{
-				Debug.LogError("AddComponent: " + type.Name + " is not a component type");
-				return null;
-			}
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.m_gameObject = go;
 			go.m_components.Add(c);
@@ -307,9 +302,7 @@ namespace UnityEngine
 				}
 				comp.m_destroyed = true;
 				owner.m_components.Remove(comp);
-				return;
 			}
-			o.m_destroyed = true;
 		}
 
 		// ---- messages ----
@@ -351,11 +344,10 @@ namespace UnityEngine
 			{
 				return;
 			}
-			ParameterInfo[] ps = m.GetParameters();
-			object[] args = new object[ps.Length];
-			if (ps.Length == 1)
+			object[] args = new object[m.GetParameters().Length];
+			if (args.Length == 1)
 			{
-				args[0] = ConvertArg(arg, ps[0].ParameterType);
+				args[0] = arg;
 			}
 			try
 			{
@@ -368,26 +360,6 @@ namespace UnityEngine
 			catch (Exception e)
 			{
 				Debug.LogException(e);
-			}
-		}
-
-		static object ConvertArg(object arg, Type type)
-		{
-			if (arg == null)
-			{
-				return type.IsValueType ? Activator.CreateInstance(type) : null;
-			}
-			if (type.IsInstanceOfType(arg))
-			{
-				return arg;
-			}
-			try
-			{
-				return Convert.ChangeType(arg, type);
-			}
-			catch (Exception)
-			{
-				return type.IsValueType ? Activator.CreateInstance(type) : null;
 			}
 		}
 

@@ -45,7 +45,6 @@ namespace UnityEngine
 			Physics.Reset();
 			Random.seed = 0;
 			Application.s_quit = false;
-			Application.targetFrameRate = -1;
 			AudioListener.volume = 1f;
 			s_mouseOver = null;
 			Logs.Clear();

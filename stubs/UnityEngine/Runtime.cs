@@ -1,6 +1,5 @@
 // Part of the stand-in for the Unity engine (headless): Time, Random, Debug, Application, Screen, Resources.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -41,7 +40,6 @@ namespace UnityEngine
 	/// <summary>Deterministic random numbers (xorshift128), seedable.</summary>
 	public static class Random
 	{
-		static int s_seed;
 		static uint s_x, s_y, s_z, s_w;
 
 		static Random()
@@ -51,10 +49,8 @@ namespace UnityEngine
 
 		public static int seed
 		{
-			get { return s_seed; }
 			set
 			{
-				s_seed = value;
 				s_x = (uint)value;
 				s_y = s_x * 1812433253u + 1;
 				s_z = s_y * 1812433253u + 1;
@@ -246,7 +242,6 @@ namespace UnityEngine
 		{
 			s_width = 1920;
 			s_height = 1080;
-			showCursor = true;
 			fullScreen = false;
 		}
 	}
