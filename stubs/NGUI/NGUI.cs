@@ -1,6 +1,6 @@
 // Stands in for NGUI (Tasharen Entertainment's UI plug-in): the widgets, buttons, slider, grid,
 // scroll panel and localization the game's scripts call, each doing its part headless. NGUI's
-// camera (its press, hover and click events) is played by the engine's driver: `click NAME` sends
+// camera (its press and click events) is played by the engine's driver: `click NAME` sends
 // OnPress(true), OnPress(false) and OnClick to the object.
 
 using System;

@@ -218,11 +218,12 @@ namespace UnityEngine
 		public static bool Slide(string name, float value)
 		{
 			GameObject go = FindByName(name);
-			Component slider = go != null ? ComponentNamed(go, "UISlider") : null;
-			if (slider == null || !SetMember(slider, "sliderValue", value))
+			UISlider slider = go != null ? go.GetComponent<UISlider>() : null;
+			if (slider == null)
 			{
 				return false;
 			}
+			slider.sliderValue = value;
 			Step(1);
 			return true;
 		}
@@ -258,49 +259,6 @@ namespace UnityEngine
 				}
 			}
 			return null;
-		}
-
-		static Component ComponentNamed(GameObject go, string typeName)
-		{
-			foreach (Component c in go.m_components)
-			{
-				for (Type t = c.GetType(); t != null; t = t.BaseType)
-				{
-					if (t.Name == typeName && !c.m_destroyed)
-					{
-						return c;
-					}
-				}
-			}
-			return null;
-		}
-
-		static bool SetMember(object target, string member, float value)
-		{
-			PropertyInfo p = target.GetType().GetProperty(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (p != null && p.CanWrite)
-			{
-				p.SetValue(target, Convert.ChangeType(value, p.PropertyType));
-				return true;
-			}
-			FieldInfo f = target.GetType().GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (f != null)
-			{
-				f.SetValue(target, Convert.ChangeType(value, f.FieldType));
-				return true;
-			}
-			return false;
-		}
-
-		static object GetMember(object target, string member)
-		{
-			PropertyInfo p = target.GetType().GetProperty(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (p != null && p.CanRead)
-			{
-				return p.GetValue(target);
-			}
-			FieldInfo f = target.GetType().GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			return f != null ? f.GetValue(target) : null;
 		}
 
 		// ---- typed commands ----
@@ -579,14 +537,14 @@ namespace UnityEngine
 				}
 				foreach (Component c in go.m_components)
 				{
-					object text = null;
+					string text;
 					if (c is TextMesh)
 					{
 						text = ((TextMesh)c).text;
 					}
-					else if (ComponentNamed(go, "UILabel") == c)
+					else if (go.GetComponent<UILabel>() == c)
 					{
-						text = GetMember(c, "text");
+						text = ((UILabel)c).text;
 					}
 					else
 					{
@@ -596,7 +554,7 @@ namespace UnityEngine
 					{
 						sb.Append('\n');
 					}
-					sb.Append(go.name).Append(": ").Append(Convert.ToString(text, CultureInfo.InvariantCulture).Replace("\n", "\\n"));
+					sb.Append(go.name).Append(": ").Append(text.Replace("\n", "\\n"));
 				}
 			}
 			return sb.Length > 0 ? sb.ToString() : "no labels";
