@@ -20,9 +20,6 @@ namespace UnityEngine
 		/// <summary>Every Debug.Log/LogWarning/LogError line and logged exception, in order.</summary>
 		public static List<string> Logs = new List<string>();
 
-		/// <summary>Where log lines are printed (null: nowhere).</summary>
-		public static TextWriter Output = Console.Out;
-
 		public static int ErrorCount { get; private set; }
 		public static bool HasQuit { get { return Application.s_quit; } }
 		public static string LoadedLevelName { get { return Engine.s_loadedLevelName; } }
@@ -35,10 +32,7 @@ namespace UnityEngine
 			{
 				ErrorCount++;
 			}
-			if (Output != null)
-			{
-				Output.WriteLine(line);
-			}
+			Console.WriteLine(line);
 		}
 
 		/// <summary>Forgets every object, scene, resource, time, input, logs; reloads PlayerPrefs.</summary>
@@ -51,7 +45,6 @@ namespace UnityEngine
 			Physics.Reset();
 			Random.seed = 0;
 			Application.s_quit = false;
-			Application.targetFrameRate = -1;
 			AudioListener.volume = 1f;
 			s_mouseOver = null;
 			Logs.Clear();
@@ -141,17 +134,17 @@ namespace UnityEngine
 			{
 				if (s_mouseOver != null)
 				{
-					Engine.Send(s_mouseOver, "OnMouseExit", null, false);
+					Engine.Send(s_mouseOver, "OnMouseExit", null);
 				}
 				if (hit != null)
 				{
-					Engine.Send(hit, "OnMouseEnter", null, false);
+					Engine.Send(hit, "OnMouseEnter", null);
 				}
 				s_mouseOver = hit;
 			}
 			if (hit != null)
 			{
-				Engine.Send(hit, "OnMouseOver", null, false);
+				Engine.Send(hit, "OnMouseOver", null);
 			}
 		}
 
@@ -214,9 +207,9 @@ namespace UnityEngine
 			{
 				return false;
 			}
-			Engine.Send(go, "OnPress", true, true);
-			Engine.Send(go, "OnPress", false, true);
-			Engine.Send(go, "OnClick", null, false);
+			Engine.Send(go, "OnPress", true);
+			Engine.Send(go, "OnPress", false);
+			Engine.Send(go, "OnClick", null);
 			Step(1);
 			return true;
 		}
@@ -225,11 +218,12 @@ namespace UnityEngine
 		public static bool Slide(string name, float value)
 		{
 			GameObject go = FindByName(name);
-			Component slider = go != null ? ComponentNamed(go, "UISlider") : null;
-			if (slider == null || !SetMember(slider, "sliderValue", value))
+			UISlider slider = go != null ? go.GetComponent<UISlider>() : null;
+			if (slider == null)
 			{
 				return false;
 			}
+			slider.sliderValue = value;
 			Step(1);
 			return true;
 		}
@@ -265,49 +259,6 @@ namespace UnityEngine
 				}
 			}
 			return null;
-		}
-
-		static Component ComponentNamed(GameObject go, string typeName)
-		{
-			foreach (Component c in go.m_components)
-			{
-				for (Type t = c.GetType(); t != null; t = t.BaseType)
-				{
-					if (t.Name == typeName && !c.m_destroyed)
-					{
-						return c;
-					}
-				}
-			}
-			return null;
-		}
-
-		static bool SetMember(object target, string member, float value)
-		{
-			PropertyInfo p = target.GetType().GetProperty(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (p != null && p.CanWrite)
-			{
-				p.SetValue(target, Convert.ChangeType(value, p.PropertyType));
-				return true;
-			}
-			FieldInfo f = target.GetType().GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (f != null)
-			{
-				f.SetValue(target, Convert.ChangeType(value, f.FieldType));
-				return true;
-			}
-			return false;
-		}
-
-		static object GetMember(object target, string member)
-		{
-			PropertyInfo p = target.GetType().GetProperty(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (p != null && p.CanRead)
-			{
-				return p.GetValue(target);
-			}
-			FieldInfo f = target.GetType().GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			return f != null ? f.GetValue(target) : null;
 		}
 
 		// ---- typed commands ----
@@ -389,8 +340,7 @@ namespace UnityEngine
 					case "key":
 						{
 							KeyCode key;
-							string keyName = args.Length == 1 && args[0].Length == 1 && char.IsDigit(args[0][0]) ? "Alpha" + args[0] : rest;
-							if (args.Length != 1 || !Enum.TryParse(keyName, true, out key) || !Enum.IsDefined(typeof(KeyCode), key))
+							if (args.Length != 1 || !Enum.TryParse(rest, true, out key) || !Enum.IsDefined(typeof(KeyCode), key))
 							{
 								return "unknown key: " + rest;
 							}
@@ -587,14 +537,14 @@ namespace UnityEngine
 				}
 				foreach (Component c in go.m_components)
 				{
-					object text = null;
+					string text;
 					if (c is TextMesh)
 					{
 						text = ((TextMesh)c).text;
 					}
-					else if (ComponentNamed(go, "UILabel") == c)
+					else if (go.GetComponent<UILabel>() == c)
 					{
-						text = GetMember(c, "text");
+						text = ((UILabel)c).text;
 					}
 					else
 					{
@@ -604,7 +554,7 @@ namespace UnityEngine
 					{
 						sb.Append('\n');
 					}
-					sb.Append(go.name).Append(": ").Append(Convert.ToString(text, CultureInfo.InvariantCulture).Replace("\n", "\\n"));
+					sb.Append(go.name).Append(": ").Append(text.Replace("\n", "\\n"));
 				}
 			}
 			return sb.Length > 0 ? sb.ToString() : "no labels";

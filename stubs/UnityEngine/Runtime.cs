@@ -1,6 +1,5 @@
 // Part of the stand-in for the Unity engine (headless): Time, Random, Debug, Application, Screen, Resources.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -41,7 +40,6 @@ namespace UnityEngine
 	/// <summary>Deterministic random numbers (xorshift128), seedable.</summary>
 	public static class Random
 	{
-		static int s_seed;
 		static uint s_x, s_y, s_z, s_w;
 
 		static Random()
@@ -51,10 +49,8 @@ namespace UnityEngine
 
 		public static int seed
 		{
-			get { return s_seed; }
 			set
 			{
-				s_seed = value;
 				s_x = (uint)value;
 				s_y = s_x * 1812433253u + 1;
 				s_z = s_y * 1812433253u + 1;
@@ -168,14 +164,6 @@ namespace UnityEngine
 		NotReachable
 	}
 
-	/// <summary>A level load in progress; isDone after the load (end of the frame).</summary>
-	public class AsyncOperation : YieldInstruction
-	{
-		internal bool m_done;
-
-		public bool isDone { get { return m_done; } }
-	}
-
 	/// <summary>Level loading, quitting, platform.</summary>
 	public static class Application
 	{
@@ -191,22 +179,18 @@ namespace UnityEngine
 		/// <summary>Loads at the end of this frame.</summary>
 		public static void LoadLevel(int index)
 		{
-			Engine.RequestLoad(index, index.ToString(), null);
+			Engine.RequestLoad(index, index.ToString());
 		}
 
 		public static void LoadLevel(string name)
 		{
-			Engine.RequestLoad(Engine.SceneIndex(name), name, null);
+			Engine.RequestLoad(Engine.SceneIndex(name), name);
 		}
 
-		public static AsyncOperation LoadLevelAsync(string name)
+		/// <summary>Loads at the end of this frame, as LoadLevel.</summary>
+		public static void LoadLevelAsync(string name)
 		{
-			AsyncOperation op = new AsyncOperation();
-			if (!Engine.RequestLoad(Engine.SceneIndex(name), name, op))
-			{
-				op.m_done = true;
-			}
-			return op;
+			LoadLevel(name);
 		}
 
 		public static void Quit()
@@ -258,7 +242,6 @@ namespace UnityEngine
 		{
 			s_width = 1920;
 			s_height = 1080;
-			showCursor = true;
 			fullScreen = false;
 		}
 	}
@@ -276,11 +259,8 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static AsyncOperation UnloadUnusedAssets()
+		public static void UnloadUnusedAssets()
 		{
-			AsyncOperation op = new AsyncOperation();
-			op.m_done = true;
-			return op;
 		}
 	}
 }
