@@ -15,9 +15,9 @@ public class Animate_NoScale : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // While the clip is stopped the reference time keeps moving, so no gap is added when it
-        // starts.
-        if (!animation.IsPlaying(AnimName))
+        // While the clip is stopped or time runs, the reference time keeps moving, so no gap is
+        // added when it starts or time stops.
+        if (!animation.IsPlaying(AnimName) || Time.timeScale != 0)
         {
             m_timer = Time.realtimeSinceStartup;
         }

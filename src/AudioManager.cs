@@ -119,12 +119,11 @@ public class AudioManager : MonoBehaviour
 				{
 					m_BattleMusic.clip = m_settings.m_currentSoundtrack.m_Level1_Layer1;
 				}
-				// This priority is overwritten two lines below, so battle music ends with priority
-				// 1 and bonus music keeps its own value.
+				// Battle music takes the top priority, bonus music the next.
 				m_BattleMusic.priority = 0;
 				
 				m_BonusModeMusic.clip = m_settings.m_currentSoundtrack.m_Level1_Interlude;
-				m_BattleMusic.priority = 1;
+				m_BonusModeMusic.priority = 1;
 				
 				// Both layers always play together; the current mode only decides which one is
 				// audible, and CrossFade moves volume between them.
@@ -412,6 +411,7 @@ public class AudioManager : MonoBehaviour
 	
 	public void Victory()
 	{
+		m_finalBossCrossFade = false;
 		m_BattleMusic.Stop();
 		m_BonusModeMusic.Stop();
 		
@@ -425,6 +425,7 @@ public class AudioManager : MonoBehaviour
 	
 	public void GameOver()
 	{
+		m_finalBossCrossFade = false;
 		m_BattleMusic.Stop();
 		m_BonusModeMusic.Stop();
 		
@@ -621,8 +622,8 @@ public class AudioManager : MonoBehaviour
 			AudioSource aSource = m_audioSources.AddComponent<AudioSource>();
 			
 			aSource.loop = false;
-			// New sources take the music volume, not the SFX volume applied by SetSFXVolume.
-			aSource.volume = m_masterVolume;
+			// New sources take the SFX volume, as SetSFXVolume gives the pooled ones.
+			aSource.volume = SettingsLoader.m_settingsLoader.m_SFXVolume;
 			
 			m_SFXAudioSources.Add(aSource);
 			

@@ -123,6 +123,8 @@ public class BestiaryEnemies : BestiaryScreen {
                 UILabel bestiaryHexLabel = hexLabelObj.GetComponent<UILabel>();
 
                 if(enemyUnlocked) {
+                    hexSpriteObj.SetActiveRecursively(true);
+                    hexLabelObj.SetActiveRecursively(true);
                     string hexSpriteName = Enum.GetName(typeof(Token.SpecialType), specialType);
                     bestiaryHexSprite.spriteName = "Bestiary_Hex_" + hexSpriteName;
 
@@ -144,10 +146,13 @@ public class BestiaryEnemies : BestiaryScreen {
                 hexLabelObj.SetActiveRecursively(false);
             }
 
-            // The hex header is hidden when there are no tokens or the enemy is locked.
+            // The hex header is hidden when there are no tokens or the enemy is locked, and shown
+            // again once it is unlocked.
             if(enemyScript.m_specialTokenList.Length == 0 || !enemyUnlocked) {
                 GameObject hexTitle = BestiaryScreen.FindChild(bestiaryEntry, "Hexes Header");
                 hexTitle.SetActiveRecursively(false);
+            } else {
+                BestiaryScreen.FindChild(bestiaryEntry, "Hexes Header").SetActiveRecursively(true);
             }
 
             i++;

@@ -39,6 +39,10 @@ public class Button : MonoBehaviour
             {
                 offsetX = 0.125f;
             }
+            else if(tempOld == ButtonState.Inactive)
+            {
+                offsetX = 0.0625f;
+            }
         }
         else if(newState == ButtonState.Inactive)
         {

@@ -373,11 +373,11 @@ public class Encounter : MonoBehaviour
 				thisCurve = m_playerSkullFreq1;
 				break;
 		}
-		// On the curve path the Hard multipliers are applied after evaluating. Properties 2, 9, 10
-		// and 11 never receive a difficulty multiplier, whether they come from a fixed value or a
-		// curve.
+		// On the curve path the Hard multipliers (and Easy's striker multiplier for property 12) are
+		// applied after evaluating. Properties 2, 9, 10 and 11 never receive a difficulty
+		// multiplier, whether they come from a fixed value or a curve.
 		float value = thisCurve.Evaluate(time);
-		if (SettingsLoader.m_settingsLoader.m_difficulty == SettingsLoader.Difficulty.Hard)
+		if (SettingsLoader.m_settingsLoader.m_difficulty == SettingsLoader.Difficulty.Hard || property == 12)
 		{
 			switch (property)
 			{
@@ -405,7 +405,7 @@ public class Encounter : MonoBehaviour
 				case 12:
 					if (SettingsLoader.m_settingsLoader.m_difficulty == SettingsLoader.Difficulty.Hard)
 						value *= SettingsLoader.m_settingsLoader.HardModeCharAttackMod;
-					else if (SettingsLoader.m_settingsLoader.m_difficulty == SettingsLoader.Difficulty.Hard)
+					else if (SettingsLoader.m_settingsLoader.m_difficulty == SettingsLoader.Difficulty.Easy)
 						value *= SettingsLoader.m_settingsLoader.EasyModeStrikerMod;
 					break;
 				case 13:
@@ -636,7 +636,11 @@ public class Encounter : MonoBehaviour
 	
 	public bool TakeDamage(int damage, int enemyNum, Color color)
 	{
-		bool lived = m_enemies[0].TakeDamage(damage, color);
+		bool lived = m_enemies[enemyNum].TakeDamage(damage, color);
+		if (!lived)
+		{
+			m_aliveEnemies.Remove(m_enemies[enemyNum]);
+		}
 		return lived;
 	}
 	

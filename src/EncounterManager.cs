@@ -239,7 +239,7 @@ public class EncounterManager : MonoBehaviour {
     /// </summary>
     public void LoadBackgroundFromSavedGame(int encounterNum) {
         int num = 0;
-        if(m_nextBG <= encounterNum) {
+        if(m_nextBG != -1 && m_nextBG <= encounterNum) {
             num++;
             m_currentBGNum++;
         }
@@ -258,6 +258,8 @@ public class EncounterManager : MonoBehaviour {
             if(m_bgChanges.Count > 0 && encounterNum != 23) {
                 m_nextBG = m_bgChanges[0];
                 m_bgChanges.RemoveAt(0);
+            } else if(encounterNum != 23) {
+                m_nextBG = -1;
             }
         }
 

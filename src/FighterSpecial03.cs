@@ -70,7 +70,7 @@ public class FighterSpecial03 : MonoBehaviour
 		// twice in a row.
 		int atkRand = Random.Range(0,6);
 		while(atkRand == lastAttack){
-			atkRand = Random.Range(0,3);
+			atkRand = Random.Range(0,6);
 		}
 		
 		if(atkRand == 0)

@@ -306,7 +306,7 @@ public class GameManager : MonoBehaviour {
 	
 	void Update () {
 		currentTouch = m_inputManager.GetInput();
-        if (m_gameState != GameState.Paused || m_gameState != GameState.GameOver)
+        if (m_gameState != GameState.Paused && m_gameState != GameState.GameOver)
         {
             m_gameTime += Time.deltaTime;
         }
@@ -473,7 +473,7 @@ public class GameManager : MonoBehaviour {
 					m_mouseHighlight.position = Vector3.one * 100;
 				}
 			}
-			else
+			else if (m_mouseHighlight != null)
 			{
 				m_mouseHighlight.position = Vector3.one * 100;
 			}

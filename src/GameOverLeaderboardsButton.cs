@@ -91,15 +91,15 @@ public class GameOverLeaderboardsButton : MonoBehaviour
 			Debug.Log("successfully authenticated");
 			DalreDor.Instance.ShowDefaultAchievementCompletionBanner(true);
 			
-			if(!m_isEnabled)
-				Enable();
+			if(!m_gameOverLeaderboards.m_isEnabled)
+				m_gameOverLeaderboards.Enable();
 			
 			if(MenuManager.m_menuManager.score != -1)
 				GameManager.m_gameManager.ReportScore(MenuManager.m_menuManager.score);
 		}
-		else if(!success && m_gameOverLeaderboards != null && m_isEnabled)
+		else if(!success && m_gameOverLeaderboards != null && m_gameOverLeaderboards.m_isEnabled)
 		{
-			Disable();
+			m_gameOverLeaderboards.Disable();
 		}
 	}
 }

@@ -11,9 +11,9 @@ public class PlayAnim : MonoBehaviour
     {
         if (m_playReverse)
         {
-            // The stored speed itself is negated, so every second call with m_playReverse set
-            // plays forwards again.
-            m_animSpeed *= -1;
+            // The stored speed is made negative, so every call with m_playReverse set plays
+            // backwards.
+            m_animSpeed = -Mathf.Abs(m_animSpeed);
             // Starting at the clip's end lets a negative speed play it backwards.
             m_animation[m_anim.name].time = m_animation[m_anim.name].length;
 

@@ -1162,6 +1162,7 @@ public class PuzzleManager : MonoBehaviour
 		Token token = thisChar.attackToken;
 		
 		List<Token> selectedTokens = m_gameManager.selectedTokens;
+		Token attackToken = selectedTokens[selectedTokens.Count-1];
 		
 		for( int i = 0; i < selectedTokens.Count; i++ )
 		{
@@ -1184,7 +1185,7 @@ public class PuzzleManager : MonoBehaviour
 		
 		List<int> deadTokens = new List<int>();
 		
-		GameObject destroyCollider = Instantiate(m_tokenDestroyCollider, selectedTokens[selectedTokens.Count-1].transform.position, m_tokenDestroyCollider.transform.rotation) as GameObject;
+		GameObject destroyCollider = Instantiate(m_tokenDestroyCollider, attackToken.transform.position, m_tokenDestroyCollider.transform.rotation) as GameObject;
 		TokenDestroyCollider thisDestroyCol = destroyCollider.GetComponent<TokenDestroyCollider>();
 		thisDestroyCol.Initiate(deadTokens, false, force, mod);
 		destroyCollider.animation.Play();
@@ -1806,7 +1807,7 @@ public class PuzzleManager : MonoBehaviour
 				newToken = m_xpTokens[random];
 				
 				int itr = 0;
-				while( newToken == lastXPToken || itr < 10 )
+				while( newToken == lastXPToken && itr < 10 )
 				{
 					itr++;
 					random = UnityEngine.Random.Range(0, m_xpTokens.Count);
@@ -2478,12 +2479,14 @@ public class PuzzleManager : MonoBehaviour
 			}
 		}
 		
-		// A queued attack is processed only while the timer is at its resting value. Any other
-		// value counts down and then snaps back up to the resting value.
+		// A queued attack is processed only while the timer is at its resting value. Each one
+		// pushes the timer up by that value, and it counts back down and snaps to the resting
+		// value, so queued attacks come m_attackQTime apart.
 		if( m_attackQ.Count > 0 && m_attackQTimer == m_attackQTime )
 		{
 			PuzzleManager.Attack thisAttack = m_attackQ[0];
 			m_attackQ.RemoveAt(0);
+			m_attackQTimer += m_attackQTime;
 			
 			if( thisAttack.enemyAttack && !thisAttack.specialAttack )
 			{

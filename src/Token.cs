@@ -357,6 +357,7 @@ public class Token : MonoBehaviour
 		m_isSpecial = newToken.m_isSpecial;
 		m_isBaseToken = newToken.isBaseToken;
 		m_isAttackToken = newToken.isAttackToken;
+		m_isXPToken = newToken.isXPToken;
 		m_type = newToken.type;
 		m_specialType = newToken.m_specialType;
 		m_tokenStatType = newToken.m_tokenStatType;
@@ -414,6 +415,11 @@ public class Token : MonoBehaviour
 				// false.
 				CheckCharState();
 				return;
+			}
+			else if(m_isFrozen)
+			{
+				// The frozen mesh shows no crack, so the character's state waits for the thaw,
+				// which restores the token's own mesh.
 			}
 			else if(charState == Actor.State.Weak && m_tokenState != TokenState.Cracked)
 			{
@@ -554,6 +560,7 @@ public class Token : MonoBehaviour
 
 	public void ChangeSelectState(SelectState newState)
 	{
+		m_selectState = newState;
 		if(newState == SelectState.Selected)
 		{
 			animation["TokenSelect"].layer = 5;

@@ -809,23 +809,24 @@ public class TutorialManager : MonoBehaviour
 						m_mouseHighlight.position = highlightPosition;
 						
 						//Determine highlight design
-						if (token.m_canMove == false && m_mouseHighlight.renderer.material != m_mouseSelectSquare)
+						if (token.m_canMove == false)
 						{
-							m_mouseHighlight.renderer.material = m_mouseSelectSquare;
+							if (m_mouseHighlight.renderer.material != m_mouseSelectSquare)
+								m_mouseHighlight.renderer.material = m_mouseSelectSquare;
 						}
 						else 
 						{
-							if ((token.isAttackToken || 
+							if (token.isAttackToken || 
 								token.type == Token.TokenType.Enemy || 
-								token.m_tokenStatType == GameStats.TokenStats.CursedStriker) &&
-								m_mouseHighlight.renderer.material != m_mouseSelectDiamond)
+								token.m_tokenStatType == GameStats.TokenStats.CursedStriker)
 							{
-								m_mouseHighlight.renderer.material = m_mouseSelectDiamond;
+								if (m_mouseHighlight.renderer.material != m_mouseSelectDiamond)
+									m_mouseHighlight.renderer.material = m_mouseSelectDiamond;
 							}
-							else if (token.type == Token.TokenType.EnemySpecial &&
-								m_mouseHighlight.renderer.material != m_mouseSelectHex)
+							else if (token.type == Token.TokenType.EnemySpecial)
 							{
-								m_mouseHighlight.renderer.material = m_mouseSelectHex;
+								if (m_mouseHighlight.renderer.material != m_mouseSelectHex)
+									m_mouseHighlight.renderer.material = m_mouseSelectHex;
 							}
 							else
 							{

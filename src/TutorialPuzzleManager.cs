@@ -1244,14 +1244,15 @@ public class TutorialPuzzleManager:MonoBehaviour
 	public void UpdateBoard ()
 	{
 		
-		// The queue pops one attack only while the timer rests at m_attackQTime. Because the timer
-		// starts equal to that value and is snapped back whenever it drops below it, the timer
-		// branch never changes anything, and one queued attack is sent per frame.
+		// The queue pops one attack only while the timer rests at m_attackQTime. Each pop pushes
+		// the timer up by that value; it counts back down and is snapped back to it, so queued
+		// attacks are sent m_attackQTime apart.
 		if (m_attackQ.Count > 0 && m_attackQTimer == m_attackQTime) {
 
 			Attack attack = m_attackQ [0];
 			
 			m_attackQ.RemoveAt (0);
+			m_attackQTimer += m_attackQTime;
 			
 			if (attack.enemyAttack && !attack.specialAttack) {
 

@@ -341,6 +341,7 @@ namespace UnityEngine
 		public const float Rad2Deg = 180f / PI;
 
 		public static int Abs(int v) { return Math.Abs(v); }
+		public static float Abs(float v) { return Math.Abs(v); }
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
 		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
