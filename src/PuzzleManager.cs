@@ -229,14 +229,14 @@ public class PuzzleManager : MonoBehaviour
 		}
 		
 		float force = m_attackComboJiggle;
-		float minY = 0.25f;
-		float maxY = 1f;
-		float offsetY = 1;
+		float timeScaleMin = 0.25f;
+		float timeScaleMax = 1f;
+		float timeScale = 1;
 		
-		// The bar height falls from 1 toward 0.25 as the modifier approaches 7. The force steps up
+		// The time scale falls from 1 toward 0.25 as the modifier approaches 7. The force steps up
 		// at modifiers above 2, 4 and 6.
 		if( modifier > 2 )
-			offsetY = Mathf.Lerp(maxY, minY, (float)modifier/(float)7);
+			timeScale = Mathf.Lerp(timeScaleMax, timeScaleMin, (float)modifier/(float)7);
 		if( modifier > 6 )
 			force = m_attackComboJiggle*2;
 		else if( modifier > 4 )
@@ -248,7 +248,7 @@ public class PuzzleManager : MonoBehaviour
 		
 		GameObject destroyCollider = Instantiate(m_tokenDestroyCollider, m_attackToken.transform.position, m_tokenDestroyCollider.transform.rotation) as GameObject;
 		TokenDestroyCollider thisDestroyCol = destroyCollider.GetComponent<TokenDestroyCollider>();
-		thisDestroyCol.Initiate(deadTokens, false, force, offsetY);
+		thisDestroyCol.Initiate(deadTokens, false, force, timeScale);
 		destroyCollider.animation.Play();
 		
 		if( attackersTokens.Count > 0 )
@@ -319,11 +319,11 @@ public class PuzzleManager : MonoBehaviour
 		
 		float force = m_attackComboJiggle;
 
-		float modifierY = 1;
+		float timeScale = 1;
 		
 		GameObject destroyCollider = Instantiate(m_tokenDestroyCollider, atkToken.transform.position, m_tokenDestroyCollider.transform.rotation) as GameObject;
 		TokenDestroyCollider thisDestroyCol = destroyCollider.GetComponent<TokenDestroyCollider>();
-		thisDestroyCol.Initiate(deadTokens, false, force, modifierY);
+		thisDestroyCol.Initiate(deadTokens, false, force, timeScale);
 		destroyCollider.animation.Play();
 		
 		playerTokens.Clear();
@@ -1181,13 +1181,13 @@ public class PuzzleManager : MonoBehaviour
 		}
 		
 		float force = 175f;
-		float mod = 1f;
+		float timeScale = 1f;
 		
 		List<int> deadTokens = new List<int>();
 		
 		GameObject destroyCollider = Instantiate(m_tokenDestroyCollider, attackToken.transform.position, m_tokenDestroyCollider.transform.rotation) as GameObject;
 		TokenDestroyCollider thisDestroyCol = destroyCollider.GetComponent<TokenDestroyCollider>();
-		thisDestroyCol.Initiate(deadTokens, false, force, mod);
+		thisDestroyCol.Initiate(deadTokens, false, force, timeScale);
 		destroyCollider.animation.Play();
 		
 		int index = UnityEngine.Random.Range(0, m_audioCombo.Length);
@@ -1223,13 +1223,13 @@ public class PuzzleManager : MonoBehaviour
 		}
 		
 		float force = 600f;
-		float mod = 1f;
+		float timeScale = 1f;
 		
 		List<int> deadTokens = new List<int>();
 		
 		GameObject destroyCollider = Instantiate(m_tokenDestroyCollider, selectedTokens[selectedTokens.Count-1].transform.position, m_tokenDestroyCollider.transform.rotation) as GameObject;
 		TokenDestroyCollider thisDestroyCol = destroyCollider.GetComponent<TokenDestroyCollider>();
-		thisDestroyCol.Initiate(deadTokens, false, force, mod);
+		thisDestroyCol.Initiate(deadTokens, false, force, timeScale);
 		destroyCollider.animation.Play();
 		
 		m_audioManager.PlaySFX(m_superStrikerCreate);
@@ -1319,11 +1319,11 @@ public class PuzzleManager : MonoBehaviour
 			}
 		
 		float force = 0f;
-		float modifierY = 1;
+		float timeScale = 1;
 		
 		GameObject destroyCollider = Instantiate(m_tokenDestroyCollider, m_boardEnd.transform.position, m_tokenDestroyCollider.transform.rotation) as GameObject;
 		TokenDestroyCollider thisDestroyCol = destroyCollider.GetComponent<TokenDestroyCollider>();
-		thisDestroyCol.Initiate(deadTokens, true, force, modifierY);
+		thisDestroyCol.Initiate(deadTokens, true, force, timeScale);
 		destroyCollider.animation.Play();
 		}
 		

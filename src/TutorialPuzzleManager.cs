@@ -336,16 +336,16 @@ public class TutorialPuzzleManager:MonoBehaviour
 
 		float jiggle = m_attackComboJiggle;
 
-		float extrasSfxMin = 0.25f;
+		float timeScaleMin = 0.25f;
 
-		float extrasSfxMax = 1;
+		float timeScaleMax = 1;
 
-		float extrasSfxLerp = 1;
+		float timeScale = 1;
 
 		if (modifier > 2) {
-			// Bigger combos shorten the extras sound lerp. For example, a modifier of 3.5 gives
+			// Bigger combos slow time further. For example, a modifier of 3.5 gives
 			// Lerp(1, 0.25, 0.5) = 0.625.
-			extrasSfxLerp = Mathf.Lerp (extrasSfxMax, extrasSfxMin, modifier/7);
+			timeScale = Mathf.Lerp (timeScaleMax, timeScaleMin, modifier/7);
 		}
 		
 		// Jiggle steps by modifier: above 6 it is doubled, from above 4 up to 6 it stays at the
@@ -365,7 +365,7 @@ public class TutorialPuzzleManager:MonoBehaviour
 				
 		GameObject dest = ((GameObject)Instantiate (m_tokenDestroyCollider, m_attackToken.transform.position, m_tokenDestroyCollider.transform.rotation));
 		TokenDestroyCollider dColl = dest.GetComponent<TokenDestroyCollider>();
-		dColl.Initiate(deadTokenIds, false, jiggle, extrasSfxLerp);
+		dColl.Initiate(deadTokenIds, false, jiggle, timeScale);
 
 		dColl.isTutorial = true;
 
@@ -483,12 +483,12 @@ public class TutorialPuzzleManager:MonoBehaviour
 		}
 
 		float jiggle = m_attackComboJiggle;
-		float extrasSfxLerp = 1;
+		float timeScale = 1;
 
 		GameObject dest = ((GameObject)Instantiate (m_tokenDestroyCollider, atkToken.transform.position, m_tokenDestroyCollider.transform.rotation));
 		TokenDestroyCollider dColl = dest.GetComponent<TokenDestroyCollider>();
 		dColl.isTutorial = true;
-		dColl.Initiate(deadTokenIds, false, jiggle, extrasSfxLerp);
+		dColl.Initiate(deadTokenIds, false, jiggle, timeScale);
 		dest.animation.Play();
 
 		modTokens.Clear ();
