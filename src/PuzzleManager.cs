@@ -879,21 +879,21 @@ public class PuzzleManager : MonoBehaviour
 		{
 			if( !token.m_canMove )
 			{
-				Material minus = null;
+				Material highlightMat = null;
 				
 				if( isEnemyCombo )
-					minus = m_tokenRing_Square_Dark;
+					highlightMat = m_tokenRing_Square_Dark;
 				
-				token.SetHighlight(m_tokenRingSquare, minus);
+				token.SetHighlight(m_tokenRingSquare, highlightMat);
 			}
 			else
 			{
-				Material plus = null;
+				Material highlightMat = null;
 				
 				if( isEnemyCombo )
-					plus = m_tokenRing_Dark;
+					highlightMat = m_tokenRing_Dark;
 				
-				token.SetHighlight(m_tokenRing, plus);
+				token.SetHighlight(m_tokenRing, highlightMat);
 			}
 		}
 		
@@ -913,12 +913,12 @@ public class PuzzleManager : MonoBehaviour
 			}
 		}
 		
-		float minY = 0.05f;
-		float maxY = 1.04f;
+		float scaleMin = 0.05f;
+		float scaleMax = 1.04f;
 		
 		// The bar height grows from 0.05 at modifier 0 to 1.04 at 7. Above 7 the value is clamped
 		// to the maximum.
-		float offsetY = Mathf.Lerp(minY, maxY, (float)modifier/(float)7);
+		float scaleLerp = Mathf.Lerp(scaleMin, scaleMax, (float)modifier/(float)7);
 
 		if( atkToken.type == Token.TokenType.PlayerSpecial )
 		{
@@ -942,37 +942,37 @@ public class PuzzleManager : MonoBehaviour
 				
 				Vector3 finalScale = jiggleBar.transform.localScale;
 				finalScale.x = width;
-				finalScale.z = offsetY;
+				finalScale.z = scaleLerp;
 				jiggleBar.transform.localScale = finalScale;
 				
 				foreach( Token token in attackersTokens )
 				{
 					if( token.m_isPlayerBaseSkull)
 					{
-						Material negative = null;
+						Material highlightMat = null;
 							
 						if( isEnemyCombo )
-							negative = m_tokenRing_Dark;
+							highlightMat = m_tokenRing_Dark;
 								
-						token.SetHighlight(m_tokenRing, negative);
+						token.SetHighlight(m_tokenRing, highlightMat);
 					}
 					else if( !token.m_canMove )
 					{
-						Material negative = null;
+						Material highlightMat = null;
 						
 						if( isEnemyCombo )
-							negative = m_tokenRing_Square_Dark;
+							highlightMat = m_tokenRing_Square_Dark;
 						
-						token.SetHighlight(m_tokenRingSquare, negative);
+						token.SetHighlight(m_tokenRingSquare, highlightMat);
 					}
 					else
 					{
-						Material plus = null;
+						Material highlightMat = null;
 						
 						if( isEnemyCombo )
-							plus = m_tokenRing_Diamond_Dark;
+							highlightMat = m_tokenRing_Diamond_Dark;
 						
-						token.SetHighlight(m_tokenRingDiamond, plus);
+						token.SetHighlight(m_tokenRingDiamond, highlightMat);
 					}
 				}
 			}
@@ -983,30 +983,30 @@ public class PuzzleManager : MonoBehaviour
 			{
 				if( token.m_isPlayerBaseSkull)
 				{
-					Material negative = null;
+					Material highlightMat = null;
 							
 					if( isEnemyCombo )
-						negative = m_tokenRing_Dark;
+						highlightMat = m_tokenRing_Dark;
 								
-					token.SetHighlight(m_tokenRing, negative);
+					token.SetHighlight(m_tokenRing, highlightMat);
 				}
 				else if( !token.m_canMove )
 				{
-					Material negative = null;
+					Material highlightMat = null;
 					
 					if( isEnemyCombo )
-						negative = m_tokenRing_Square_Dark;
+						highlightMat = m_tokenRing_Square_Dark;
 					
-					token.SetHighlight(m_tokenRingSquare, negative);
+					token.SetHighlight(m_tokenRingSquare, highlightMat);
 				}
 				else
 				{
-					Material plus = null;
+					Material highlightMat = null;
 					
 					if( isEnemyCombo )
-						plus = m_tokenRing_Diamond_Dark;
+						highlightMat = m_tokenRing_Diamond_Dark;
 					
-					token.SetHighlight(m_tokenRingDiamond, plus);
+					token.SetHighlight(m_tokenRingDiamond, highlightMat);
 				}
 			
 				float width = 12.78f;
@@ -1035,7 +1035,7 @@ public class PuzzleManager : MonoBehaviour
 					
 					Vector3 finalScale = jiggleBar.transform.localScale;
 					finalScale.x = 3.14f;
-					finalScale.z = offsetY;
+					finalScale.z = scaleLerp;
 					jiggleBar.transform.localScale = finalScale;
 
 					pos	= token.transform.position;
@@ -1045,23 +1045,23 @@ public class PuzzleManager : MonoBehaviour
 					bars.Add(jiggleBarVert);
 					finalScale = jiggleBarVert.transform.localScale;
 					finalScale.x = width;
-					finalScale.z = offsetY;
+					finalScale.z = scaleLerp;
 					jiggleBarVert.transform.localScale = finalScale;
 				}
 				else
 				{
 					Vector3 pos	= token.transform.position;
 					pos.y -= 0.25f;
-					bool shouldIBeBuilt = false;
+					bool barExists = false;
 					foreach( GameObject bar in bars )
 					{
 						if( bar.transform.position.x == pos.x )
 						{
-							shouldIBeBuilt = true;
+							barExists = true;
 						}
 					}
 					
-					if( !shouldIBeBuilt )
+					if( !barExists )
 					{
 						pos.z = 4.85f;
 						GameObject jiggleBar = Instantiate(m_attackComboBar, pos, Quaternion.Euler(0,90,0)) as GameObject;
@@ -1073,30 +1073,30 @@ public class PuzzleManager : MonoBehaviour
 					
 						Vector3 finalScale = jiggleBar.transform.localScale;
 						finalScale.x = 3.14f;
-						finalScale.z = offsetY;
+						finalScale.z = scaleLerp;
 						jiggleBar.transform.localScale = finalScale;
 					}
 					
 					
 					pos	= token.transform.position;
 					pos.y -= 0.25f;
-					shouldIBeBuilt = false;
+					barExists = false;
 					foreach( GameObject bar in bars )
 					{
 						if( bar.transform.position.z == pos.z )
 						{
-							shouldIBeBuilt = true;
+							barExists = true;
 						}
 					}
 					
-					if( !shouldIBeBuilt )
+					if( !barExists )
 					{
 						pos.x = xLoc;
 						GameObject jiggleBarVert = Instantiate(m_attackComboBar, pos, Quaternion.identity) as GameObject;
 						bars.Add(jiggleBarVert);
 						Vector3 finalScale = jiggleBarVert.transform.localScale;
 						finalScale.x = width;
-						finalScale.z = offsetY;
+						finalScale.z = scaleLerp;
 						jiggleBarVert.transform.localScale = finalScale;
 					}
 				}
@@ -1110,17 +1110,17 @@ public class PuzzleManager : MonoBehaviour
 				bar.renderer.material = m_glowLines_Dark;
 			}
 		
-			bool xTokenExists = false;
+			bool comboTokenSelected = false;
 			foreach( Token token in m_gameManager.selectedTokens )
 			{
 				if( token.partOfCombo )
 				{
-					xTokenExists = true;
+					comboTokenSelected = true;
 					break;
 				}
 			}
 						
-			if( xTokenExists )
+			if( comboTokenSelected )
 			{
 				foreach( Token token in m_gameManager.selectedTokens )
 				{

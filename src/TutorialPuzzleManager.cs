@@ -880,9 +880,9 @@ public class TutorialPuzzleManager:MonoBehaviour
 
 		foreach(Token current in modTokens){
 
-			GameObject currBar = ((GameObject)MonoBehaviour.Instantiate (m_tokenRing, current.transform.position, m_tokenRing.transform.rotation));
+			GameObject ring = ((GameObject)MonoBehaviour.Instantiate (m_tokenRing, current.transform.position, m_tokenRing.transform.rotation));
 			
-			rings.Add(currBar);
+			rings.Add(ring);
 		}
 
 		float scaleMin = 0.05f;
@@ -898,9 +898,9 @@ public class TutorialPuzzleManager:MonoBehaviour
 		
 		foreach (Token current in matchingTokens) {
 
-			GameObject currBarCap = ((GameObject)MonoBehaviour.Instantiate (m_tokenRingDiamond, current.transform.position, m_tokenRing.transform.rotation));
+			GameObject ring = ((GameObject)MonoBehaviour.Instantiate (m_tokenRingDiamond, current.transform.position, m_tokenRing.transform.rotation));
 			
-			rings.Add(currBarCap);
+			rings.Add(ring);
 
 
 			float barSizeX = 12.78f;
@@ -966,15 +966,15 @@ public class TutorialPuzzleManager:MonoBehaviour
 				
 				Vector3 pos = current.transform.position;
 				pos.y -= 0.25f;
-				bool containsBase = false;
+				bool barExists = false;
 				foreach(GameObject bar in bars){
 					if(bar.transform.position.x == pos.x){
-						containsBase = true;
+						barExists = true;
 					
 					}
 				}
 				
-				if(!containsBase){
+				if(!barExists){
 					pos.z = 4.85f;
 					
 					GameObject currBar = ((GameObject)MonoBehaviour.Instantiate (m_attackComboBar, pos, Quaternion.Euler (0f, 90f, 0f)));
@@ -998,14 +998,14 @@ public class TutorialPuzzleManager:MonoBehaviour
 				pos = current.transform.position;
 				pos.y -= 0.25f;
 				
-				containsBase = false;
+				barExists = false;
 				foreach(GameObject bar in bars){
 					if(bar.transform.position.z == pos.z){
-						containsBase = true;
+						barExists = true;
 					}
 				}
 				
-				if(!containsBase){
+				if(!barExists){
 					pos.x = barXPos;
 					
 					GameObject currBar2 = ((GameObject)MonoBehaviour.Instantiate (m_attackComboBar, pos, Quaternion.identity));
