@@ -159,9 +159,9 @@ public class PuzzleManager : MonoBehaviour
 
 		for( int i = 0; i < numTokens; i++ )
 		{
-			Token temp = (Instantiate(m_token, Vector3.one*20, m_token.transform.rotation) as GameObject).GetComponent("Token") as Token;
-			m_tokenPool.Add(temp);
-			temp.gameObject.active = false;
+			Token newToken = (Instantiate(m_token, Vector3.one*20, m_token.transform.rotation) as GameObject).GetComponent("Token") as Token;
+			m_tokenPool.Add(newToken);
+			newToken.gameObject.active = false;
 		}
 	}
 	
@@ -181,10 +181,10 @@ public class PuzzleManager : MonoBehaviour
 		}
 		
         // A new instance is returned active, unlike those made in CreatePool.
-        Token temp = (Instantiate(m_token, Vector3.one * 20, m_token.transform.rotation) as GameObject).GetComponent("Token") as Token;
-		m_tokenPool.Add(temp);
+        Token newToken = (Instantiate(m_token, Vector3.one * 20, m_token.transform.rotation) as GameObject).GetComponent("Token") as Token;
+		m_tokenPool.Add(newToken);
 		
-		return temp;
+		return newToken;
 	}
 
     //Changes a list of tokens into Blank tokens
@@ -380,17 +380,17 @@ public class PuzzleManager : MonoBehaviour
 				}
 				else if( token.isAttackToken && token.id != attackToken.id && token.myState != Token.TokenState.Shattered && token.myChar.currentStatus != Actor.StatusEffect.Freeze )
 				{
-					bool charNot = false;
+					bool alreadyUsed = false;
 					foreach( Character usedChar in charsUsed )
 					{
 						if( usedChar == token.myChar )
 						{
-							charNot = true;
+							alreadyUsed = true;
 							break;
 						}
 					}
 					
-					if( !charNot )
+					if( !alreadyUsed )
 						charsUsed.Add (token.myChar as Character);
 					
 					checkedTokens.Add(token);
@@ -534,17 +534,17 @@ public class PuzzleManager : MonoBehaviour
 								{
 									uncheckedTokens.Add(token);
 	
-									bool charNot = false;
+									bool alreadyUsed = false;
 									foreach( Character charUsed in charsUsed )
 									{
 										if( charUsed == token.myChar )
 										{
-											charNot = true;
+											alreadyUsed = true;
 											break;
 										}
 									}
 									
-									if( !charNot )
+									if( !alreadyUsed )
 										charsUsed.Add (token.myChar as Character);
 								}
 							}
@@ -1850,21 +1850,21 @@ public class PuzzleManager : MonoBehaviour
 			// i is fixed at 4, so the loop runs j from 0 to 11.
 			for( int j = 0, i = 4; j < i*3; j++ )
 			{
-				Token dude = m_partyManager.partyList[0].XPToken;
-				dude.myChar = m_partyManager.partyList[0];
-				m_xpTokens.Add( dude );
+				Token xpToken = m_partyManager.partyList[0].XPToken;
+				xpToken.myChar = m_partyManager.partyList[0];
+				m_xpTokens.Add( xpToken );
 				
-				dude = m_partyManager.partyList[1].XPToken;
-				dude.myChar = m_partyManager.partyList[1];
-				m_xpTokens.Add(dude);
+				xpToken = m_partyManager.partyList[1].XPToken;
+				xpToken.myChar = m_partyManager.partyList[1];
+				m_xpTokens.Add(xpToken);
 				
-				dude = m_partyManager.partyList[2].XPToken;
-				dude.myChar = m_partyManager.partyList[2];
-				m_xpTokens.Add(dude);
+				xpToken = m_partyManager.partyList[2].XPToken;
+				xpToken.myChar = m_partyManager.partyList[2];
+				m_xpTokens.Add(xpToken);
 				
-				dude = m_partyManager.partyList[3].XPToken;
-				dude.myChar = m_partyManager.partyList[3];
-				m_xpTokens.Add(dude);
+				xpToken = m_partyManager.partyList[3].XPToken;
+				xpToken.myChar = m_partyManager.partyList[3];
+				m_xpTokens.Add(xpToken);
 			}
 		}
 		else
@@ -2474,8 +2474,8 @@ public class PuzzleManager : MonoBehaviour
 		{
 			foreach( GameObject bar in bars )
 			{
-				float col = Time.deltaTime*UnityEngine.Random.Range(-20,20);	
-				bar.renderer.material.SetTextureOffset("_MainTex", new Vector2(col ,0));
+				float offsetX = Time.deltaTime*UnityEngine.Random.Range(-20,20);	
+				bar.renderer.material.SetTextureOffset("_MainTex", new Vector2(offsetX ,0));
 			}
 		}
 		
@@ -2899,9 +2899,9 @@ public class PuzzleManager : MonoBehaviour
 	{
 		if( colorBlindOn )
 		{
-			GameObject leMat = Resources.Load("GenericToken_ColorBlind") as GameObject;
-			Token tempy = leMat.GetComponent("Token") as Token;
-			Material mat = tempy.m_renderer.renderer.sharedMaterial;
+			GameObject tokenPrefab = Resources.Load("GenericToken_ColorBlind") as GameObject;
+			Token prefabToken = tokenPrefab.GetComponent("Token") as Token;
+			Material mat = prefabToken.m_renderer.renderer.sharedMaterial;
 			
 			foreach( Token token in m_tokenPool )
 			{
@@ -2910,9 +2910,9 @@ public class PuzzleManager : MonoBehaviour
 		}
 		else
 		{
-			GameObject leMat = Resources.Load("GenericToken") as GameObject;
-			Token tempy = leMat.GetComponent("Token") as Token;
-			Material mat = tempy.m_renderer.renderer.sharedMaterial;
+			GameObject tokenPrefab = Resources.Load("GenericToken") as GameObject;
+			Token prefabToken = tokenPrefab.GetComponent("Token") as Token;
+			Material mat = prefabToken.m_renderer.renderer.sharedMaterial;
 			
 			foreach( Token token in m_tokenPool )
 			{

@@ -264,11 +264,11 @@ public class TutorialPuzzleManager:MonoBehaviour
 		for (int i = 0; i < numTokens; i++) {
 			// Pooled tokens are parked at (20, 20, 20) and kept inactive until GetTokenFromPool
 			// activates them.
-			Token tok = ((GameObject)Instantiate (m_token, (Vector3.one * 20), m_token.transform.rotation)).GetComponent ("Token") as Token;
+			Token newToken = ((GameObject)Instantiate (m_token, (Vector3.one * 20), m_token.transform.rotation)).GetComponent ("Token") as Token;
 
-			tok.tutorial = true;
-			m_tokenPool.Add (tok);
-			tok.gameObject.active = false;
+			newToken.tutorial = true;
+			m_tokenPool.Add (newToken);
+			newToken.gameObject.active = false;
 
 		}
 		return;
@@ -291,9 +291,9 @@ public class TutorialPuzzleManager:MonoBehaviour
 		}
 		// When no pooled token is free, the pool grows by one. Tokens made here do not get the
 		// tutorial flag that CreatePool sets, so NewToken sets it again.
-		Token ToReturn = ((GameObject)Instantiate (m_token, (Vector3.one * 20), m_token.transform.rotation)).GetComponent ("Token") as Token;
-		m_tokenPool.Add (ToReturn);
-		return ToReturn;
+		Token newToken = ((GameObject)Instantiate (m_token, (Vector3.one * 20), m_token.transform.rotation)).GetComponent ("Token") as Token;
+		m_tokenPool.Add (newToken);
+		return newToken;
 	}
 
 	//called by tokens after been destroyed and taken back to blank
@@ -509,14 +509,14 @@ public class TutorialPuzzleManager:MonoBehaviour
 		modTokens = new List<Token> ();
 		attackersTokens = new List<Token> ();
 
-		//added for new attack distinctions
-		List<int> intersects = new List<int>();
+		//entity numbers of the characters in the combo
+		List<int> charsUsed = new List<int>();
 
 		modifier = 0;
 
 		uncheckedTokens.Add (attackToken);
 
-		intersects.Add (attackToken.myChar.entityNum);
+		charsUsed.Add (attackToken.myChar.entityNum);
 
 		// This is a breadth-first walk over attack tokens that share a row or column.
 		// Same-character attack tokens, and other-character attack tokens that are not frozen,
@@ -622,7 +622,7 @@ public class TutorialPuzzleManager:MonoBehaviour
 								uncheckedTokens.Add (thisToken);
 
 								bool entryFound = false;
-								foreach(int num in intersects){
+								foreach(int num in charsUsed){
 									
 									if (num == thisToken.myChar.entityNum){
 										entryFound = true;
@@ -632,7 +632,7 @@ public class TutorialPuzzleManager:MonoBehaviour
 								}
 								
 								if(!entryFound){
-									intersects.Add (thisToken.myChar.entityNum);
+									charsUsed.Add (thisToken.myChar.entityNum);
 								}
 							}
 						}
@@ -643,7 +643,7 @@ public class TutorialPuzzleManager:MonoBehaviour
 
 		// Each distinct character reached in the chain adds 0.1 per token counted, so chains that
 		// mix characters scale faster than chains of one character.
-		float sameIncrement = intersects.Count * 0.1f;
+		float sameIncrement = charsUsed.Count * 0.1f;
 
 		// Example: a striker touching 2 modifier tokens, with 3 strikers checked across 2 distinct
 		// characters, gives 1 + (2 + 3 - 1) * 0.2 = 1.8. A lone striker with no modifier tokens
@@ -1298,12 +1298,12 @@ public class TutorialPuzzleManager:MonoBehaviour
 			foreach (Token token in tokenList) {
 
 				
-				float combatXPos = token.Scroll (scrollSpeed);
+				float currentX = token.Scroll (scrollSpeed);
 				
 				// A token that passes the board end triggers its effect and is then returned to
 				// the pool after the loop, so the board list is never changed while it is being
 				// enumerated.
-				if (combatXPos <= (m_boardEnd.position.x)) {
+				if (currentX <= (m_boardEnd.position.x)) {
 
 					// A token that cannot move is a pattern pause marker. Reaching the board end
 					// pauses the lesson and, in the listed phases, gives the player input again.
@@ -1431,9 +1431,9 @@ public class TutorialPuzzleManager:MonoBehaviour
 		
 		// A new column spawns once the spacer has scrolled more than one unit from the first spawn
 		// point. The distance past one unit is passed on as the spawn offset.
-		Vector3 spawnPos = (m_tokenSpawns [0].position - dPos);
+		Vector3 newPosDist = (m_tokenSpawns [0].position - dPos);
 
-		float sqrMag = spawnPos.sqrMagnitude;
+		float sqrMag = newPosDist.sqrMagnitude;
 
 		if (sqrMag > 1f) {
 			
@@ -1442,7 +1442,7 @@ public class TutorialPuzzleManager:MonoBehaviour
 
 				// In bonus mode, columns keep spawning only while the bonus timer is still
 				// running.
-				SpawnTokens (spawnPos.magnitude - 1f);
+				SpawnTokens (newPosDist.magnitude - 1f);
 			}
 		}
 		
@@ -1673,9 +1673,9 @@ public class TutorialPuzzleManager:MonoBehaviour
 		//set the appropriate animation for the character;  
 		Character.Class classType = thisButton.m_class;
 		
-		List<Character> tempList = m_partyManager.livingPartyList;
+		List<Character> aliveChars = m_partyManager.livingPartyList;
 		
-		foreach (Character ch in tempList) {
+		foreach (Character ch in aliveChars) {
 			if (ch.myClass == classType) {
 				
 				if (classType == Character.Class.Fighter) {
@@ -1736,9 +1736,9 @@ public class TutorialPuzzleManager:MonoBehaviour
 		
 		Character.Class classType = m_currentSpecial.m_class;
 
-		List<Character> tempList = m_partyManager.livingPartyList;
+		List<Character> aliveChars = m_partyManager.livingPartyList;
 
-		foreach (Character ch in tempList) {
+		foreach (Character ch in aliveChars) {
 			if (ch.myClass == classType) {
 				
 				if (classType == Character.Class.Fighter) {
