@@ -236,7 +236,7 @@ public class PuzzleManager : MonoBehaviour
 		// The time scale falls from 1 toward 0.25 as the modifier approaches 7. The force steps up
 		// at modifiers above 2, 4 and 6.
 		if( modifier > 2 )
-			timeScale = Mathf.Lerp(timeScaleMax, timeScaleMin, (float)modifier/(float)7);
+			timeScale = Mathf.Lerp(timeScaleMax, timeScaleMin, modifier/7);
 		if( modifier > 6 )
 			force = m_attackComboJiggle*2;
 		else if( modifier > 4 )
@@ -918,7 +918,7 @@ public class PuzzleManager : MonoBehaviour
 		
 		// The bar height grows from 0.05 at modifier 0 to 1.04 at 7. Above 7 the value is clamped
 		// to the maximum.
-		float scaleLerp = Mathf.Lerp(scaleMin, scaleMax, (float)modifier/(float)7);
+		float scaleLerp = Mathf.Lerp(scaleMin, scaleMax, modifier/7);
 
 		if( atkToken.type == Token.TokenType.PlayerSpecial )
 		{
@@ -1577,7 +1577,7 @@ public class PuzzleManager : MonoBehaviour
 				// character's base token to their attack token instead of picking someone new.
 				if( specialChance <= differentCharFrequency )
 				{
-					newToken = (myChar as Character).attackToken;
+					newToken = myChar.attackToken;
 				}
 			}
 			//ALWAYS CHARGERPLAYERS
@@ -1765,7 +1765,7 @@ public class PuzzleManager : MonoBehaviour
 						
 						if( specialChance <= differentCharFrequency )
 						{
-							newToken = (myChar as Character).attackToken;
+							newToken = myChar.attackToken;
 						}
 					}
 				}

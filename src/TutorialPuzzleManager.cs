@@ -648,7 +648,7 @@ public class TutorialPuzzleManager:MonoBehaviour
 		// Example: a striker touching 2 modifier tokens, with 3 strikers checked across 2 distinct
 		// characters, gives 1 + (2 + 3 - 1) * 0.2 = 1.8. A lone striker with no modifier tokens
 		// gives exactly 1 and skips the combo animation.
-		modifier = 1 + ((float)modTokens.Count + (float)checkedTokens.Count - 1) * sameIncrement;
+		modifier = 1 + (modTokens.Count + checkedTokens.Count - 1) * sameIncrement;
 
 		// checkedTokens always holds the starting token, so the attacker list is never empty here.
 		attackersTokens = checkedTokens;
@@ -774,14 +774,14 @@ public class TutorialPuzzleManager:MonoBehaviour
 			}
 		}
 
-		float numIntersects = (float) enemiesRowCol.Count +  (float) matchingColTokens.Count;
+		float numIntersects = enemiesRowCol.Count +  matchingColTokens.Count;
 		
 		float colIncrement = (1+enemiesRowCol.Count)  * 0.1f;
 
 		// Example: 2 enemy tokens in line plus 1 enemy base gives 3 intersects and an increment of
 		// (1 + 2) * 0.1 = 0.3, so the modifier is 1 + 3 * 0.3 = 1.9. The result is clamped to the
 		// range 1 to 10.
-		modifier = Mathf.Clamp((float) (1 + numIntersects * colIncrement), 1, 10);
+		modifier = Mathf.Clamp(1 + numIntersects * colIncrement, 1, 10);
 
 		this.modifier = modifier;
 
