@@ -363,13 +363,13 @@ public class TutorialPuzzleManager:MonoBehaviour
 		} else { jiggle = m_attackComboJiggle * 0.25f; }
 
 				
-		GameObject dest = ((GameObject)Instantiate (m_tokenDestroyCollider, m_attackToken.transform.position, m_tokenDestroyCollider.transform.rotation));
-		TokenDestroyCollider dColl = dest.GetComponent<TokenDestroyCollider>();
+		GameObject destroyCollider = ((GameObject)Instantiate (m_tokenDestroyCollider, m_attackToken.transform.position, m_tokenDestroyCollider.transform.rotation));
+		TokenDestroyCollider dColl = destroyCollider.GetComponent<TokenDestroyCollider>();
 		dColl.Initiate(deadTokenIds, false, jiggle, timeScale);
 
 		dColl.isTutorial = true;
 
-		dest.animation.Play();
+		destroyCollider.animation.Play();
 
 
 		if(attackersTokens.Count>0){
@@ -485,11 +485,11 @@ public class TutorialPuzzleManager:MonoBehaviour
 		float jiggle = m_attackComboJiggle;
 		float timeScale = 1;
 
-		GameObject dest = ((GameObject)Instantiate (m_tokenDestroyCollider, atkToken.transform.position, m_tokenDestroyCollider.transform.rotation));
-		TokenDestroyCollider dColl = dest.GetComponent<TokenDestroyCollider>();
+		GameObject destroyCollider = ((GameObject)Instantiate (m_tokenDestroyCollider, atkToken.transform.position, m_tokenDestroyCollider.transform.rotation));
+		TokenDestroyCollider dColl = destroyCollider.GetComponent<TokenDestroyCollider>();
 		dColl.isTutorial = true;
 		dColl.Initiate(deadTokenIds, false, jiggle, timeScale);
-		dest.animation.Play();
+		destroyCollider.animation.Play();
 
 		modTokens.Clear ();
 		attackersTokens.Clear ();
@@ -670,7 +670,7 @@ public class TutorialPuzzleManager:MonoBehaviour
 
 		List<Token> enemiesRowCol = new List<Token> ();
 
-		List<Token> matchingColTokens = new List<Token> ();
+		List<Token> enemyBaseTokens = new List<Token> ();
 
 		List<Token> extras = new List<Token>();
 
@@ -759,14 +759,14 @@ public class TutorialPuzzleManager:MonoBehaviour
 					{	
 						bool contains = false;
 
-						foreach (Token enemyToken  in matchingColTokens) {
+						foreach (Token enemyToken  in enemyBaseTokens) {
 							if (thisToken.id == enemyToken.id) {
 								contains = true;
 							}
 						}
 
 						if (!contains){ 
-							matchingColTokens.Add (thisToken);
+							enemyBaseTokens.Add (thisToken);
 						}
 					} 
 				}
@@ -774,7 +774,7 @@ public class TutorialPuzzleManager:MonoBehaviour
 			}
 		}
 
-		float numIntersects = enemiesRowCol.Count +  matchingColTokens.Count;
+		float numIntersects = enemiesRowCol.Count +  enemyBaseTokens.Count;
 		
 		float colIncrement = (1+enemiesRowCol.Count)  * 0.1f;
 
@@ -821,7 +821,7 @@ public class TutorialPuzzleManager:MonoBehaviour
 			// These lists become the fields that the combo-line drawing and
 			// AnimEventExecuteEnemyAttack read. The strike token is added to both attacker lists
 			// so that it is destroyed and also attacks.
-			modTokens = matchingColTokens;
+			modTokens = enemyBaseTokens;
 			attackersTokens = enemiesRowCol;
 			attackersTokens.Add (attackToken);
 
@@ -1484,11 +1484,11 @@ public class TutorialPuzzleManager:MonoBehaviour
 					destroyedIds.Add (token.id);
 				}
 			}
-			GameObject dest =((GameObject) Instantiate (m_tokenDestroyCollider, m_boardEnd.transform.position, m_tokenDestroyCollider.transform.rotation));
-			TokenDestroyCollider dColl = dest.GetComponent<TokenDestroyCollider>();
+			GameObject destroyCollider =((GameObject) Instantiate (m_tokenDestroyCollider, m_boardEnd.transform.position, m_tokenDestroyCollider.transform.rotation));
+			TokenDestroyCollider dColl = destroyCollider.GetComponent<TokenDestroyCollider>();
 			dColl.Initiate(destroyedIds, true, 0, 1);
 			dColl.isTutorial = true;
-			dest.animation.Play();
+			destroyCollider.animation.Play();
 
 		}
 	}
