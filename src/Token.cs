@@ -784,14 +784,13 @@ public class Token : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The parameter is inverted relative to its name: passing true enables the collider and false
-	/// disables it.
+	/// True enables the token's collider and false disables it.
 	/// </summary>
-	public void TouchState(bool disable)
+	public void TouchState(bool enable)
 	{
 		SphereCollider col = (SphereCollider)transform.GetComponent("SphereCollider");
 		
-		if(disable == false)
+		if(enable == false)
 		{
 			col.enabled = false;
 		}
