@@ -146,17 +146,17 @@ public class TokenDestroyCollider : MonoBehaviour
 						token.PlayDestroyFX();
 
 						//valid to destroy
-						Token spawn = PuzzleManager.m_puzzleManager.m_garbageToken; int encount = PuzzleManager.m_puzzleManager.encounterNum;
+						Token spawn = PuzzleManager.m_puzzleManager.m_garbageToken; int encounterNum = PuzzleManager.m_puzzleManager.encounterNum;
 						// Later encounters convert harder: from 16 on, 25% become the enemy's
 						// attack token and 25% static garbage; from 8 on, 25% static garbage;
 						// otherwise plain garbage.
-						if (encount >= 16)
+						if (encounterNum >= 16)
 						{
 							float rand = UnityEngine.Random.Range(0f, 1f);
 							if (rand >= .75f) { spawn = PuzzleManager.m_puzzleManager.currentEncounter.enemyList[0].attackToken; }
 							else if (rand >= .5f) { spawn = PuzzleManager.m_puzzleManager.m_garbageStaticToken; }
 						}
-						else if (encount >= 8)
+						else if (encounterNum >= 8)
 						{
 							float rand = UnityEngine.Random.Range(0f, 1f);
 							if (rand >= .75f) { spawn = PuzzleManager.m_puzzleManager.m_garbageStaticToken; }
