@@ -8,7 +8,7 @@ using UnityEngine.SocialPlatforms;
 /// This is the main game engine.
 /// It is responsible for relaying information and providing outputs.
 /// It determines what On-Screen behavior should occur in response to your
-/// touches, how much damage your deal, and how much damage you take.
+/// touches, how much damage you deal, and how much damage you take.
 /// 
 /// </summary>
 public class GameManager : MonoBehaviour {
@@ -323,8 +323,7 @@ public class GameManager : MonoBehaviour {
 		}
 		else if (m_puzzleManager.puzzleState == PuzzleManager.PuzzleState.SpecialMode)
 		{
-			SpecialAbility currentSpecial = m_puzzleManager.currentSpecial;
-			currentSpecial.DoUpdate(currentTouch);
+			m_puzzleManager.currentSpecial.DoUpdate(currentTouch);
 			
 			if (m_puzzleManager.currentSpecial != null && m_puzzleManager.currentSpecial.tag == "MageSpecial01")
 			{
@@ -905,7 +904,7 @@ public class GameManager : MonoBehaviour {
         }
     }
 
-    private void HandleAchievementReported(bool succes)
+    private void HandleAchievementReported(bool success)
     {
     }
 
@@ -1022,10 +1021,9 @@ public class GameManager : MonoBehaviour {
 				tokenIDList.Add(token.id);
 			}
 
-            float velocityDist = m_match3Jiggle;
             GameObject destroyCollider = (GameObject)Instantiate(m_tokenDestroyCollider, m_selectedTokens[m_selectedTokens.Count - 1].transform.position, m_tokenDestroyCollider.transform.rotation);
             TokenDestroyCollider destroyColliderScript = destroyCollider.GetComponent<TokenDestroyCollider>();
-            destroyColliderScript.Initiate(tokenIDList, false, velocityDist, 1);
+            destroyColliderScript.Initiate(tokenIDList, false, m_match3Jiggle, 1);
             destroyCollider.animation.Play();
         }
 		ClearSelection();
@@ -1114,10 +1112,9 @@ public class GameManager : MonoBehaviour {
 	
 	public void DamageEnemy(int damage, Color color) {
 		
-		bool encounterIsNotOver = m_currentEncounter.DamangeRandEnemy(damage, color);		
-		// The result is named as "not over". A false return together with every enemy dead counts
-		// as a victory.
-		if (!encounterIsNotOver) {
+		bool enemyLived = m_currentEncounter.DamangeRandEnemy(damage, color);		
+		// A killed enemy together with every enemy dead counts as a victory.
+		if (!enemyLived) {
 			bool allEnemiesDead = m_currentEncounter.AllEnemiesDead();
 			if (allEnemiesDead) {
 				m_partyManager.BattleVictory();
@@ -1156,8 +1153,7 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	public void EnemyAttack(int enemyNum, int charNum, float mod) {
 		int damageValue = m_currentEncounter.GetDamage(enemyNum);
-		float damage1 = damageValue*mod;
-		damageValue = (int) damage1;
+		damageValue = (int) (damageValue*mod);
 		
 		Character[] partyList = m_partyManager.partyList;
 		const int numberOfChars = 4;
