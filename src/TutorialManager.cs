@@ -328,7 +328,7 @@ public class TutorialManager : MonoBehaviour
             }
         }
     }
-    void HandleAchievementReported(bool succes) {
+    void HandleAchievementReported(bool success) {
         // do nothing
     }
     /// <summary>
@@ -394,15 +394,15 @@ public class TutorialManager : MonoBehaviour
     }
     public void AnimEvent_SpawnEnemy()
     {
-        GameObject charOBJ = (GameObject)Instantiate(
+        GameObject enemyOBJ = (GameObject)Instantiate(
                     m_enemy,
                     m_enemy.transform.position + m_enemySpawns[0].position,
                     m_enemy.transform.rotation);
 
-        m_currentEnemy = (Enemy)charOBJ.GetComponent("Enemy");
+        m_currentEnemy = (Enemy)enemyOBJ.GetComponent("Enemy");
         m_currentEnemy.Initialize(m_enemyDamageRoll, 0);
         m_currentEnemy.tutorial = true;
-        charOBJ.transform.parent = m_enemySpawns[0];
+        enemyOBJ.transform.parent = m_enemySpawns[0];
     }
     /// <summary>
     /// Patterns 3 to 7 also switch phase, movement and input flags. Index order in m_patterns must
@@ -546,7 +546,7 @@ public class TutorialManager : MonoBehaviour
         {
             if (m_selectedTokens.Count == 1 && !m_didMove)
             {
-                Token swappedToken = m_selectedTokens[0];
+                Token tapToken = m_selectedTokens[0];
                 bool tapped = false;
 
                 Ray ray = Camera.mainCamera.ScreenPointToRay(currentTouch.currentPosition);
@@ -556,16 +556,16 @@ public class TutorialManager : MonoBehaviour
                     if (hit.transform.gameObject.tag == "Token")
                     {
                         Token touchedToken = (Token)hit.transform.gameObject.GetComponent("Token");
-                        if (touchedToken.id == swappedToken.id)
+                        if (touchedToken.id == tapToken.id)
                         {
                             tapped = true;
                         }
                     }
                 }
 
-                if ((swappedToken.isBaseToken || swappedToken.isPlayerBaseSkull || swappedToken.isXPToken) &&
-                    swappedToken.type != Token.TokenType.Enemy &&
-                    swappedToken.type != Token.TokenType.EnemyBase &&
+                if ((tapToken.isBaseToken || tapToken.isPlayerBaseSkull || tapToken.isXPToken) &&
+                    tapToken.type != Token.TokenType.Enemy &&
+                    tapToken.type != Token.TokenType.EnemyBase &&
                     tutorialPhase != TutorialPhase.Chargers02 &&
                     tapped)
                 {
@@ -947,7 +947,7 @@ public class TutorialManager : MonoBehaviour
                         // or reachable by PathCheck.
                         if (selectedTokens.Count < 3)
                         {
-                            bool sameTypeAdjacent = false;
+                            bool isAdjacent = false;
 							//Snatch combo
                             if (m_selectedTokens.Count == 1 &&
                                     token.type == Token.TokenType.Blank &&
@@ -956,17 +956,17 @@ public class TutorialManager : MonoBehaviour
                                 Token swappedToken = m_selectedTokens[0];
                                 bool canSnatch = TutorialPuzzleManager.m_puzzleManager.PathCheck(swappedToken, token);
 
-                                int collumn = token.col;
-                                int selCollumn = m_lastSelected.col;
+                                int col = token.col;
+                                int selCol = m_lastSelected.col;
                                 int row = token.row;
                                 int selRow = m_lastSelected.row;
-                                if (collumn == selCollumn && (row == selRow + 1 || row == selRow - 1) ||
-                                        row == selRow && (collumn == selCollumn + 1 || collumn == selCollumn - 1))
+                                if (col == selCol && (row == selRow + 1 || row == selRow - 1) ||
+                                        row == selRow && (col == selCol + 1 || col == selCol - 1))
                                 {
-                                    sameTypeAdjacent = true;
+                                    isAdjacent = true;
                                 }
 
-                                if ((sameTypeAdjacent || canSnatch) )
+                                if ((isAdjacent || canSnatch) )
                                 {
                                     if (swappedToken.m_canMove)
                                     {
@@ -1140,11 +1140,10 @@ public class TutorialManager : MonoBehaviour
     public void EnemyAttack(Actor attacker, int target)
     {
         int enemyDamage = m_currentEnemy.Attack();
-        List<Character> tempParty = m_party;
 
         for (int i = 0; i < 4; i++)
         {
-            Character character = tempParty[target];
+            Character character = m_party[target];
             if (character.isAlive)
             {
                 character.TakeDamage(enemyDamage);
