@@ -910,18 +910,18 @@ public class GameManager : MonoBehaviour {
 
     public void ReportScore(int score)
     {
-        string leaderboardId = "Battle Results Leaderboard";
+        string leaderboardId = DHLeaderboards.NORMAL_MODE_LEADERBOARD;
         if (SettingsLoader.m_settingsLoader.m_difficulty == SettingsLoader.Difficulty.Hard)
         {
-            leaderboardId = "Battle Results - Hard Leaderboard";
+            leaderboardId = DHLeaderboards.HARD_MODE_LEADERBOARD;
         }
         else if (SettingsLoader.m_settingsLoader.m_difficulty == SettingsLoader.Difficulty.Easy)
         {
-            leaderboardId = "Battle Results - Easy Leaderboard";
+            leaderboardId = DHLeaderboards.EASY_MODE_LEADERBOARD;
         }
         else if (SettingsLoader.m_settingsLoader.m_difficulty == SettingsLoader.Difficulty.Endless)
         {
-            leaderboardId = "Endless Leaderboard";
+            leaderboardId = DHLeaderboards.ENDLESS_MODE_LEADERBOARD;
         }
 
         if (DalreDor.Instance.IsUserAuthenticated())
