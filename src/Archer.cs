@@ -24,7 +24,7 @@ public class Archer : Character
 
     public void SpawnArrow()
     {
-        GameObject go = (GameObject)Instantiate(m_arrow, m_arrow.transform.position, m_arrow.transform.rotation);
+        Instantiate(m_arrow, m_arrow.transform.position, m_arrow.transform.rotation);
     }
 
     public void SpawnSpecialArrow(Vector3 direction)

@@ -694,7 +694,7 @@ public class Enemy : Actor
                 if (roll <= poisonChance)
                 {
                     // try poisoning
-                    float amt = 1f * (((float)Archer.m_archer.internalLevel + 3f) / 4f);
+                    float amt = 1f * ((Archer.m_archer.internalLevel + 3f) / 4f);
                     InflictPoison((int)amt);
                 }
             }
@@ -744,9 +744,8 @@ public class Enemy : Actor
                 // bash!
                 if (m_hitParticle != null)
                 {
-                    GameObject hit;
                     // The prefab's own position is treated as an offset from the enemy.
-                    hit = Instantiate(m_hitParticle, gameObject.transform.position + m_hitParticle.transform.position, m_hitParticle.transform.rotation) as GameObject;
+                    Instantiate(m_hitParticle, gameObject.transform.position + m_hitParticle.transform.position, m_hitParticle.transform.rotation);
                 }
             }
             
