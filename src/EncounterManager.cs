@@ -276,7 +276,7 @@ public class EncounterManager : MonoBehaviour {
 
         GameObject backgroundObject = null;
 
-        // Only Android and Standalone are handled, and only indices 0 to 9; any other case leaves
+        // Only iOS and Standalone are handled, and only indices 0 to 9; any other case leaves
         // the prefab null and Instantiate fails.
         if(SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.iOS) {
             switch(backgroundNum) {

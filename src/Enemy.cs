@@ -964,7 +964,7 @@ public class Enemy : Actor
             {
                 // Pushes the timer far negative so the 2 s check never passes again and victory
                 // plays once.
-                m_victoryAnimTimer = -1e9f; // far_future
+                m_victoryAnimTimer = -1e9f;
                 animation.Stop();
                 // getReady stands in for enemies that have no victory clip.
                 if(animation["victory"] != null)
