@@ -1196,9 +1196,9 @@ public class Character : Actor
                 Vector3 sizeMin = (Vector3.one * .5f);
                 Vector3 sizeMax = Vector3.one;
 
-                Vector3 newSizePos = Vector3.Lerp(sizeMin, sizeMax, (float)m_shieldAmnt / (float)m_maxShieldAmnt);
+                Vector3 newSize = Vector3.Lerp(sizeMin, sizeMax, (float)m_shieldAmnt / (float)m_maxShieldAmnt);
 
-                m_shield.transform.localScale = newSizePos;
+                m_shield.transform.localScale = newSize;
 
                 Vector3 pos2 = transform.position;
                 pos2.y += 1;

@@ -669,7 +669,7 @@ public class Encounter : MonoBehaviour
 	/// </summary>
 	public int GetPatternValue()
 	{
-		int rtn = m_pattern.GetValue(m_currentPatternCol, m_currentPatternRow);
+		int patternValue = m_pattern.GetValue(m_currentPatternCol, m_currentPatternRow);
 		m_currentPatternRow++;
 		// Each pattern column holds four rows (0 to 3). After row 3 the column advances. After the
 		// last column the next pattern in m_patternList is used, wrapping back to the first, so
@@ -691,6 +691,6 @@ public class Encounter : MonoBehaviour
 			}
 		}
 		
-		return rtn;
+		return patternValue;
 	}
 }

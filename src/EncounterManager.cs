@@ -91,23 +91,23 @@ public class EncounterManager : MonoBehaviour {
                         m_encounters.Add(bosses[index]);
                     } else {
                         GameObject[] encounters = m_encounterBank[current.encounterLevel - 1].encounters;
-                        bool finished = true;
+                        bool alreadyInRun = true;
                         // Rerolls until the pick is not already in the run; if every encounter in
                         // the bank is already used, this loop never ends.
-                        while(finished) {
-                            finished = false;
+                        while(alreadyInRun) {
+                            alreadyInRun = false;
                             int index = Random.Range(0, encounters.Length);
                             GameObject encounter = encounters[index];
                             // Compares against the whole run, so repeats are also barred across
                             // different levels' banks.
                             foreach(GameObject enc in m_encounters) {
                                 if(enc == encounter) {
-                                    finished = true;
+                                    alreadyInRun = true;
                                     break;
                                 }
                             }
 
-                            if(!finished) {
+                            if(!alreadyInRun) {
                                 m_encounters.Add(encounter);
                             }
                         }
@@ -238,23 +238,23 @@ public class EncounterManager : MonoBehaviour {
     /// e.g. pending change at 3 with queue [7, 12] and encounter 8 gives index 2.
     /// </summary>
     public void LoadBackgroundFromSavedGame(int encounterNum) {
-        int num = 0;
+        int changesPassed = 0;
         if(m_nextBG != -1 && m_nextBG <= encounterNum) {
-            num++;
+            changesPassed++;
             m_currentBGNum++;
         }
 
         foreach(int bg in m_bgChanges) {
             if(bg <= encounterNum) {
-                num++;
+                changesPassed++;
                 m_currentBGNum++;
             }
         }
 
-        LoadBackground(num);
+        LoadBackground(changesPassed);
         // Advances the queue by as many changes as were already passed, so m_nextBG points at the
         // next one still ahead.
-        for(int i = 0; i < num; i++) {
+        for(int i = 0; i < changesPassed; i++) {
             if(m_bgChanges.Count > 0 && encounterNum != 23) {
                 m_nextBG = m_bgChanges[0];
                 m_bgChanges.RemoveAt(0);

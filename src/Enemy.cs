@@ -735,11 +735,11 @@ public class Enemy : Actor
                 animation.Stop();
                 animation.Play("getHit");
                 // shake the player when hit
-                Hashtable moveTo = new Hashtable();
-                moveTo.Add("amount", new Vector3 (0.2f, 0f, 0.2f));
-                moveTo.Add("islocal", true);
-                moveTo.Add("time", 0.5);
-                iTween.ShakePosition(gameObject, moveTo);
+                Hashtable shakeArgs = new Hashtable();
+                shakeArgs.Add("amount", new Vector3 (0.2f, 0f, 0.2f));
+                shakeArgs.Add("islocal", true);
+                shakeArgs.Add("time", 0.5);
+                iTween.ShakePosition(gameObject, shakeArgs);
 
                 // bash!
                 if (m_hitParticle != null)
@@ -1204,11 +1204,11 @@ public class Enemy : Actor
     /// <param name="shakeLength">How long to shake.</param>
     public void CamShake(float shakeLength)
     {
-        Hashtable moveTo = new Hashtable();
-        moveTo.Add("amount", new Vector3(0.2f, 0f, 0.2f));
-        moveTo.Add("islocal", true);
-        moveTo.Add("time", shakeLength);
+        Hashtable shakeArgs = new Hashtable();
+        shakeArgs.Add("amount", new Vector3(0.2f, 0f, 0.2f));
+        shakeArgs.Add("islocal", true);
+        shakeArgs.Add("time", shakeLength);
         // Shakes the main camera locally by 0.2 on x and z for shakeLength seconds.
-        iTween.ShakePosition(Camera.mainCamera.gameObject, moveTo);
+        iTween.ShakePosition(Camera.mainCamera.gameObject, shakeArgs);
     }
 }

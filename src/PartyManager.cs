@@ -450,8 +450,8 @@ public class PartyManager : MonoBehaviour
 	public void HealRandomChar( int life)
 	{
 		// With no living members, Range returns 0 and the index throws.
-		int charToDamage = UnityEngine.Random.Range(0, m_alivePartyList.Count );
-		Character tempChar = m_alivePartyList[charToDamage] ;
+		int charToHeal = UnityEngine.Random.Range(0, m_alivePartyList.Count );
+		Character tempChar = m_alivePartyList[charToHeal] ;
 		tempChar.Heal(life);
 		
 		//update the UI to reflect heal.
