@@ -11,7 +11,7 @@ public class Force : MonoBehaviour {
 			normal = new Vector3(normal.x, 0, normal.z);
 			normal.Normalize();
 			normal *= 25;
-			Rigidbody rb = (Rigidbody)((Transform)other.transform).GetComponent("Rigidbody");
+			Rigidbody rb = (Rigidbody)other.transform.GetComponent("Rigidbody");
 			rb.AddForce(normal);
 		}
 	}
