@@ -106,7 +106,7 @@ public class GameStats : MonoBehaviour
     private const string CHARACTER_COMBO_COUNT = "CharacterComboCount";
     private const string CHARACTER_KO_COUNT = "CharacterKOCount";
     private const string CHARACTER_HIGHEST_LEVEL = "CharacterHighestLevel";
-    private const string CHARACTER_HIGHTEST_ABILITY = "CharacterHighestAbility";
+    private const string CHARACTER_HIGHEST_ABILITY = "CharacterHighestAbility";
     private const string ENEMY_UNLOCKED = "EnemyUnlocked";
     private const string ENEMY_UNLOCKED_NEW = "EnemyUnlockedNew";
     private const string ENEMY_DIED_COUNT = "EnemyDiedCount";
@@ -137,7 +137,7 @@ public class GameStats : MonoBehaviour
         m_characterComboCount = ArrayPrefs2.GetIntArray(CHARACTER_COMBO_COUNT, 0, System.Enum.GetNames(typeof(CharacterStats)).Length);
         m_characterKOCount = ArrayPrefs2.GetIntArray(CHARACTER_KO_COUNT, 0, System.Enum.GetNames(typeof(CharacterStats)).Length);
         m_characterHighestLevelAchieved = ArrayPrefs2.GetIntArray(CHARACTER_HIGHEST_LEVEL, 1, System.Enum.GetNames(typeof(CharacterStats)).Length);
-        m_characterHighestAbilityAchieved = ArrayPrefs2.GetIntArray(CHARACTER_HIGHTEST_ABILITY, 0, System.Enum.GetNames(typeof(CharacterStats)).Length);
+        m_characterHighestAbilityAchieved = ArrayPrefs2.GetIntArray(CHARACTER_HIGHEST_ABILITY, 0, System.Enum.GetNames(typeof(CharacterStats)).Length);
         m_enemyUnlocked = ArrayPrefs2.GetBoolArray(ENEMY_UNLOCKED, false, System.Enum.GetNames(typeof(EnemyStats)).Length);
         m_enemyUnlockedNew = ArrayPrefs2.GetBoolArray(ENEMY_UNLOCKED_NEW, false, System.Enum.GetNames(typeof(EnemyStats)).Length);
         m_enemyDiedCount = ArrayPrefs2.GetIntArray(ENEMY_DIED_COUNT, 0, System.Enum.GetNames(typeof(EnemyStats)).Length);
@@ -153,7 +153,7 @@ public class GameStats : MonoBehaviour
         ArrayPrefs2.SetIntArray(CHARACTER_COMBO_COUNT, m_characterComboCount);
         ArrayPrefs2.SetIntArray(CHARACTER_KO_COUNT, m_characterKOCount);
         ArrayPrefs2.SetIntArray(CHARACTER_HIGHEST_LEVEL, m_characterHighestLevelAchieved);
-        ArrayPrefs2.SetIntArray(CHARACTER_HIGHTEST_ABILITY, m_characterHighestAbilityAchieved);
+        ArrayPrefs2.SetIntArray(CHARACTER_HIGHEST_ABILITY, m_characterHighestAbilityAchieved);
         ArrayPrefs2.SetBoolArray(ENEMY_UNLOCKED, m_enemyUnlocked);
         ArrayPrefs2.SetBoolArray(ENEMY_UNLOCKED_NEW, m_enemyUnlockedNew);
         ArrayPrefs2.SetIntArray(ENEMY_DIED_COUNT, m_enemyDiedCount);
@@ -303,7 +303,7 @@ public class GameStats : MonoBehaviour
     }
     
     /// <summary>
-    /// The last seven enemies in the enum are the bosses; all others return false.
+    /// The seven enemies from MegaGrok to TheDarkOne are the bosses; all others return false.
     /// </summary>
     public static bool IsBoss(EnemyStats enemy)
     {
