@@ -548,8 +548,8 @@ namespace DHSave
 		}
 		
 		/// <summary>
-		/// Removes the save only if it is stored in PlayerPrefs under the save name. Saving is
-		/// called only when that key exists.
+		/// Removes the save only if it is stored in PlayerPrefs under the save name.
+		/// PlayerPrefs.Save is called only when that key exists.
 		/// </summary>
 		public void clearState()
 		{
