@@ -138,8 +138,8 @@ public class UIManager : MonoBehaviour
 	{
 		m_UIManager = this;
 		
-		// The 2x cursors need at least four entries (point, open, close, attack) and are never
-		// swapped in on the web platform.
+		// The 2x cursors need at least four entries (point, open, close, attack) and are not
+		// swapped in while the platform is None.
 		if (Screen.width >= 1600 && m_cursors2x.Length > 0)
 		{
 			if (SettingsLoader.m_settingsLoader.m_platform != SettingsLoader.Platform.None)
@@ -230,7 +230,7 @@ public class UIManager : MonoBehaviour
 			// A class counts as all-active when no token is Inactive, i.e. every token is Active
 			// or Locked; an empty token list also counts as all-active.
 			int activeCount = 0;
-			int inActiveCount = 0;
+			int lockedCount = 0;
 			
 			foreach (Button button in specialList)
 			{
@@ -240,12 +240,12 @@ public class UIManager : MonoBehaviour
 				}
 				else if (button.state == Button.ButtonState.Locked)
 				{
-					inActiveCount++;
+					lockedCount++;
 				}
 			}
 			
 			// Any token that is not Locked means the class has unlocked at least one special.
-			if (inActiveCount < specialList.Length)
+			if (lockedCount < specialList.Length)
 			{
 				if (character.myClass == Character.Class.Fighter)
 				{
@@ -266,7 +266,7 @@ public class UIManager : MonoBehaviour
 			}
 	
 			// All specials are active flag check
-			if (activeCount + inActiveCount == specialList.Length)
+			if (activeCount + lockedCount == specialList.Length)
 			{
 				if (character.myClass == Character.Class.Fighter)
 				{
@@ -404,7 +404,7 @@ public class UIManager : MonoBehaviour
 			}
 			else if (piece == '3')
 			{
-				index = 3;;
+				index = 3;
 			}
 			else if (piece == '4')
 			{
@@ -471,16 +471,14 @@ public class UIManager : MonoBehaviour
 			}
 			else
 			{
-				Mesh newMesh = m_numberList[index];
-				numSlot.mesh = newMesh;
+				numSlot.mesh = m_numberList[index];
 			}
 
 			if (length == 1)
 			{
 				index = 0;
 				numSlot = charSlots[0];
-				Mesh myMesh = m_numberList[index];
-				numSlot.mesh = myMesh;
+				numSlot.mesh = m_numberList[index];
 			}
 			
 			// Animate Level up marker
@@ -621,9 +619,9 @@ public class UIManager : MonoBehaviour
 		}
 		
 		// Check for how many specials are active
-		int tmpCount = 0;
+		int activeCount = 0;
 		// Counting Active plus Locked against the length tells whether any Inactive token is left.
-		int inActiveCount = 0;
+		int lockedCount = 0;
 		// At most one Inactive token lights up per call, the first one in array order. The others
 		// wait for later calls.
 		bool changedButton = false;
@@ -632,7 +630,7 @@ public class UIManager : MonoBehaviour
 		{
 			if (specialButton.state == Button.ButtonState.Active)
 			{
-				tmpCount++;
+				activeCount++;
 			}
 			else if (specialButton.state == Button.ButtonState.Inactive && !changedButton)
 			{
@@ -644,16 +642,16 @@ public class UIManager : MonoBehaviour
 				
 				changedButton = true;
 				
-				tmpCount++;
+				activeCount++;
 			}
 			else if (specialButton.state == Button.ButtonState.Locked)
 			{
-				inActiveCount++;
+				lockedCount++;
 			}
 		}
 		
 		// Update all actived flags
-		if (tmpCount + inActiveCount == specialList.Length)
+		if (activeCount + lockedCount == specialList.Length)
 		{
 			if (thisChar.myClass == Character.Class.Fighter)
 			{
@@ -700,8 +698,8 @@ public class UIManager : MonoBehaviour
 	public void ActivateButton(Button button)
 	{
 		// Count active buttons
-		int tmpCount  = 0;
-		int inActiveCount = 0;
+		int activeCount  = 0;
+		int lockedCount = 0;
 		
 		button.ChangeState(Button.ButtonState.Active);
 		
@@ -727,16 +725,16 @@ public class UIManager : MonoBehaviour
 		{
 			if (specialButton.state == Button.ButtonState.Active)
 			{
-				tmpCount++;
+				activeCount++;
 			}
 			else if (specialButton.state == Button.ButtonState.Locked)
 			{
-				inActiveCount++;
+				lockedCount++;
 			}
 		}
 		
 		// Update all actived flags
-		if (tmpCount + inActiveCount == specialList.Length)
+		if (activeCount + lockedCount == specialList.Length)
 		{
 			if (button.m_class == Character.Class.Fighter)
 			{
@@ -977,8 +975,7 @@ public class UIManager : MonoBehaviour
 		
 		// The level-bounce object's parent is treated as the class panel, so it must sit directly
 		// under that panel.
-		GameObject target = m_levelBounce[offset].transform.parent.gameObject;
-		iTween.ShakePosition(target, args);
+		iTween.ShakePosition(m_levelBounce[offset].transform.parent.gameObject, args);
 	}
 	
 	/// <summary>
