@@ -153,7 +153,7 @@ public class MenuManager : MonoBehaviour
 
 		// Progress gained is the encounter count scaled by difficulty, so 6 encounters on Hard
 		// gives 9 and on Easy gives 3; the cast to int later drops any fraction.
-		float progressGained = (float)PuzzleManager.m_puzzleManager.encounterNum *difficultyMultiplier;
+		float progressGained = PuzzleManager.m_puzzleManager.encounterNum *difficultyMultiplier;
 		
  
 		
@@ -215,7 +215,7 @@ public class MenuManager : MonoBehaviour
 			int maxTimerScore = 9000;
 
 			//so now lerp using our 60 to 600 seconds as anchor points.
-			float actualTime = Mathf.Lerp( (float)maxTimerScore, (float)minTimerScore, timeModifier);
+			float actualTime = Mathf.Lerp( maxTimerScore, minTimerScore, timeModifier);
 
 			actualTime *= levelCompletedModifier;
 
@@ -271,12 +271,12 @@ public class MenuManager : MonoBehaviour
 		// Hours are shown without days, so a run of 24 hours or more wraps on the display.
 		System.TimeSpan t = System.TimeSpan.FromSeconds( GameManager.m_gameManager.gameTime );
 		
-		string answer = string.Format("{0:D2}:{1:D2}:{2:D2}", 
+		string timeText = string.Format("{0:D2}:{1:D2}:{2:D2}", 
 		                              t.Hours, 
 		                              t.Minutes, 
 		                              t.Seconds);   
 
-		m_gameOverStats[4].text = answer;
+		m_gameOverStats[4].text = timeText;
 	}
 
 	public void GetMenuInput(InputManager.ThisTouch currentTouch)
@@ -299,8 +299,7 @@ public class MenuManager : MonoBehaviour
 			{
 				// The volume reaches zero at 1.5 seconds and the level loads after 2 seconds, so
 				// the wipe finishes silent.
-				float volume = Mathf.Lerp(m_startTransitionVolume, 0, m_outroTimer/1.5f);
-				AudioListener.volume = volume;
+				AudioListener.volume = Mathf.Lerp(m_startTransitionVolume, 0, m_outroTimer/1.5f);
 
 			}
 
@@ -427,9 +426,9 @@ public class MenuManager : MonoBehaviour
 		// Children are gathered first because reparenting while iterating the transform would
 		// change the collection being walked.
 		List<GameObject> toDestroy = new List<GameObject>();
-		foreach(Transform go in m_newTokenScrollPanel.transform)
+		foreach(Transform child in m_newTokenScrollPanel.transform)
 		{
-			toDestroy.Add(go.gameObject);
+			toDestroy.Add(child.gameObject);
 		}
 		
 		foreach(GameObject go in toDestroy)
@@ -446,8 +445,8 @@ public class MenuManager : MonoBehaviour
 		{
 			
 			GameObject spawnedGO = (GameObject) Instantiate(m_bestiaryRunePrefab, m_newTokenScrollPanel.transform.position, m_newTokenScrollPanel.transform.rotation);
-			GameObject went = BestiaryRunes.SetupRunePanel( thisToken, spawnedGO );
-			went.transform.parent = m_newTokenScrollPanel.transform;
+			GameObject runePanel = BestiaryRunes.SetupRunePanel( thisToken, spawnedGO );
+			runePanel.transform.parent = m_newTokenScrollPanel.transform;
 		}
 
 		// The grid is laid out only after all new runes are parented.
