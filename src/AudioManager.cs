@@ -101,7 +101,7 @@ public class AudioManager : MonoBehaviour
 					m_SFXAudioSources.Add(source);	
 				}
 			}
-			// PC1 builds skip the stored music and SFX volumes and rely only on
+			// Standalone builds skip the stored music and SFX volumes and rely only on
 			// AudioListener.volume.
 			if(SettingsLoader.m_settingsLoader.m_platform!= SettingsLoader.Platform.Standalone)
 			{
@@ -140,8 +140,7 @@ public class AudioManager : MonoBehaviour
 			// Copying the sample position keeps both layers on the same beat, which assumes the
 			// two clips share tempo and length; a shorter fade-in clip could be handed a position
 			// past its end.
-			int sampleTime = fadeOut.audio.timeSamples;
-			fadeIn.audio.timeSamples = sampleTime;
+			fadeIn.audio.timeSamples = fadeOut.audio.timeSamples;
 		}
 		else
 		{
@@ -266,7 +265,7 @@ public class AudioManager : MonoBehaviour
 			corretion = .5f;
 		}
 		
-		// On PC1 builds music is halved here and in SubdueMusicVolume; with master volume 0.8 the
+		// On Standalone builds music is halved here and in SubdueMusicVolume; with master volume 0.8 the
 		// fade target is 0.4.
 		StartCoroutine(CrossFade(m_BonusModeMusic, m_BattleMusic, doAlign, m_masterVolume * corretion, fadeTime));
 	}
@@ -499,8 +498,8 @@ public class AudioManager : MonoBehaviour
 		// Wall-clock time is used instead of Time.deltaTime, so this wait keeps running while the
 		// game is paused or time-scaled; the 0.35 second margin starts the loop just before the
 		// intro clip ends.
-		System.DateTime timeToShowNextElement = System.DateTime.Now.AddSeconds(m_BattleMusic.audio.clip.length - .35f);
-		while(System.DateTime.Now < timeToShowNextElement)
+		System.DateTime loopStartTime = System.DateTime.Now.AddSeconds(m_BattleMusic.audio.clip.length - .35f);
+		while(System.DateTime.Now < loopStartTime)
 		{
 			yield return null;
 		}
@@ -584,9 +583,9 @@ public class AudioManager : MonoBehaviour
 				// avoid taking it over and losing its resume position.
 				if(m_pausedMusic.Count > 0)
 				{
-					foreach(AudioSource source1 in m_pausedMusic)
+					foreach(AudioSource pausedSource in m_pausedMusic)
 					{
-						if(source1 == source)
+						if(pausedSource == source)
 						{
 							isPaused = true;
 						}
