@@ -266,13 +266,13 @@ public class DalreDor : MonoBehaviour
                     return;
                 }
 
-                string leaderboardUrl = string.Format("http://steamcommunity.com/profiles/{0}/stats/DungeonHearts?tab=leaderboards", steamId);
+                string leaderboardUrl = string.Format(DHLeaderboards.DH_LEADERBOARD_URL, steamId);
 
                 Debug.Log(string.Format("Formatted Leaderboard URL: {0}", leaderboardUrl));
 
-                bool ui = ActivateGameOverlayToWebPage(leaderboardUrl);
+                bool overlayShown = ActivateGameOverlayToWebPage(leaderboardUrl);
 
-                if(ui)
+                if(overlayShown)
                 {
                     Debug.Log("Leaderboards overlay displayed!");
                 }
@@ -294,9 +294,9 @@ public class DalreDor : MonoBehaviour
         {
             if(m_steamInitialized)
             {
-                bool ui = ActivateGameOverlay("Achievements");
+                bool overlayShown = ActivateGameOverlay("Achievements");
 
-                if(ui)
+                if(overlayShown)
                 {
                     Debug.Log("Achievements overlay displayed!");
                 }
