@@ -39,9 +39,9 @@ public class BestiaryEnemies : BestiaryScreen {
             string enemyName = Enum.GetName(typeof(GameStats.EnemyStats), enemyScript.m_enemyType);
             // Names are prefixed with a three-digit index, e.g. "007 Name", so the grid keeps
             // prefab order when sorted by name.
-            string name = String.Format("{0:D3} ", i) + enemyName;
+            string entryName = String.Format("{0:D3} ", i) + enemyName;
             i++;
-            bestiaryEntryObject.transform.name = name;
+            bestiaryEntryObject.transform.name = entryName;
             m_bestiaryEnemyEntries.Add(bestiaryEntryObject);
         }
 
@@ -164,7 +164,7 @@ public class BestiaryEnemies : BestiaryScreen {
     /// </summary>
     public void SetupHexes() {
         foreach(GameObject bestiaryEntry in m_bestiaryEnemyEntries) {
-            int j = 0;
+            int emptySlotCount = 0;
             for(int k = 0; k < m_hexObjectCount; k++) {
                 GameObject hexSpriteObj = BestiaryScreen.FindChild(bestiaryEntry, "Hex " + (k + 1) + "/Sprite");
                 GameObject hexLabelObj = BestiaryScreen.FindChild(bestiaryEntry, "Hex " + (k + 1) + "/Label");
@@ -173,11 +173,11 @@ public class BestiaryEnemies : BestiaryScreen {
                 if(bestiaryHexSprite.spriteName.Equals(string.Empty)) {
                     hexSpriteObj.SetActiveRecursively(false);
                     hexLabelObj.SetActiveRecursively(false);
-                    j++;
+                    emptySlotCount++;
                 }
             }
 
-            if(j == m_hexObjectCount) {
+            if(emptySlotCount == m_hexObjectCount) {
                 GameObject hexTitle = BestiaryScreen.FindChild(bestiaryEntry, "Hexes Header");
                 hexTitle.SetActiveRecursively(false);
             }

@@ -26,7 +26,7 @@ public class Button : MonoBehaviour
 	
     public void ChangeState(ButtonState newState)
     {
-        ButtonState tempOld = m_state;
+        ButtonState oldState = m_state;
         m_state = newState;
         Mesh bMesh = GetComponent<MeshFilter>().mesh;
         Vector2[] bUVs = bMesh.uv;
@@ -35,33 +35,33 @@ public class Button : MonoBehaviour
         // +0.0625, Locked at +0.125. The offset is the move between the old and new strip.
         if(newState == ButtonState.Locked)
         {
-            if(tempOld == ButtonState.Active)
+            if(oldState == ButtonState.Active)
             {
                 offsetX = 0.125f;
             }
-            else if(tempOld == ButtonState.Inactive)
+            else if(oldState == ButtonState.Inactive)
             {
                 offsetX = 0.0625f;
             }
         }
         else if(newState == ButtonState.Inactive)
         {
-            if(tempOld == ButtonState.Active)
+            if(oldState == ButtonState.Active)
             {
                 offsetX = 0.0625f;
             }
-            else if(tempOld == ButtonState.Locked)
+            else if(oldState == ButtonState.Locked)
             {
                 offsetX = -0.0625f;
             }
         }
         else if(newState == ButtonState.Active)
         {
-            if(tempOld == ButtonState.Inactive)
+            if(oldState == ButtonState.Inactive)
             {
                 offsetX = -0.0625f;
             }
-            else if(tempOld == ButtonState.Locked)
+            else if(oldState == ButtonState.Locked)
             {
                 offsetX = -0.125f;
             }

@@ -566,11 +566,11 @@ public class MainMenu: MonoBehaviour
     public void SetSFXVolume(float newVolume)
     {
         AudioSource[] allSounds = (AudioSource[])UnityEngine.Object.FindObjectsOfType(typeof(AudioSource));
-        foreach (AudioSource S in allSounds)
+        foreach (AudioSource source in allSounds)
         {
-            if (S.gameObject.tag != "music")
+            if (source.gameObject.tag != "music")
             {
-                S.volume = newVolume;
+                source.volume = newVolume;
             }
         }
     }

@@ -9,7 +9,7 @@ public class SettingsLoader : MonoBehaviour
     /// <summary>
     /// Energy per monster needed modifier on hard mode
     /// </summary>
-    private float m_hardeModeEnergyMod = 1.5f;
+    private float m_hardModeEnergyMod = 1.5f;
 
     /// <summary>
     /// Character attack modifier on hard mode
@@ -61,7 +61,7 @@ public class SettingsLoader : MonoBehaviour
     /// </summary>
     public float HardModeEnergyMod
     {
-        get { return m_hardeModeEnergyMod; }
+        get { return m_hardModeEnergyMod; }
     }
 
     /// <summary>
