@@ -50,15 +50,13 @@ public class LoadLevelButton : MonoBehaviour
                 if (m_saveGame)
                 {
                     Debug.Log("Saving");
-                    DHSave.GameState ss = new DHSave.GameState();
-                    ss.saveState();
+                    new DHSave.GameState().saveState();
                 }
 
                 if (m_clearSaveGame)
                 {
                     Debug.Log("Clearing Save");
-                    DHSave.GameState cls = new DHSave.GameState();
-                    cls.clearState();
+                    new DHSave.GameState().clearState();
                 }
 
                 // Level 6 appears to be the intro scene; once IntroPlayed is set, the button goes
@@ -105,9 +103,9 @@ public class LoadLevelButton : MonoBehaviour
         button.hoverSprite = "Button_Purple01";
         button.target.spriteName = "Button_Purple01";
 
-        foreach (LoadLevelButton i in m_resetButtons)
+        foreach (LoadLevelButton resetButton in m_resetButtons)
         {
-            i.DisableConfirm();
+            resetButton.DisableConfirm();
         }
 	}
 

@@ -13,8 +13,7 @@ public class PlayAudioClip : MonoBehaviour {
             // The numClip argument is ignored when random is set; an empty array makes this index
             // throw.
             int rand = Random.Range(0, m_audioClips.Length);
-            AudioClip curClip = m_audioClips[rand];
-            AudioManager.m_audioManager.PlaySFX(curClip);
+            AudioManager.m_audioManager.PlaySFX(m_audioClips[rand]);
         }
 		
         else if (numClip < m_audioClips.Length)

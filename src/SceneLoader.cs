@@ -70,8 +70,7 @@ public class SceneLoader : MonoBehaviour
         {
             // Awake always fills the list before Start runs, so Count is never zero here. The int
             // overload of Random.Range excludes the max, so the index stays within 0..Count-1.
-            string hText = m_helpText[Random.Range(0, m_helpText.Count)];
-            m_text.text = hText;
+            m_text.text = m_helpText[Random.Range(0, m_helpText.Count)];
         }
 
         //If it is the standalone version, set the cursor to be invisible

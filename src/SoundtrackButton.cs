@@ -194,7 +194,7 @@ public class SoundtrackButton : MonoBehaviour
 			//Otherwise we're in game
 			else
 			{
-				AudioManager.m_audioManager.SetSoundtrack((storedIndex));
+				AudioManager.m_audioManager.SetSoundtrack(storedIndex);
 			}
 			
 			// Writes only when the stored value differs.

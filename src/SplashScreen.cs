@@ -34,7 +34,7 @@ public class SplashScreen : MonoBehaviour {
 			bool fullscreen = true;
 			// If the key is missing it is written as 0 and saved, so a first run starts
 			// fullscreen; 1 means windowed.
-			if((!PlayerPrefs.HasKey("Fullscreen")))
+			if(!PlayerPrefs.HasKey("Fullscreen"))
 			{
 				PlayerPrefs.SetInt("Fullscreen", 0);
 				PlayerPrefs.Save();
