@@ -9,12 +9,12 @@ public class VolumeSlider : MonoBehaviour
 	public AudioSource []	m_audioSources;
 	
 	/// <summary>
-	/// 0 is Master, 1 is Music, 2 is SFX
+	/// 0 is Master, 1 is Music, 2 is SFX; any other value makes every handler do nothing.
 	/// </summary>
 	public int	m_volumeType;
 	
 	/// <summary>
-	/// Mode 0 is Master, 1 is Music and 2 is SFX; any other value makes every handler do nothing.
+	/// The slider on this object, taken in Awake.
 	/// </summary>
 	private UISlider	m_volumeSlider;
 	
