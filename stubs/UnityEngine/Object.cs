@@ -36,11 +36,11 @@ namespace UnityEngine
 
 		public static bool operator ==(Object a, Object b)
 		{
-			bool an = IsNull(a);
-			bool bn = IsNull(b);
-			if (an || bn)
+			bool aNull = IsNull(a);
+			bool bNull = IsNull(b);
+			if (aNull || bNull)
 			{
-				return an && bn;
+				return aNull && bNull;
 			}
 			return ReferenceEquals(a, b);
 		}
@@ -198,13 +198,12 @@ namespace UnityEngine
 
 		public void SetActiveRecursively(bool state)
 		{
-			bool before = activeInHierarchy;
 			List<GameObject> all = new List<GameObject>();
 			Engine.CollectHierarchy(this, all);
-			Dictionary<GameObject, bool> was = new Dictionary<GameObject, bool>();
+			Dictionary<GameObject, bool> wasActive = new Dictionary<GameObject, bool>();
 			foreach (GameObject go in all)
 			{
-				was[go] = go.activeInHierarchy;
+				wasActive[go] = go.activeInHierarchy;
 			}
 			foreach (GameObject go in all)
 			{
@@ -212,7 +211,7 @@ namespace UnityEngine
 			}
 			foreach (GameObject go in all)
 			{
-				if (was[go] != go.activeInHierarchy)
+				if (wasActive[go] != go.activeInHierarchy)
 				{
 					Engine.ActivationChangedSingle(go, state);
 				}
