@@ -168,10 +168,10 @@ public class UIGrid : MonoBehaviour
 			}
 		}
 
-		int x = 0;
+		int column = 0;
 		foreach(Transform child in children.OrderBy(c => c.name, StringComparer.Ordinal))
 		{
-			child.localPosition = new Vector3(m_cellWidth * x++, 0f, child.localPosition.z);
+			child.localPosition = new Vector3(m_cellWidth * column++, 0f, child.localPosition.z);
 		}
 	}
 }
