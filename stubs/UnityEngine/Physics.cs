@@ -134,7 +134,7 @@ namespace UnityEngine
 			max = -min;
 			for (int i = 0; i < 8; i++)
 			{
-				Vector3 corner = new Vector3((i & 1) == 0 ? -0.5f : 0.5f, (i & 2) == 0 ? -0.5f : 0.5f, (i & 4) == 0 ? -0.5f : 0.5f);
+				Vector3 corner = new Vector3((i & 1) == 0 ? Min.x : Max.x, (i & 2) == 0 ? Min.y : Max.y, (i & 4) == 0 ? Min.z : Max.z);
 				Vector3 w = transform.TransformPoint(corner);
 				min = Vector3.Min(min, w);
 				max = Vector3.Max(max, w);
