@@ -259,15 +259,15 @@ public class AudioManager : MonoBehaviour
 			
 		m_currentMode = MusicMode.BonusMode;
 		
-		float corretion = 1f;
+		float correction = 1f;
 		if(SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.Standalone)
 		{
-			corretion = .5f;
+			correction = .5f;
 		}
 		
 		// On Standalone builds music is halved here and in SubdueMusicVolume; with master volume 0.8 the
 		// fade target is 0.4.
-		StartCoroutine(CrossFade(m_BonusModeMusic, m_BattleMusic, doAlign, m_masterVolume * corretion, fadeTime));
+		StartCoroutine(CrossFade(m_BonusModeMusic, m_BattleMusic, doAlign, m_masterVolume * correction, fadeTime));
 	}
 	
 	public void StartBattleMode(int encounterNum)
@@ -398,13 +398,13 @@ public class AudioManager : MonoBehaviour
 			
 			m_currentMode = MusicMode.BattleMode;
 			
-			float corretion = 1f;
+			float correction = 1f;
 			if(SettingsLoader.m_settingsLoader.m_platform == SettingsLoader.Platform.Standalone)
 			{
-				corretion = .5f;
+				correction = .5f;
 			}
 			
-			StartCoroutine(CrossFade(m_BattleMusic, m_BonusModeMusic, doAlign, m_masterVolume * corretion , fadeTime));
+			StartCoroutine(CrossFade(m_BattleMusic, m_BonusModeMusic, doAlign, m_masterVolume * correction , fadeTime));
 		}
 	}
 	

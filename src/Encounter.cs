@@ -175,7 +175,7 @@ public class Encounter : MonoBehaviour
 			// damageRoll must each hold at least as many entries as m_enemyList.
 			Enemy enemy = (Enemy)((GameObject)Instantiate(m_enemyList[i], pos + m_enemyList[i].transform.position, m_enemyList[i].transform.rotation)).GetComponent("Enemy");
 			// Parenting to the spawn point keeps the enemy in that slot's place. Slot order in
-			// m_enemies is what DamangeRandEnemy relies on.
+			// m_enemies is what DamageRandEnemy relies on.
 			enemy.transform.parent = spawnPos[i].transform;
 			enemy.Initialize(m_damageRoll[i], m_gameManager.GetEntityNum());		
 			m_enemies.Add(enemy);
@@ -569,7 +569,7 @@ public class Encounter : MonoBehaviour
 	/// Returns false only when the enemy that was hit died from it. It returns true when the target
 	/// survived and also when there was nothing to hit.
 	/// </summary>
-	public bool DamangeRandEnemy(int damage, Color color)
+	public bool DamageRandEnemy(int damage, Color color)
 	{
 		if (m_aliveEnemies.Count > 0)
 		{

@@ -472,10 +472,6 @@ public class GameManager : MonoBehaviour {
 					m_mouseHighlight.position = Vector3.one * 100;
 				}
 			}
-			else if (m_mouseHighlight != null)
-			{
-				m_mouseHighlight.position = Vector3.one * 100;
-			}
 			
 			if (Input.GetMouseButtonUp(0) &&
 				UIManager.m_UIManager.m_cursorState == UIManager.CursorState.Hand_Close)
@@ -1112,7 +1108,7 @@ public class GameManager : MonoBehaviour {
 	
 	public void DamageEnemy(int damage, Color color) {
 		
-		bool enemyLived = m_currentEncounter.DamangeRandEnemy(damage, color);		
+		bool enemyLived = m_currentEncounter.DamageRandEnemy(damage, color);		
 		// A killed enemy together with every enemy dead counts as a victory.
 		if (!enemyLived) {
 			bool allEnemiesDead = m_currentEncounter.AllEnemiesDead();
@@ -1308,7 +1304,7 @@ public class GameManager : MonoBehaviour {
         GameStats.SaveStats();
 	}
 	
-	public void EncounterTranstion(bool start) {
+	public void EncounterTransition(bool start) {
 		
 		if (m_puzzleManager.encounterNum == m_encounterManager.nextBG) {
 			m_encounterManager.SetNextBG();

@@ -2416,7 +2416,7 @@ public class PuzzleManager : MonoBehaviour
 			if( oldState == PuzzleState.SpecialMode )
 				EndSpecial(true);
 		
-			m_gameManager.EncounterTranstion(true);
+			m_gameManager.EncounterTransition(true);
 			// Bonus mode scrolls at this fixed speed, because UpdateBoard does not read the
 			// encounter speed in this state.
 			m_currentScrollSpeed = 1.3f;

@@ -650,7 +650,7 @@ public class UIManager : MonoBehaviour
 			}
 		}
 		
-		// Update all actived flags
+		// Update all activated flags
 		if (activeCount + lockedCount == specialList.Length)
 		{
 			if (thisChar.myClass == Character.Class.Fighter)
@@ -733,7 +733,7 @@ public class UIManager : MonoBehaviour
 			}
 		}
 		
-		// Update all actived flags
+		// Update all activated flags
 		if (activeCount + lockedCount == specialList.Length)
 		{
 			if (button.m_class == Character.Class.Fighter)
